@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class HighScoreInfo: MonoBehaviour
+{
+	public GameObject rank;
+	public GameObject name;
+	public GameObject battlesWon;
+	public GameObject score;
+}

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[Serializable()]
+public class Map : IDrawable, IDynamicData
+{
+    #region Member
+
+    Rect mRectangle;
+    Texture2D mTexture;
+
+    MapData mData;
+    string mDataId;
+
+    FailSafeDictionary<string, Node> mNodes;
+    List<Path> mPath;
+    Node mCurrentNode;
+    #endregion //Member
+
+    #region Constructor
+
+    public Map(MapData data)
+    {
+        mData = data;
+        mDataId = data.Id;
+    }
+
+
+    #endregion //Constructor
+
+
+    #region Static
+    static Texture2D mFilltexture = UnityHelper.GetTexture("mapSpot");
+    #endregion //Static
+
+    #region Properties
+
+    public Texture Texture
+    {
+        get { return mTexture; }
+    }
+
+    public string Name
+    {
+        get
+        {
+            return mData.Name;
+        }
+    }
+
+    public Node DefaultNode
+    {
+        get
+        {
+            return Manager<NodeData, NodeManager>.Instance.Get(mData.DefaultNode);
+        }
+    }
+
+    public Node CurrentNode
+    {
+        get { return mCurrentNode; }
+        set { mCurrentNode = value; }
+    }
+
+    public string Id
+    {
+        get
+        {
+            return mData.Id;
+        }
+    }
+
+    public Dictionary<string, Node>.ValueCollection Nodes
+    {
+        get
+        {
+            return mNodes.Values;
+        }
+    }
+
+
+    #endregion //Properties
+
+    #region Methods
+
+    public void Render()
+    {
+        //Draw Map
+
+        GUI.DrawTexture(mRectangle, mTexture, ScaleMode.ScaleToFit, true);
+
+        mPath.ForEach(path => path.Render());
+
+        //Draw each node
+        foreach (Node node in mNodes.Values)
+        {
+            node.Render();
+        }
+    }
+
+    public void Update(Vector2 offset)
+    {
+        foreach (Node n in mNodes.Values)
+        {
+            n.Update(offset);
+        }
+
+        foreach (Path p in mPath)
+        {
+            p.Update();
+        }
+    }
+
+    public Node GetNode(string index)
+    {
+        Node node;
+
+        if (mNodes.TryGetValue(index, out node))
+        {
+            return node;
+        }
+        else
+        {
+            throw new ArgumentOutOfRangeException("GetNode()", string.Format("index not found : {0}", index));
+        }
+    }
+
+    public Node CheckClick()
+    {
+        foreach (Node node in mNodes.Values)
+        {
+            if (node.CheckInput())
+            {
+                return node;
+            }
+        }
+
+        return null;
+    }
+
+    public bool HasNode(Node node)
+    {
+        return mNodes.ContainsValue(node);
+    }
+
+    #endregion //Methods
+}

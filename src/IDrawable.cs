@@ -1,0 +1,4 @@
+public interface IDrawable
+{    
+    void Render();
+}

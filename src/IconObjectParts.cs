@@ -1,0 +1,6 @@
+public enum IconObjectParts    
+{
+    ARROW,      
+    CONTENTICON,
+    EVERYTHING
+}

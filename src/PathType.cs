@@ -1,0 +1,5 @@
+public enum PathType
+{
+	Path,
+	Tunnel,
+}

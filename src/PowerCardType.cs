@@ -1,0 +1,10 @@
+public enum PowerCardType
+{
+    Blessing,
+    Secret,
+    Ally,
+    Runic,
+    Trophy,
+    Quest,
+    HackSilver
+}

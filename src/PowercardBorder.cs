@@ -1,0 +1,8 @@
+public enum PowercardBorder
+{
+    GRAY,
+    BLUE,
+    RED,
+    PASSIVE,
+    OTHERS
+}

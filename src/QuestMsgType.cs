@@ -1,0 +1,7 @@
+public enum QuestMsgType
+{    
+    eGatherPCard,
+    eTravelToNode,
+    eTalkToNpc,
+    ePayNPC
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TradeInventoryAnimLink : MonoBehaviour
+{
+	public TradeInventory mOwner;
+	public void OnAnimationFinished()
+	{
+		mOwner.OnAnimationFinishHandler();
+	}
+}

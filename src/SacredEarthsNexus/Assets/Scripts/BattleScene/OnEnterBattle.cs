@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class OnEnterBattle : MonoBehaviour {
+    private Camera cam;    
+
+	// Use this for initialization
+	private void Awake () 
+    {
+        cam = GetComponentInChildren<Camera>();
+        gameObject.SetActiveRecursively(false);
+	}
+
+    void Start()
+    {
+        BattleValue.Instance.SetMinMaxCard(cam);
+    }
+}

@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+
+using UnityEngine;
+
+
+public class PokerBlitzPossibleMovement
+{
+    public sbyte mStackNumberSource = -1;
+    public sbyte mStackNumberDestination = -1;
+    public sbyte mNumeroDeLaCarteAfaireBougerDansLaStack = -1;
+    public sbyte mCardsToMove = -1;
+    public sbyte mStackTobeAttacked = -1;
+
+    public PokerBlitzPossibleMovement()
+    {
+
+    }
+
+    public List<PokerBlitzPossibleMovement> GetAllPossibleMoove(WorldNode world)
+    {
+        List<PokerBlitzPossibleMovement> p = new List<PokerBlitzPossibleMovement>();
+        int size = world.mAiMiniHalBoard.GetLength();
+        for (int i = 0; i < size; i++)
+        {
+            if (i < world.mAiMiniHalBoard.GetLength())
+            {
+                if (world.mAiMiniHalBoard.GetStack(i).GetLength() == 5)
+                {
+                    PokerBlitzPossibleMovement spa = new PokerBlitzPossibleMovement();
+                    spa.mStackTobeAttacked = (sbyte)i;
+                    p.Add(spa);
+                }
+                else
+                {
+                    for (int j = 0; j < world.mAiMiniHalBoard.GetLength(); j++)
+                    {
+                        if (i != j)
+                        {
+                            if (world.mAiMiniHalBoard.GetStack(i).GetLength() == 1 && world.mAiMiniHalBoard.GetStack(j).GetLength() < 5)
+                            {
+                                if (AttackHand.GetCombination(
+                                  world.mAiMiniHalBoard.GetStack(j).GetCards(),
+                                  world.mAiMiniHalBoard.GetStack(i).GetCards(), true) != CardCombination.None)
+                                {
+                                    PokerBlitzPossibleMovement s = new PokerBlitzPossibleMovement();
+                                    s.mStackNumberSource = (sbyte)i;
+                                    s.mStackNumberDestination = (sbyte)j;
+                                    s.mCardsToMove = 1;
+                                    p.Add(s);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            else
+            {
+                int j = i - world.mAiMiniHalBoard.GetLength();
+                if (world.mPlayerMiniHalBoard.GetStack(j).GetLength() == 1)
+                {
+                    for (int h = 0; h < world.mAiMiniHalBoard.GetLength(); h++)
+                    {
+                        if (world.mAiMiniHalBoard.GetStack(h).GetLength() < 5)
+                        {
+                            if (AttackHand.GetCombination(
+                                world.mAiMiniHalBoard.GetStack(h).GetCards(),
+                                world.mPlayerMiniHalBoard.GetStack(j).GetCards(), true) != CardCombination.None)
+                            {
+                                PokerBlitzPossibleMovement t = new PokerBlitzPossibleMovement();
+                                t.mStackNumberSource = (sbyte)i;
+                                t.mStackNumberDestination = (sbyte)h;
+                                t.mCardsToMove = 1;
+                                p.Add(t);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        return p;
+    }
+}

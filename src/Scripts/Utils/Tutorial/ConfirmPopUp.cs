@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ConfirmPopUp : YesNoPopup {
+
+	private void Update () 
+	{
+        base.PopUpCheckInput();
+	}
+}

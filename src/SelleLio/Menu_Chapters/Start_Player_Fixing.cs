@@ -1,0 +1,1 @@
+public enum Start_Player { RANDOM, PLAYER, ENEMY }

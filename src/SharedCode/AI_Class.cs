@@ -1,0 +1,7 @@
+public enum AI_Class
+{
+    Warrior,
+    Rogue,
+    Mage,
+    Boss
+}

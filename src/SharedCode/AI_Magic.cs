@@ -1,0 +1,7 @@
+public enum AI_Magic
+{
+    White,
+    Black,
+    Red,
+    Darkness
+}

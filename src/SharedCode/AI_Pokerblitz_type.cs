@@ -1,0 +1,7 @@
+public enum AI_Pokerblitz_type
+{
+    Normal,
+    Defence,
+    Smart
+
+}

@@ -1,0 +1,7 @@
+public enum AI_Trait
+{
+    Fear,
+    Fury,
+    Magical,
+    Neutral
+}

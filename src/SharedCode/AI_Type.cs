@@ -1,0 +1,7 @@
+public enum AI_Type
+{
+    Brawler,
+    Scout,
+    Defender,
+    Tactician
+}

@@ -1,0 +1,20 @@
+public enum AchievementType
+{
+    None,
+    Streak,
+    Power,
+    Discovery,
+    Loot,
+    Damage,
+    DieHard,
+    Pokerface,
+    Cardmaster,
+    Collector,
+    Defeat,
+    Treasures,
+    HpLeft,
+    PlayAllBattles,
+    Allies,
+    Powercards,
+    Finished,
+}

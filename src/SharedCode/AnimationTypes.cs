@@ -1,0 +1,12 @@
+public enum AnimationTypes
+{
+	AttackSpell,
+	ShieldSpell,
+	HealSpell,
+	BuffSpell,
+	DeBuffSpell,
+	DispellSpell,
+	PowerCardAnim,
+	PowerCardPrefab,
+	PowerCardIcon,
+}

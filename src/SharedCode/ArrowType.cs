@@ -1,0 +1,6 @@
+public enum ArrowType
+{
+    NONE,
+    UPARROW,
+    DOWNARROW
+}

@@ -1,0 +1,10 @@
+public enum AttackSoundType
+{
+    OLDHITSOUND,
+    EDGED,
+    ARROW,
+    BLUNT,
+    WEAPONLESS,
+    MAGICAL,
+    NONE
+}

@@ -1,0 +1,13 @@
+public enum BattleConversationActionType {
+	LightIntensity,
+	LightIntensityTag,
+	GUIColor,
+	GameObjectColor,
+	MultipleGameObjectColor,
+	SetGameObjectActive,
+	FadeCards,
+	PopWindow,
+	Wait,
+	ShowPokerHelper,
+	ShowInventory
+}

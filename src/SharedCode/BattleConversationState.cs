@@ -1,0 +1,8 @@
+public enum BattleConversationState {
+	BeginConversation,
+	EndConversation,
+	NewDialog,
+	ShowDialog,
+	ShowChoice,
+	ChoiceDone,
+}

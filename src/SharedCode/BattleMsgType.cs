@@ -1,0 +1,12 @@
+public enum BattleMsgType
+{    
+    eReceivedDmg,
+    eDead,
+    eOpenTreasure,
+    eDefeated,
+    eDamaged,
+    newBattleRound,
+    battleStart,
+    battleEnd,
+    eModdedRageValue
+}

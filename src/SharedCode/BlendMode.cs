@@ -1,0 +1,8 @@
+public enum BlendMode {
+	Copy,
+	Multiply,
+	MultiplyDouble,
+	Add,
+	AddSmoooth,
+	Blend,
+}

@@ -1,0 +1,7 @@
+public enum CardColor
+{
+    Clubs,
+    Diamonds,
+    Hearts,
+    Spades
+}

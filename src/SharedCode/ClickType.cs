@@ -1,0 +1,5 @@
+public enum ClickType
+{
+    DragAndDrop,
+    ClickAndClick
+}

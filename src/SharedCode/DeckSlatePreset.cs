@@ -1,0 +1,6 @@
+public enum DeckSlatePreset
+{    
+    UNEQUIP,
+    ADDUSES,
+    SELLUSES
+}

@@ -1,0 +1,5 @@
+public enum EditorActionType
+{
+	MODIFYAVATAR,
+	CHANGEAVATARPART
+}

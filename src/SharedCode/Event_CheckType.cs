@@ -1,0 +1,6 @@
+public enum Event_CheckType
+{
+	ALWAYS,
+	ONNODE,
+	ONPATH
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum ExternalMsgType
+{
+	iH2H,
+	iMagic,
+}

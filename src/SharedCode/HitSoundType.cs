@@ -1,0 +1,5 @@
+public enum HitSoundType
+{
+    NORMAL,
+    NONE
+}

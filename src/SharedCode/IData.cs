@@ -1,0 +1,7 @@
+using System.Xml;
+
+public interface IData<T>
+{
+	void Load(XmlElement element);
+	T Instantiate();
+}

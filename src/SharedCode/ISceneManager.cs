@@ -1,0 +1,4 @@
+public interface ISceneManager {	
+	void GoToScene(string index);	
+	void GoToDefaultScene();
+}

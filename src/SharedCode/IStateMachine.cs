@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public interface IStateMachine<T>
+{
+    void changeState(System.Type stateID);
+    IState<T> getCurrentState();
+    bool currentStateIs(System.Type stateID);
+    void update();
+}

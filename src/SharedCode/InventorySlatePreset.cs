@@ -1,0 +1,6 @@
+public enum InventorySlatePreset
+{    
+    BUY,
+    SELL,
+    EQUIP
+}

@@ -1,0 +1,9 @@
+public enum ItemType
+{
+    Blessing,
+    Secret,
+    Runic,
+    Ally,
+    Quest,
+    Treasures,
+}

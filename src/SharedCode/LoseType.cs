@@ -1,0 +1,6 @@
+public enum LoseType
+{
+    Normal,
+    Restart,
+    ReturnToNexus
+}

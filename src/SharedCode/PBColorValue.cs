@@ -1,0 +1,7 @@
+public enum PBColorValue
+{
+    CLUB,
+    DIAMOND,
+    HEART,
+    SPADE
+}

@@ -1,0 +1,7 @@
+public enum QuestConditionType
+{
+    GATHERPC,
+    TRAVELTONEXUS,
+    TALKTO,
+    WINBATTLE
+}

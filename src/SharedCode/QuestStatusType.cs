@@ -1,0 +1,7 @@
+public enum QuestStatusType
+{
+    DESACTIVATED,
+    ACTIVATED,
+    FINISHED,
+    ARCHIVED
+}

@@ -1,0 +1,6 @@
+public enum ResultScreenAction
+{
+	OnBegin,
+	OnScreenEntrance,
+	OnEnd,
+}

@@ -1,0 +1,6 @@
+public enum SlideButton
+{
+	LEFT,
+	RIGHT,
+	BOTH
+}

@@ -1,0 +1,5 @@
+public enum SlideMode
+{
+	LEFT,
+	RIGHT
+}

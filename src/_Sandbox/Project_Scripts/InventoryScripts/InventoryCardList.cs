@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class InventoryCardList : MonoBehaviour {
+
+	InventoryPopup parent;
+}
