@@ -352,7 +352,7 @@ public class Character : MonoBehaviour
 		switch (currentPA.effect.Action.GetActionType())
         {
             //Attack Cast 01 Animaton
-            case (int)ActionTypes.Attack:
+            case (int)AI_PowerCard_State.Attack:
             
 				Attack attack = (Attack)currentPA.effect;
 				if(attack.Type == "MELEE")
@@ -377,7 +377,7 @@ public class Character : MonoBehaviour
 				}
                 break;
                 
-            case (int)ActionTypes.Bonus:
+            case (int)AI_PowerCard_State.Buff:
                 currentActionAnime = ACTIVATE;
                 if (currentPA.effect.GetType() == typeof(Heal))
                 {
@@ -395,7 +395,7 @@ public class Character : MonoBehaviour
                 }
 	            break;
 	            
-            case (int)ActionTypes.Penalty:
+            case (int)AI_PowerCard_State.Debuff:
 		        currentActionAnime = CAST;
                 if (currentPA.effect.GetType() == typeof(Burden))
                 {
@@ -420,19 +420,19 @@ public class Character : MonoBehaviour
                 }
                 break;
                 
-            case (int)ActionTypes.Dispel:                
+            case (int)AI_PowerCard_State.Dispel:                
                 Dispel dispel = (Dispel)currentPA.effect;
                 currentActionAnime = ACTIVATE;
 				LoadSpell(AnimationRepo.Instance.GetAnimationID( AnimationTypes.DispellSpell, dispel.Target));
                 break;
 
-            case (int)ActionTypes.Heal:                
+            case (int)AI_PowerCard_State.Heal:                
                 Heal heal = currentPA.effect as Heal;
 				currentActionAnime = ACTIVATE;
 				LoadSpell(AnimationRepo.Instance.GetAnimationID( AnimationTypes.HealSpell, "HP"));
                 break;
 
-            case (int)ActionTypes.Shield:
+            case (int)AI_PowerCard_State.Shield:
                 Shield shield = (Shield)currentPA.effect;
                 currentActionAnime = ACTIVATE;
 				LoadSpell(AnimationRepo.Instance.GetAnimationID( AnimationTypes.ShieldSpell, shield.Type));
@@ -446,7 +446,7 @@ public class Character : MonoBehaviour
             {
                 inAction = true;
                 ApplyDmg();
-                if (currentPA.effect.Action.GetActionType() == (int)ActionTypes.Penalty){
+                if (currentPA.effect.Action.GetActionType() == (int)AI_PowerCard_State.Debuff){
                 	mOwner.mEnemy.mChararacter.StartOnCharacterParticleEffect("CombatVFX_DoT");  
                 }
                 

@@ -6,5 +6,6 @@ public enum PowerCardType
     Runic,
     Trophy,
     Quest,
-    HackSilver
+    HackSilver,
+    None
 }

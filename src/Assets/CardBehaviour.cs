@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SX.Tools;
 using System.Collections.Generic;
 
 public class Card : MonoBehaviour
@@ -491,16 +490,16 @@ public class Card : MonoBehaviour
 		Renderer renderer = GetComponentInChildren<Renderer>();
 		switch (this.CardValue.Color) 
 		{
-			case (int)Suite.Clubs:
+			case (int)CardColor.Clubs:
 				renderer.materials[0].mainTexture = (Resources.Load("Cards_Clubs") as Material).mainTexture;
 			break;
-			case (int)Suite.Diamonds:
+			case (int)CardColor.Diamonds:
 				renderer.materials[0].mainTexture = (Resources.Load("Cards_Diamonds") as Material).mainTexture;	
 			break;
-			case (int)Suite.Hearts:
+			case (int)CardColor.Hearts:
 				renderer.materials[0].mainTexture = (Resources.Load("Cards_Hearts") as Material).mainTexture;	
 			break;
-			case (int)Suite.Spades:
+			case (int)CardColor.Spades:
 				renderer.materials[0].mainTexture = (Resources.Load("Cards_Spades") as Material).mainTexture;	
 			break;	
 		}
@@ -565,7 +564,7 @@ public class Card : MonoBehaviour
 		if (visible)
 		{	
 			glow.SetWidth(0.15f);
-			glow.SetTexture((LevelManager.Instance.CurrentState as LevelManager_State_Battle).CurrentTurn == 0 ? QuadRenderer.QuadGlowType.BlueQuad : QuadRenderer.QuadGlowType.RedQuad);
+			glow.SetTexture((LevelManager.Instance.CurrentState as LevelManager_State_Battle).CurrentTurn == 0 ? QuadRenderer.QuadGlowType.PlayerGlow : QuadRenderer.QuadGlowType.EnemyGlow);
 		}
 	}
 	
@@ -590,14 +589,14 @@ public class Card : MonoBehaviour
 				glow.topleft = CardStack.SetZ(mTopLeftOffset, -0.05f);
 				glow.bottomRight = CardStack.SetZ(lastDraggedCard.mBottomRightOffset + (lastDraggedCard.transform.position - transform.position), -0.05f);
 				glow.SetWidth(0.18f);
-				glow.SetTexture((LevelManager.Instance.CurrentState as LevelManager_State_Battle).CurrentTurn == 0 ? QuadRenderer.QuadGlowType.BlueBorder : QuadRenderer.QuadGlowType.RedBorder);
+				glow.SetTexture((LevelManager.Instance.CurrentState as LevelManager_State_Battle).CurrentTurn == 0 ? QuadRenderer.QuadGlowType.PlayerLargeGlow : QuadRenderer.QuadGlowType.EnemyLargeGlow);
 			}
 			else
 			{
 				glow.topleft = CardStack.SetZ(mTopLeftOffset, 0);
 				glow.bottomRight = CardStack.SetZ(lastDraggedCard.mBottomRightOffset + (lastDraggedCard.transform.position - transform.position), 0);
 				glow.SetWidth(0.15f);
-				glow.SetTexture((LevelManager.Instance.CurrentState as LevelManager_State_Battle).CurrentTurn == 0 ? QuadRenderer.QuadGlowType.BlueQuad : QuadRenderer.QuadGlowType.RedQuad);
+				glow.SetTexture((LevelManager.Instance.CurrentState as LevelManager_State_Battle).CurrentTurn == 0 ? QuadRenderer.QuadGlowType.PlayerGlow : QuadRenderer.QuadGlowType.EnemyGlow);
 			}
 			glow.UpdatePos();
 		}

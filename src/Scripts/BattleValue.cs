@@ -112,6 +112,7 @@ public class BattleValue : MonoBehaviour {
 	public ResultScreen resultScreen;
 	public UnityPosition treasuresDistributionPosition;
 	public UnityPosition treasuresPosition;
+	public UnityPosition[] treasuresLine1;
 	public GameObject arrowTutorial;
 	public Tutorial battleTutorial;
 	public Tutorial chestTutorial;

@@ -20,4 +20,5 @@ public enum AI_AttackType
 
     RP,
     AP,
+    POKERBLITZ,
 };

@@ -2,6 +2,8 @@ public enum AI_Pokerblitz_type
 {
     Normal,
     Defence,
-    Smart
+    Smart,
+    Easy,
+    Offensif
 
 }

@@ -93,7 +93,7 @@ public static class XMLHelper
 	#region Other interface
 	public static void Load(Ionic.Zip.ZipFile zip, string filename)
 	{
-		using (Ionic.Zlib.CrcCalculatorStream stream = zip[filename].OpenReader()) 
+		using (Ionic.Crc.CrcCalculatorStream stream = zip[filename].OpenReader()) 
 		{
 			try
 			{
@@ -187,7 +187,7 @@ public static class XMLHelper
 		}
 	}
 
-	public static int QueryIntAttribute(System.Xml.XmlElement element, string attributeName)
+	public static int QueryIntAttribute(this System.Xml.XmlElement element, string attributeName)
 	{
 		try
 		{
@@ -266,7 +266,7 @@ public static class XMLHelper
 		return default(float);
 	}
 
-	public static void QueryAttribute(System.Xml.XmlElement element, string attributeName, out string value)
+	public static void QueryAttribute(this System.Xml.XmlElement element, string attributeName, out string value)
 	{
 		try
 		{
@@ -288,7 +288,7 @@ public static class XMLHelper
 		}
 	}
 
-	public static string QueryAttribute(System.Xml.XmlElement element, string attributeName)
+	public static string QueryAttribute(this System.Xml.XmlElement element, string attributeName)
 	{
 		try
 		{

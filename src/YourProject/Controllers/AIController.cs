@@ -123,7 +123,7 @@ public class AIController : Controller
 
             if (ActionPoint > 0)
             {
-                if (m_avatar.AITrait != AI_Trait.None || HasWinRandom())
+                if (m_avatar.AITrait != AI_Trait.Neutral || HasWinRandom())
                 {
                     Debug.Log("====== AP " + ActionPoint + " Action ====== START");
                     bool hasPlayPowerCard = false;
@@ -288,7 +288,7 @@ public class AIController : Controller
             TraceAI("playing " + action.Card.FullName + " type: " + action.Card.Type);
             TraceAI("playing " + action.Description + " Rage: " + action.Cost.Rage + " AP: " + action.Cost.ActionPoint + " health: " + action.Cost.Health);
 
-            if (action.GetActionType() == PowerCardAction.ACTION_TYPE_BUFF)
+            if (action.GetActionType() == (int)AI_PowerCard_State.Buff)
             {
                 action.Effects.ForEach(delegate(BaseAction i)
                 {
@@ -302,7 +302,7 @@ public class AIController : Controller
             }
             bool hasShield = false;
 
-            if (action.GetActionType() == PowerCardAction.ACTION_TYPE_SHIELD)
+            if (action.GetActionType() == (int)AI_PowerCard_State.Shield)
             {
                 PlayerAttack attackTest = new PlayerAttack();
                 attackTest.type = action.Card.RunicType;
@@ -315,7 +315,7 @@ public class AIController : Controller
                     continue;
                 }
             }
-            else if(action.GetActionType() == PowerCardAction.ACTION_TYPE_DEBUFF)
+            else if(action.GetActionType() == (int)AI_PowerCard_State.Debuff)
             {
                 if (action.Card.RunicType == RunicType.Fear || action.Card.RunicType == RunicType.Poison)
                 {
@@ -358,10 +358,10 @@ public class AIController : Controller
         switch (action.GetActionType())
         {
             //HEAL & someCC
-            case PowerCardAction.ACTION_TYPE_HEAL:
+            case (int)AI_PowerCard_State.Heal:
                 return Health <= MaxHealth * 0.8;
             //SHIELD
-            case PowerCardAction.ACTION_TYPE_SHIELD:
+            case (int)AI_PowerCard_State.Shield:
                 {
                     int numActivated = 0;
                     int numBlockedType = 0;
@@ -379,10 +379,10 @@ public class AIController : Controller
                     return numBlockedType >= 1 && numActivated == 0;
                 }
             //ATTACK
-            case PowerCardAction.ACTION_TYPE_ATTACK:
+            case (int)AI_PowerCard_State.Attack:
                 return true;
             //DISPELL
-            case PowerCardAction.ACTION_TYPE_DISPEL:
+            case (int)AI_PowerCard_State.Dispel:
                 {
                     foreach (BaseAction it in action.Effects)
                     {
@@ -394,7 +394,7 @@ public class AIController : Controller
                     return false;
                 }
             //BUFF (spell power)
-            case PowerCardAction.ACTION_TYPE_BUFF:
+            case (int)AI_PowerCard_State.Buff:
                 {
                     int numActivated = 0;
                     for (int i = 0; i < action.Effects.Count; i++)
@@ -404,7 +404,7 @@ public class AIController : Controller
                             ActionBonus actionBonus = action.Effects[i] as ActionBonus;
                             if (actionBonus != null)
                             {
-                                if (actionBonus.Type == PowerCard.MELEE && actionBonus.BonusType == PowerCard.ATTACK)
+                                if (actionBonus.Type == PlayerBonus.MELEE_STRING && actionBonus.BonusType == PlayerBonus.ATTACK_STRING)
                                 {
                                     if (mHalfboard.HasAttackHand())
                                     {
@@ -431,7 +431,7 @@ public class AIController : Controller
                     return numActivated < 1;
                 }
             //DEBUFF (hinder power)
-            case PowerCardAction.ACTION_TYPE_DEBUFF:
+            case (int)AI_PowerCard_State.Debuff:
                 int nbDebuffActivated = 0;
                 for (int i = 0; i < action.Effects.Count; i++)
                 {
@@ -447,7 +447,7 @@ public class AIController : Controller
                 TraceAI("DeBuff Activated " + nbDebuffActivated);
                 return nbDebuffActivated < 1;
             //RAGE GAIN
-            case PowerCardAction.ACTION_TYPE_RAGEGAIN:
+            case (int)AI_PowerCard_State.Counter:
                 return false;
         }
         return false;

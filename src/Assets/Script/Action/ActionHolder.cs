@@ -49,14 +49,14 @@ public abstract class ActionHolder<ActionType, OwnerType> : Action
 
     public void StartCutScene(string id)
     {
-        LevelManager.Instance.ChangeState(typeof(LevelManager_SubState_CutScene), id);
+        LevelManager.Instance.ChangeSubState(typeof(LevelManager_SubState_CutScene), id);
     }
     public void StartQuest(string id, string questGiver)
     {
         Quest q = QuestManager.Instance.Get(id);
         if (q != null)
         {
-            if (q.QuestStatus == QuestStatusType.NOTSTARTED)
+            if (q.QuestStatus == QuestStatusType.DESACTIVATED)
             {
                 q.NPCGiver = questGiver;
                 q.ChangeQuestStatus(QuestStatusType.ACTIVATED);

@@ -87,7 +87,7 @@ public class NodeCondition : LocalCondition<NodeEvent>
                 BattleLog mBattleLog = LevelManager.Instance.Player.BattleLogs.Get(mOwner.mNodeAction.Params[0]);
 
                 // hardcoded, hidden monster should be activate only by a kill guardian monster
-                NodeData curNodeData = Manager<NodeData, NodeManager>.Instance.Get(mOwner.mOwner.Id);
+                Node curNodeData = Manager<NodeData, NodeManager>.Instance.Get(mOwner.mOwner.Id);
                 if (curNodeData.Guardian == null)
                 {
                     if (mBattleLog == null || (mBattleLog != null && !mBattleLog.HasWin))
@@ -96,7 +96,7 @@ public class NodeCondition : LocalCondition<NodeEvent>
             }
             else if (mOwner.mNodeAction.Type == NodeAction.NodeAction_Type.RESPAWNMONSTER)
             { return true; }
-            else if (mOwner.mNodeAction.Type == NodeAction.NodeAction_Type.BATTLE)
+            else if (mOwner.mNodeAction.Type == NodeAction.NodeAction_Type.STARTBATTLE)
             {
                 switch (Type)
                 {

@@ -6,6 +6,8 @@ using UnityEngine;
 public class PokerblitzAction : BaseAction
 {
     #region Constructors
+    public PokerblitzAction () { }
+
     public PokerblitzAction (PokerblitzAction action)
         : base(action)
     {

@@ -1,4 +1,3 @@
-using SX;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

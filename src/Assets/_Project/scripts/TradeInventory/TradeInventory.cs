@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using SX;
 
 
 public class TradeInventory : IPopUp 

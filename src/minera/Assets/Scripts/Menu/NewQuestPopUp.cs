@@ -33,14 +33,14 @@ public class NewQuestPopUp : IPopUp
 	{
 		base.Awake ();
 		activated = false;
-		SetComponent(out title, "titleText", "Scrollview All", "Items" );
-		SetComponent(out titleShadow, "titleTextShadow", "Scrollview All", "Items" );
-		SetComponent(out questObjectiveTitle, "Quest Objectives", "Scrollview All", "Items" );
-		SetComponent(out rewardText, "Rewards", "Scrollview All", "Items" );
-		SetComponent(out questObjectives, "questObjectivesText", "Scrollview All", "Items" );
-		SetComponent(out questDescription, "questInfoText",  "Scrollview All", "Items");
-		SetComponent(out portrait, "Portrait",  "Scrollview All", "Items", "Portrait_Frame");
-		SetComponent(out acceptButton, "Ok Button");
+		SetComponent(ref title, "titleText", "Scrollview All", "Items" );
+		SetComponent(ref titleShadow, "titleTextShadow", "Scrollview All", "Items" );
+		SetComponent(ref questObjectiveTitle, "Quest Objectives", "Scrollview All", "Items" );
+		SetComponent(ref rewardText, "Rewards", "Scrollview All", "Items" );
+		SetComponent(ref questObjectives, "questObjectivesText", "Scrollview All", "Items" );
+		SetComponent(ref questDescription, "questInfoText",  "Scrollview All", "Items");
+		SetComponent(ref portrait, "Portrait",  "Scrollview All", "Items", "Portrait_Frame");
+		SetComponent(ref acceptButton, "Ok Button");
 	}
 	
 	protected override void Start( )
@@ -95,7 +95,7 @@ public class NewQuestPopUp : IPopUp
 				rewardsText.text = StringTable.Instance.GetString("8814cf20ad787834193d1b76883f16d6");
 			}
 			
-			mRewardSlideMaster.Init(1, new Rect(0, 0, 252, 200), 0.0f);
+			mRewardSlideMaster.Init(1, new Rect(0, 0, 252, 200), 0.0f, false);
 			mRewardSlideMaster.CreateSlideCategory(NONE);
 			 
 			if( quest.LootList.Count > 0 )
@@ -112,11 +112,11 @@ public class NewQuestPopUp : IPopUp
 							mRewardSlideMaster.AddGameObjects(go, quest.Name);
 						});
 				}
-				mRewardSlideMaster.SwitchCategory( quest.Name, true, true);
+				mRewardSlideMaster.SwitchCategory( quest.Name, true, true, false);
 			}
 			else
 			{
-				mRewardSlideMaster.SwitchCategory( NONE, true, true);
+				mRewardSlideMaster.SwitchCategory( NONE, true, true, false);
 			}
 		}
 	}

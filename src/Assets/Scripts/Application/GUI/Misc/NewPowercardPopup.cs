@@ -73,7 +73,7 @@ public class NewPowercardPopup : OkPopup
         pwCard.transform.localRotation = Quaternion.Euler(0, 180f, 0);
 
         Array.ForEach(pwCard.GetComponentsInChildren<Renderer>(true),
-            obj => { obj.gameObject.SetActive(false); obj.gameObject.layer = renderingLayerHolder; });
+            obj => { obj.gameObject.active = false; obj.gameObject.layer = renderingLayerHolder; });
 
         if (isAdd)
         {

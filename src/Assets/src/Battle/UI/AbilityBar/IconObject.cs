@@ -72,11 +72,11 @@ public class IconObject : MonoBehaviour
     {
         if (IconArrow != null)
         {
-            IconArrow.gameObject.SetActive(active);
+            IconArrow.gameObject.active = active;
         }
         if (IconContent != null)
         {
-            IconContent.gameObject.SetActive(active);
+            IconContent.gameObject.active = active;
         }
     }
 

@@ -312,7 +312,7 @@ public class PowerCardActionButton : MonoBehaviour
 	                    	{
 	                        	if (!mAction.IsFull())
 	                        	{
-									if (mAction.GetActionType() == PowerCardActionType.HEAL)
+									if (mAction.GetActionType() == (int)AI_PowerCard_State.Heal)
 									{
 										if (mParent.mCurrentOwner.Health >= mParent.mCurrentOwner.MaxHealth)
 										{

@@ -87,7 +87,7 @@ public class Nexus : IDynamicData
             {
                 foreach (NexusAction action in location.Data.Actions)
                 {
-                    if (action.Type == NexusAction.NexusAction_Type.COMBAT)
+                    if (action.Type == NexusAction.NexusAction_Type.DUEL)
                     {
                         battlesId.Add(action.Params[0]);
                     }

@@ -84,6 +84,21 @@ public class Map : IDrawable, IDynamicData
 
     #region Methods
 
+    public void Initialize()
+    {
+        mNodes = new FailSafeDictionary<string, Node>();
+        foreach (string id in mData.NodesId)
+        {
+            mNodes.Add(id, Manager<NodeData, NodeManager>.Instance.Get(id));
+        }
+
+        mPath = mData.PathsId.ConvertAll(id => Manager<PathData, PathManager>.Instance.Get(id));
+
+        mTexture = Resources.Load(mData.Name) as Texture2D;
+        mRectangle = new Rect(0, 0, mTexture.width, mTexture.height);
+        mCurrentNode = DefaultNode;
+    }
+
     public void Render()
     {
         //Draw Map

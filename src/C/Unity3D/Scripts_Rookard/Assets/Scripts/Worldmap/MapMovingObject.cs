@@ -250,7 +250,7 @@ public class MapMovingObject_State_Moving : IState<MapMovingObject>
 
     Path mCurrentPath;
     float mPercent;
-    PathPlan mPath;
+    AStarOld.PathPlan mPath;
     // status of the state, used to transition between states in the main function
     protected bool m_isFinished;
     #endregion //Members

@@ -10,6 +10,17 @@ public class Guardian
 
     #endregion //Members
 
+    #region Constructor
+
+    public Guardian(string battleId, Node node, Texture2D texture)
+    {
+        mBattleId = battleId;
+        mTexture = texture;
+        mRectangle = new Rect(node.Position.x - texture.width * 0.5f, node.Position.y - texture.height * 0.5f, texture.width, texture.height);
+    }
+
+    #endregion //Constructor
+
     #region Properties
 
     public string BattleId

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SX;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DnD3.Evaluators;
 
 public class UnityMap : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DnD3.Evaluators;
 using UnityEngine;
 
 [RequireComponent(typeof(GUIGraphic))]

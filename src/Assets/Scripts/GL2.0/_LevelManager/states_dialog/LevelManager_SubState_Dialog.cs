@@ -1,0 +1,84 @@
+using UnityEngine;
+using System.Collections;
+
+public class LevelManager_SubState_Dialog : IState<LevelManager>
+{
+    public UnityConversation unityConversation;
+    public bool forceVisible;
+
+    public void render2D(IStateMachine<LevelManager> statemachine, LevelManager ObjectInstance)
+    {
+    }
+
+    private static readonly string[] STORY_BOTS = { "StoryBot1", "StoryBot2", "StoryBot3", "StoryBot4", "StoryBot5", "StoryBot6" };
+    private static readonly int[] STORY_DRAWINGS = { 0, 1, 2, 4, 5, 3 };
+
+    /// The message is the Conversation to hold.
+    public void enter(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance, object message)
+    {
+        forceVisible = false;
+        Conversation conversation = message as Conversation;
+        conversation.Start();
+        if (!HasConversationException(conversation))
+        {
+            GameObject convGO = Object.Instantiate(GameManager.Instance.ConversationWindow) as GameObject;
+            unityConversation = convGO.GetComponent<UnityConversation>();
+            unityConversation.CurrentConversation = conversation;
+        }
+    }
+
+    /// A conversation without NPC name shows as a message popup, a StoryBot one as a storybook (as in CutSceneBase).
+    private bool HasConversationException(Conversation conversation)
+    {
+        string name = conversation.PrimaryNPC.Name;
+        int storyBot = System.Array.IndexOf(STORY_BOTS, name);
+        if (name == "")
+        {
+            GameObject go = Object.Instantiate(Resources.Load("UI/UserFeedback/UserMessagePopup") as GameObject) as GameObject;
+            go.GetComponentInChildren<UserMessagePopup>().Set(conversation);
+            return true;
+        }
+        else if (storyBot >= 0)
+        {
+            GameObject go = Object.Instantiate(Resources.Load("UI/UserFeedback/storybook") as GameObject) as GameObject;
+            StoryPopup storyBookObj = go.GetComponentInChildren<StoryPopup>();
+            storyBookObj.SetDrawingAsset(STORY_DRAWINGS[storyBot]);
+            storyBookObj.Set(conversation);
+            return true;
+        }
+        return false;
+    }
+
+    public void execute(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance)
+    {
+    }
+
+    public void checkInput(IStateMachine<LevelManager> statemachine, LevelManager ObjectInstance)
+    {
+        if (unityConversation != null)
+        {
+            unityConversation.CheckInput();
+        }
+    }
+
+    public void exit(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance)
+    {
+        if (unityConversation != null)
+        {
+            Object.Destroy(unityConversation.gameObject);
+            unityConversation = null;
+        }
+    }
+
+    public bool isFinished()
+    {
+        return m_isFinished;
+    }
+
+    public void endState()
+    {
+        m_isFinished = true;
+    }
+
+    private bool m_isFinished;
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public class LevelManager_SubState_Inventory : IState<LevelManager>
+{
+    // message: null, the player's Inventory, a battle id (the inventory before a battle) or the NPC to trade with.
+    public void enter(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance, object message)
+    {
+        TradeInventory tradeInventory = IPopUp.Create<TradeInventory>();
+        tradeInventory.InitLists();
+        if (message is NPC)
+        {
+            tradeInventory.SetTrader(message as NPC);
+        }
+        objectInstance.tradeWindow = tradeInventory;
+    }
+
+    public void execute(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance)
+    {
+    }
+
+    public void render2D(IStateMachine<LevelManager> statemachine, LevelManager ObjectInstance)
+    {
+    }
+
+    public void checkInput(IStateMachine<LevelManager> statemachine, LevelManager ObjectInstance)
+    {
+    }
+
+    public void exit(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance)
+    {
+        objectInstance.tradeWindow = null;
+    }
+
+    public bool isFinished()
+    {
+        return m_isFinished;
+    }
+
+    public void endState()
+    {
+        m_isFinished = true;
+    }
+
+    private bool m_isFinished;
+}

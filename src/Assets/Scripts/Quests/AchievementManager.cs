@@ -1,0 +1,3 @@
+public class AchievementManager : Manager<Achievement, AchievementManager>
+{
+}

@@ -1,0 +1,117 @@
+// Stand-in for the Unity engine (UnityEngine), written for this project: animations keep time and fire their events; nothing moves.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class Animation : Behaviour, IEnumerable
+	{
+		readonly List<AnimationState> m_States = new List<AnimationState>();
+		readonly List<AnimationState> m_Queue = new List<AnimationState>();
+		public AnimationClip clip;
+
+		// The clips are art that is not here: a name that was never added gets a zero-length clip of that name.
+		public AnimationState this[string name] { get { return State(name); } }
+		AnimationState State(string name)
+		{
+			AnimationState s = m_States.Find(x => x.name == name);
+			if (s == null) { AnimationClip c = new AnimationClip(); c.m_Name = name; AddClip(c, name); s = m_States[m_States.Count - 1]; }
+			return s;
+		}
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			m_States.RemoveAll(x => x.name == newName);
+			AnimationState s = new AnimationState();
+			s.m_Clip = clip; s.m_Name = newName;
+			m_States.Add(s);
+		}
+		public AnimationClip GetClip(string name) { AnimationState s = m_States.Find(x => x.name == name); return s != null ? s.m_Clip : null; }
+		public int GetClipCount() { return m_States.Count; }
+		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+
+		public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
+		public bool IsPlaying(string name) { AnimationState s = m_States.Find(x => x.name == name); return s != null && s.enabled; }
+
+		public bool Play() { return clip != null && Play(clip.name); }
+		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+		public bool Play(string animation, PlayMode mode)
+		{
+			AnimationState s = State(animation);
+			Stop();
+			s.enabled = true; s.time = 0f;
+			return true;
+		}
+		public bool Play(string animation, AnimationPlayMode mode) { return Play(animation, PlayMode.StopSameLayer); }
+		public void CrossFade(string animation) { Play(animation); }
+		public AnimationState PlayQueued(string animation) { return Queue(animation); }
+		public AnimationState CrossFadeQueued(string animation) { return Queue(animation); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return Queue(animation); }
+		AnimationState Queue(string animation)
+		{
+			AnimationState s = State(animation);
+			if (isPlaying) m_Queue.Add(s); else Play(animation);
+			return s;
+		}
+		public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.time = 0f; } m_Queue.Clear(); }
+		public void Sample() { }
+
+		// One frame of every playing animation: time goes on, events between the old and new time are sent, ended clips stop and the queue goes on.
+		internal static void StepAll()
+		{
+			foreach (Object o in Object.FindObjectsOfType(typeof(Animation)))
+			{
+				Animation a = (Animation)o;
+				if (a.enabled && !a.m_Destroyed) a.Step(Time.deltaTime);
+			}
+		}
+		void Step(float dt)
+		{
+			foreach (AnimationState s in m_States.ToArray())
+			{
+				if (!s.enabled) continue;
+				float from = s.time;
+				s.time += dt * s.speed;
+				bool ended = s.time >= s.length && s.wrapMode != WrapMode.Loop;
+				foreach (AnimationEvent e in s.m_Clip.m_Events.ToArray())
+					if (e.time >= from && (e.time < s.time || ended) && gameObject.active)
+						gameObject.SendMessage(e.functionName, null, e.messageOptions);
+				if (s.wrapMode == WrapMode.Loop && s.length > 0f) s.time = Mathf.Repeat(s.time, s.length);
+				if (ended)
+				{
+					s.enabled = false; s.time = 0f;
+					if (m_Queue.Count > 0) { AnimationState next = m_Queue[0]; m_Queue.RemoveAt(0); next.enabled = true; next.time = 0f; }
+				}
+			}
+		}
+	}
+
+	public sealed class AnimationState
+	{
+		internal AnimationClip m_Clip;
+		internal string m_Name;
+		public bool enabled;
+		public float time, speed = 1f;
+		public WrapMode wrapMode;
+		public string name { get { return m_Name; } }
+		public float length { get { return m_Clip.length; } }
+	}
+
+	public sealed class AnimationClip : Object
+	{
+		internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+		public float length { get; internal set; }
+		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
+	}
+
+	public sealed class AnimationEvent
+	{
+		public string functionName;
+		public float time;
+		public SendMessageOptions messageOptions;
+	}
+
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum AnimationPlayMode { Stop = 0, Queue = 1, Mix = 2 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
+}

@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// J1-J3: the start as the example sets it up, state navigation, the popup queue.
+public class StartTests
+{
+    public static void StartGame()
+    {
+        PlayerLoop.Reset();
+        FirstScene.Create();
+        PlayerLoop.Run(120);
+    }
+
+    [Fact]
+    public void SplashLoadsTheMenuWithTheMenuStateAndIdle()
+    {
+        StartGame();
+
+        Assert.Equal("Menu", Application.loadedLevelName);
+        Assert.True(GameManager.Instance.isDemo);
+        Assert.IsType<LevelManager_State_Menu>(LevelManager.Instance.CurrentState);
+        Assert.IsType<LevelManager_SubState_Idle>(LevelManager.Instance.CurrentSubState);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void ChangeStateRaisesItsEventsAndGoToLastSceneReloadsTheMenu()
+    {
+        StartGame();
+        GameObject transition = PlayerLoop.CreatePrefab("DefaultTransition");
+        transition.AddComponent<MeshRenderer>();
+        transition.AddComponent<GUIGraphic>().renderCamera = Camera.main;
+        transition.AddComponent<Animation>();
+        transition.animation.AddClip(new AnimationClip(), "OnOpenTransition");
+        transition.animation.AddClip(new AnimationClip(), "OnCloseTransition");
+        transition.AddComponent<DefaultTransition>();
+        List<string> events = new List<string>();
+        LevelManager.Instance.ExitState += (s, e) => events.Add("exit " + e.Info.Name);
+        LevelManager.Instance.EnterState += (s, e) => events.Add("enter " + e.Info.Name);
+        List<string> loaded = new List<string>();
+        PlayerLoop.LevelLoading += loaded.Add;
+
+        LevelManager.Instance.ChangeState(typeof(LevelManager_State_Loading));
+        Assert.Equal(new[] { "exit LevelManager_State_Menu", "enter LevelManager_State_Loading" }, events);
+        Assert.Equal(typeof(LevelManager_State_Menu), LevelManager.Instance.LastSceneType);
+
+        LevelManager.Instance.GoToLastScene();
+        PlayerLoop.Run(120);
+        PlayerLoop.LevelLoading -= loaded.Add;
+
+        Assert.IsType<LevelManager_State_Menu>(LevelManager.Instance.CurrentState);
+        Assert.Equal(new[] { "Menu" }, loaded);
+        Assert.True(TransitionManager.Instance.isDone);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void TheSecondPopupShowsWhenTheFirstCloses()
+    {
+        StartGame();
+        GameObject prefab = PlayerLoop.CreatePrefab("OkPopup");
+        OkPopup ok = prefab.AddComponent<OkPopup>();
+        GameObject button = new GameObject("Ok Button");
+        button.transform.parent = prefab.transform;
+        ok.okButton = button.AddComponent<GUIButton>();
+
+        OkPopup first = IPopUp.Create<OkPopup>();
+        OkPopup second = IPopUp.Create<OkPopup>();
+        PlayerLoop.Run(2);
+        Assert.Same(first, LevelManager.Instance.CurrentWindow);
+        Assert.True(LevelManager.Instance.HasPopUpQueued);
+
+        Input.SetKey(KeyCode.Return, true);
+        PlayerLoop.Frame();
+        Input.SetKey(KeyCode.Return, false);
+        PlayerLoop.Run(2);
+
+        Assert.True(first == null);
+        Assert.Same(second, LevelManager.Instance.CurrentWindow);
+        Assert.True(second.Visible);
+        Assert.True(LevelManager.Instance.HasPopUp);
+        second.OnOkClicked();
+        PlayerLoop.Run(2);
+        Assert.Null(LevelManager.Instance.CurrentWindow);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+}
