@@ -8,7 +8,7 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour, IEnumerable
 	{
 		readonly List<AnimationState> m_States = new List<AnimationState>();
-		readonly List<AnimationState> m_Queue = new List<AnimationState>();
+		[NonSerialized] readonly List<AnimationState> m_Queue = new List<AnimationState>();
 		public AnimationClip clip;
 
 		// The clips are art that is not here: a name that was never added gets a zero-length clip of that name.
@@ -30,16 +30,17 @@ namespace UnityEngine
 		public int GetClipCount() { return m_States.Count; }
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
 
-		public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
-		public bool IsPlaying(string name) { AnimationState s = m_States.Find(x => x.name == name); return s != null && s.enabled; }
+		public bool isPlaying { get { return m_States.Exists(s => s.m_Playing); } }
+		public bool IsPlaying(string name) { AnimationState s = m_States.Find(x => x.name == name); return s != null && s.m_Playing; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 		public bool Play(string animation, PlayMode mode)
 		{
 			AnimationState s = State(animation);
+			float time = s.time;
 			Stop();
-			s.enabled = true; s.time = 0f;
+			s.m_Playing = true; s.time = time; // as in Unity, a clip is rewound when it ends or stops, not when it starts
 			return true;
 		}
 		public bool Play(string animation, AnimationPlayMode mode) { return Play(animation, PlayMode.StopSameLayer); }
@@ -53,7 +54,7 @@ namespace UnityEngine
 			if (isPlaying) m_Queue.Add(s); else Play(animation);
 			return s;
 		}
-		public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.time = 0f; } m_Queue.Clear(); }
+		public void Stop() { foreach (AnimationState s in m_States) { s.m_Playing = false; s.time = 0f; } m_Queue.Clear(); }
 		public void Sample() { }
 
 		// One frame of every playing animation: time goes on, events between the old and new time are sent, ended clips stop and the queue goes on.
@@ -69,18 +70,18 @@ namespace UnityEngine
 		{
 			foreach (AnimationState s in m_States.ToArray())
 			{
-				if (!s.enabled) continue;
+				if (!s.m_Playing) continue;
 				float from = s.time;
 				s.time += dt * s.speed;
-				bool ended = s.time >= s.length && s.wrapMode != WrapMode.Loop;
+				bool ended = s.speed >= 0f ? s.time >= s.length : s.time <= 0f;
+				float lo = Math.Min(from, s.time), hi = Math.Max(from, s.time);
 				foreach (AnimationEvent e in s.m_Clip.m_Events.ToArray())
-					if (e.time >= from && (e.time < s.time || ended) && gameObject.active)
+					if (((e.time >= lo && e.time < hi) || (ended && e.time == s.time)) && gameObject.active)
 						gameObject.SendMessage(e.functionName, null, e.messageOptions);
-				if (s.wrapMode == WrapMode.Loop && s.length > 0f) s.time = Mathf.Repeat(s.time, s.length);
 				if (ended)
 				{
-					s.enabled = false; s.time = 0f;
-					if (m_Queue.Count > 0) { AnimationState next = m_Queue[0]; m_Queue.RemoveAt(0); next.enabled = true; next.time = 0f; }
+					s.m_Playing = false; s.time = 0f;
+					if (m_Queue.Count > 0) { AnimationState next = m_Queue[0]; m_Queue.RemoveAt(0); next.m_Playing = true; next.time = 0f; }
 				}
 			}
 		}
@@ -90,9 +91,8 @@ namespace UnityEngine
 	{
 		internal AnimationClip m_Clip;
 		internal string m_Name;
-		public bool enabled;
+		[NonSerialized] internal bool m_Playing;
 		public float time, speed = 1f;
-		public WrapMode wrapMode;
 		public string name { get { return m_Name; } }
 		public float length { get { return m_Clip.length; } }
 	}
@@ -100,7 +100,7 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
-		public float length { get; internal set; }
+		public float length { get; set; }
 		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
 	}
 
@@ -113,5 +113,4 @@ namespace UnityEngine
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum AnimationPlayMode { Stop = 0, Queue = 1, Mix = 2 }
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 }

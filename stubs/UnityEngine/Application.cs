@@ -47,7 +47,7 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<string, Object> sAssets = new Dictionary<string, Object>();
 
-		public static Object Load(string path) { return Load(path, typeof(GameObject)); }
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		// The art and prefabs are not in the repository: the asset the host gave for the path (PlayerLoop.CreatePrefab / SetResource),
 		// else a blank placeholder of the asked type named after the path, the same one at each call. A GameObject is a prefab outside the scene.
 		public static Object Load(string path, Type systemTypeInstance)

@@ -5,13 +5,13 @@ namespace UnityEngine
 {
 	public sealed class AudioClip : Object
 	{
-		public float length { get; internal set; }
+		internal float length { get; set; }
 	}
 
 	public sealed class AudioSource : Behaviour
 	{
-		bool m_Playing;
-		float m_StartTime;
+		[NonSerialized] bool m_Playing;
+		[NonSerialized] float m_StartTime;
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;

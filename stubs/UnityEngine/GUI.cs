@@ -118,7 +118,7 @@ namespace UnityEngine
 
 	public class GUIContent
 	{
-		public string text;
+		internal string text;
 		public GUIContent(string text) { this.text = text; }
 	}
 

@@ -23,20 +23,18 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static Object Instantiate(Object original)
-		{
-			if (IsNull(original)) throw new ArgumentException("The thing you want to instantiate is null.");
-			if (original is GameObject) return ((GameObject)original).Clone();
-			if (original is Component) { Component c = (Component)original; return c.gameObject.Clone().m_Components[c.gameObject.m_Components.IndexOf(c)]; }
-			Object copy = original.CopyAsset();
-			copy.m_Name = original.name + "(Clone)";
-			return copy;
-		}
+		public static Object Instantiate(Object original) { return Instantiate(original, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object copy = Instantiate(original);
-			Transform t = copy is GameObject ? ((GameObject)copy).transform : (copy is Component ? ((Component)copy).transform : null);
-			if (t != null) { t.position = position; t.rotation = rotation; }
+			return Instantiate(original, t => { t.position = position; t.rotation = rotation; });
+		}
+		static Object Instantiate(Object original, Action<Transform> place)
+		{
+			if (IsNull(original)) throw new ArgumentException("The thing you want to instantiate is null.");
+			if (original is GameObject) return ((GameObject)original).Clone(place);
+			if (original is Component) { Component c = (Component)original; return c.gameObject.Clone(place).m_Components[c.gameObject.m_Components.IndexOf(c)]; }
+			Object copy = original.CopyAsset();
+			copy.m_Name = original.name + "(Clone)";
 			return copy;
 		}
 		internal virtual Object CopyAsset() { return (Object)MemberwiseClone(); }
@@ -50,7 +48,7 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
 		}
 		public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
-		public static Object[] FindObjectsOfType(Type type) { return PlayerLoop.FindObjects(type, false); }
+		internal static Object[] FindObjectsOfType(Type type) { return PlayerLoop.FindObjects(type, false); }
 		public static Object[] FindObjectsOfTypeAll(Type type) { return PlayerLoop.FindObjects(type, true); }
 	}
 
@@ -133,8 +131,7 @@ namespace UnityEngine
 			foreach (Component c in m_Components) if (!c.m_Destroyed && c.GetType().Name == type) return c;
 			return null;
 		}
-		public Component[] GetComponents(Type type) { return m_Components.FindAll(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray(); }
-		public T[] GetComponents<T>() where T : Component { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c); }
+		internal Component[] GetComponents(Type type) { return m_Components.FindAll(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray(); }
 		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
 		public Component GetComponentInChildren(Type type)
 		{
@@ -160,20 +157,13 @@ namespace UnityEngine
 			foreach (Transform child in transform.m_Children) child.gameObject.CollectInChildren(type, includeInactive, found);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		internal void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!m_Active) return;
 			bool received = false;
 			foreach (Component c in m_Components.ToArray())
 				if (c is MonoBehaviour && !c.m_Destroyed && PlayerLoop.Send(c, methodName, value)) received = true;
 			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transform.m_Children.ToArray()) child.gameObject.BroadcastMessage(methodName, value, options);
 		}
 
 		public static GameObject Find(string name)
@@ -193,18 +183,19 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { GameObject[] all = FindGameObjectsWithTag(tag); return all.Length > 0 ? all[0] : null; }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return PlayerLoop.sObjects.FindAll(go => go.m_Active && !go.m_Destroyed && go.m_Tag == tag).ToArray(); }
+		internal static GameObject[] FindGameObjectsWithTag(string tag) { return PlayerLoop.sObjects.FindAll(go => go.m_Active && !go.m_Destroyed && go.m_Tag == tag).ToArray(); }
 
 		// A copy of this object with its components and children, every reference inside the copied tree pointed at the copy.
-		internal GameObject Clone()
+		internal GameObject Clone(Action<Transform> place)
 		{
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject copy = CloneTree(map, null);
 			copy.m_Name = m_Name + "(Clone)";
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Key is Component && !(pair.Key is Transform)) PlayerLoop.CopyFields((Component)pair.Key, (Component)pair.Value, map);
+			if (transform.m_Parent != null) { copy.transform.position = transform.position; copy.transform.rotation = transform.rotation; copy.transform.m_LocalScale = transform.lossyScale; }
+			if (place != null) place(copy.transform);
 			copy.Wake();
 			return copy;
 		}
@@ -255,31 +246,21 @@ namespace UnityEngine
 		public Transform transform { get { return m_GameObject.transform; } }
 		public Renderer renderer { get { return m_GameObject.renderer; } }
 		public Animation animation { get { return m_GameObject.animation; } }
-		public AudioSource audio { get { return m_GameObject.audio; } }
 		public Collider collider { get { return m_GameObject.collider; } }
 		public Camera camera { get { return m_GameObject.camera; } }
-		public Light light { get { return m_GameObject.light; } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 		public bool active { get { return m_GameObject.active; } set { m_GameObject.active = value; } }
 
 		public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-		public T[] GetComponents<T>() where T : Component { return m_GameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
 		public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return m_GameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public Component[] GetComponentsInChildren(Type type) { return m_GameObject.GetComponentsInChildren(type); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -300,9 +281,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool m_Awoken, m_Started;
-
-		public static void print(object message) { Debug.Log(message); }
+		[NonSerialized] internal bool m_Awoken, m_Started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -315,11 +294,6 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutines(this, methodName); }
 		public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this, null); }
-
-		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
 	}
 
 	public class ScriptableObject : Object { }

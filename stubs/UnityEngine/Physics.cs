@@ -7,8 +7,7 @@ namespace UnityEngine
 	{
 		public Vector3 center, size;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents { get { return size * 0.5f; } }
-		public Vector3 min { get { return center - extents; } }
+		internal Vector3 extents { get { return size * 0.5f; } }
 		public Vector3 max { get { return center + extents; } }
 	}
 

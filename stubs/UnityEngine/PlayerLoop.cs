@@ -11,21 +11,18 @@ namespace UnityEngine
 	{
 		internal static readonly List<GameObject> sObjects = new List<GameObject>();
 		static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
-		static readonly List<Invocation> sInvokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> sDestroys = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, MethodInfo> sMethods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> sMethods = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static string sPendingLevel;
 		internal static bool sPendingAdditive;
 		internal static AsyncOperation sPendingOperation;
 		static bool sInEndOfFrame;
 
-		class Invocation { public MonoBehaviour owner; public string method; public float time, rate; }
-
 		/// <summary>Seconds that one frame lasts (Time.deltaTime at timeScale 1).</summary>
 		public static float FrameStep = 1f / 60f;
 		/// <summary>The levels of the build, in order (index = level number). LoadLevel of an unlisted name adds it.</summary>
 		public static readonly List<string> Levels = new List<string>();
-		/// <summary>Called by LoadLevel after the old scene is cleared, with the level's name: the host builds the level's objects there.</summary>
+		/// <summary>Called by LoadLevel after the old scene is cleared, with the level's name: the host builds the level's objects there. Reset() clears it.</summary>
 		public static event Action<string> LevelLoading;
 		/// <summary>The platform that Application.platform reports.</summary>
 		public static RuntimePlatform Platform = RuntimePlatform.WindowsPlayer;
@@ -56,12 +53,12 @@ namespace UnityEngine
 			List<MonoBehaviour> scripts = LiveScripts();
 			foreach (MonoBehaviour mb in scripts)
 				if (Live(mb) && !mb.m_Started) { mb.m_Started = true; Send(mb, "Start"); }
-			foreach (MonoBehaviour mb in scripts) if (Live(mb)) Send(mb, "Update");
-			RunInvokes();
+			foreach (MonoBehaviour mb in scripts) if (Live(mb) && mb.m_Started) Send(mb, "Update");
 			foreach (Coroutine c in sCoroutines.ToArray())
 				if (!c.m_Done && c.Ready()) c.Step();
 			Animation.StepAll();
-			foreach (MonoBehaviour mb in scripts) if (Live(mb)) Send(mb, "LateUpdate");
+			foreach (MonoBehaviour mb in scripts) if (Live(mb) && mb.m_Started) Send(mb, "LateUpdate");
+			RunDestroys();
 			GUI.BeginFrame();
 			foreach (MonoBehaviour mb in LiveScripts())
 				if (mb.m_Started && Live(mb)) { GUI.BeginScript(); Send(mb, "OnGUI"); }
@@ -70,8 +67,7 @@ namespace UnityEngine
 				if (!c.m_Done && c.m_EndOfFrame && c.m_WakeFrame <= Time.frameCount && c.OwnerAlive()) c.Step();
 			sInEndOfFrame = false;
 			sCoroutines.RemoveAll(c => c.m_Done);
-			foreach (KeyValuePair<Object, float> d in sDestroys.ToArray())
-				if (d.Value <= Time.time) { sDestroys.Remove(d); DestroyNow(d.Key); }
+			RunDestroys();
 			if (sPendingLevel != null) LoadPendingLevel();
 			Input.EndFrame();
 		}
@@ -79,8 +75,8 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in sObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
-			sObjects.Clear(); sCoroutines.Clear(); sInvokes.Clear(); sDestroys.Clear();
-			sPendingLevel = null; sPendingOperation = null; HasQuit = false;
+			sObjects.Clear(); sCoroutines.Clear(); sDestroys.Clear();
+			sPendingLevel = null; sPendingOperation = null; HasQuit = false; LevelLoading = null;
 			Exceptions.Clear(); Levels.Clear(); Resources.sAssets.Clear();
 			Application.sLoadedLevel = 0; Application.sLoadedLevelName = "";
 			Time.Reset(); Input.Reset(); Screen.Reset(); GUI.Reset();
@@ -120,7 +116,7 @@ namespace UnityEngine
 		// A method of the type or its bases, private ones too, taking argc parameters (cached).
 		internal static MethodInfo FindMethod(Type type, string name, int argc)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name + ":" + argc;
+			(Type, string, int) key = (type, name, argc);
 			MethodInfo found;
 			if (sMethods.TryGetValue(key, out found)) return found;
 			for (Type t = type; t != null && found == null; t = t.BaseType)
@@ -175,25 +171,12 @@ namespace UnityEngine
 			foreach (Coroutine c in sCoroutines.ToArray()) if (!c.m_Done && c.m_Wait == (object)done && c.OwnerAlive()) c.Step();
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+		// Objects destroyed during the frame go after LateUpdate (before the GUI) and at the frame's end.
+		static void RunDestroys()
 		{
-			sInvokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, rate = rate });
+			foreach (KeyValuePair<Object, float> d in sDestroys.ToArray())
+				if (d.Value <= Time.time) { sDestroys.Remove(d); DestroyNow(d.Key); }
 		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			sInvokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-		static void RunInvokes()
-		{
-			foreach (Invocation i in sInvokes.ToArray())
-			{
-				if (i.owner.m_Destroyed) { sInvokes.Remove(i); continue; }
-				if (i.time > Time.time || !i.owner.m_GameObject.m_Active) continue;
-				if (i.rate > 0f) i.time += i.rate; else sInvokes.Remove(i);
-				Send(i.owner, i.method);
-			}
-		}
-
 		internal static void ScheduleDestroy(Object obj, float time) { sDestroys.Add(new KeyValuePair<Object, float>(obj, time)); }
 		internal static void DestroyNow(Object obj)
 		{
@@ -219,7 +202,6 @@ namespace UnityEngine
 					if (mb.enabled && mb.m_GameObject.m_Active) Send(mb, "OnDisable");
 					Send(mb, "OnDestroy");
 					StopCoroutines(mb, null);
-					CancelInvoke(mb, null);
 				}
 				comp.m_GameObject.m_Components.Remove(comp);
 			}
@@ -240,7 +222,7 @@ namespace UnityEngine
 			{
 				if (go.m_Destroyed || (!all && !go.m_Active)) continue;
 				if (type.IsInstanceOfType(go)) found.Add(go);
-				foreach (Component c in go.m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) found.Add(c);
+				found.AddRange(go.m_InScene ? go.GetComponents(type) : go.GetComponentsInChildren(type, true));
 			}
 			if (all) foreach (Object asset in Resources.sAssets.Values) if (!(asset is GameObject) && type.IsInstanceOfType(asset)) found.Add(asset);
 			return found.ToArray();
@@ -262,15 +244,16 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in LiveScripts()) Send(mb, "OnLevelWasLoaded", Application.sLoadedLevel);
 		}
 
-		// Copies the fields that Unity serialises (public or [SerializeField], of a type it serialises) from a component to its copy,
-		// pointing references inside the copied tree at the copies; the other fields keep their initial values.
+		// Copies the fields that Unity serialises (public or [SerializeField], of a type it serialises; all of the engine's own) from an object
+		// to its copy, pointing references inside the copied tree at the copies; the other fields keep their initial values.
 		internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
 		{
-			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(object) && t != null; t = t.BaseType)
+			for (Type t = from.GetType(); t != typeof(Component) && t != typeof(object) && t != null; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) continue;
-					if (Serialised(f.FieldType)) f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
+					if (f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+					if (t.Namespace != "UnityEngine" && (f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || !Serialised(f.FieldType))) continue;
+					f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
 				}
 		}
 		static bool Serialised(Type t)
@@ -310,11 +293,11 @@ namespace UnityEngine
 	{
 		static float sTime, sRealtime;
 		static int sFrameCount;
-		public static float timeScale = 1f;
+		internal static float timeScale = 1f;
 		public static float deltaTime { get { return PlayerLoop.FrameStep * timeScale; } }
 		public static float time { get { return sTime; } }
 		public static float realtimeSinceStartup { get { return sRealtime; } }
-		public static int frameCount { get { return sFrameCount; } }
+		internal static int frameCount { get { return sFrameCount; } }
 		internal static void Advance() { sFrameCount++; sTime += deltaTime; sRealtime += PlayerLoop.FrameStep; }
 		internal static void Reset() { sTime = 0f; sRealtime = 0f; sFrameCount = 0; timeScale = 1f; }
 	}

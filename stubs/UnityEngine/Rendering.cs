@@ -7,7 +7,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] m_Materials = { new Material((Shader)null) };
-		bool m_Instanced;
+		[NonSerialized] bool m_Instanced;
 		public bool enabled = true;
 		// As in Unity, the renderer's own copy of its shared material, made on first use.
 		public Material material
@@ -112,10 +112,10 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public float depth, fieldOfView = 60f, orthographicSize = 5f;
-		public bool orthographic;
-		public Rect rect = new Rect(0f, 0f, 1f, 1f);
+		public bool orthographic; // set by the host, as the scene would
+		internal Rect rect = new Rect(0f, 0f, 1f, 1f);
 
-		public static Camera main { get { foreach (Camera c in allCameras) if (c.tag == "MainCamera") return c; return null; } }
+		public static Camera main { get { foreach (Camera c in allCameras) if (c.gameObject.tag == "MainCamera") return c; return null; } }
 		public static Camera mainCamera { get { return main; } }
 		public static Camera[] allCameras
 		{

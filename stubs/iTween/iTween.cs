@@ -68,6 +68,7 @@ public class iTween : MonoBehaviour
 	{
 		mElapsed += Time.deltaTime;
 		if (mElapsed < mDelay) return;
+		if (mSetup == null) { Destroy(this); return; } // a copy made by Instantiate: the tween is not copied
 		if (mApply == null) mApply = mSetup();
 		float t = mTime <= 0f ? 1f : Mathf.Clamp01((mElapsed - mDelay) / mTime);
 		mApply(Ease(t));
@@ -121,7 +122,7 @@ public class iTween : MonoBehaviour
 		return u =>
 		{
 			int i = 0;
-			EachColor(target, c => { if (i < from.Count) c.a = Mathf.Lerp(from[i], toEach != null ? toEach[i] : to, u); i++; return c; });
+			EachColor(target, c => { if (i < from.Count && (toEach == null || i < toEach.Count)) c.a = Mathf.Lerp(from[i], toEach != null ? toEach[i] : to, u); i++; return c; });
 		};
 	}
 	static void EachColor(GameObject target, Func<Color, Color> change)

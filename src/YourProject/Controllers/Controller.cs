@@ -206,6 +206,8 @@ public class Controller
 		if (damage <= 0)
 			return;
 		string attribute = string.IsNullOrEmpty(pa.attribute) ? "HP" : pa.attribute;
+		if (pa.type == null)
+			pa.type = string.Empty;
 
 		if (useModifiers)
 		{

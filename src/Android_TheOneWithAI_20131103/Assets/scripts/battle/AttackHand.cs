@@ -253,7 +253,6 @@ public class AttackHand
 		bool steal = from.mStack.Halfboard != mStack.Halfboard;
 		foreach (Card card in from.TakeDraggedCards())
 		{
-			card.UpdateGlow(false);
 			AddCard(card, false);
 			if (steal)
 				card.WaitEndOfSteal();

@@ -10,9 +10,9 @@ public class NPC
 	public NPC(NPCData data)
 	{
 		mData = data;
-		mTexture = Resources.Load(data.Texture) as Texture2D;
-		mMaterial = Resources.Load(data.NpcTexture) as Material;
-		mMaterial2 = Resources.Load(data.AtlNpcTexture) as Material;
+		mTexture = Resources.Load(data.Texture, typeof(Texture2D)) as Texture2D;
+		mMaterial = Resources.Load(data.NpcTexture, typeof(Material)) as Material;
+		mMaterial2 = Resources.Load(data.AtlNpcTexture, typeof(Material)) as Material;
 	}
 
 	public NPCData Data

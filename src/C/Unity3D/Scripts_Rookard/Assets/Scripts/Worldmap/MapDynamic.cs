@@ -94,7 +94,7 @@ public class Map : IDrawable, IDynamicData
 
         mPath = mData.PathsId.ConvertAll(id => Manager<PathData, PathManager>.Instance.Get(id));
 
-        mTexture = Resources.Load(mData.Name) as Texture2D;
+        mTexture = Resources.Load(mData.Name, typeof(Texture2D)) as Texture2D;
         mRectangle = new Rect(0, 0, mTexture.width, mTexture.height);
         mCurrentNode = DefaultNode;
     }
