@@ -11,6 +11,9 @@ namespace UnityEngine
 
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
+		// The game's own folder: the program's base directory, where its Data folder is copied.
+		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
+		public static string persistentDataPath { get { return Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") ?? Environment.CurrentDirectory + "/PersistentData"; } }
 		public static RuntimePlatform platform { get { return PlayerLoop.Platform; } }
 		public static int levelCount { get { return PlayerLoop.Levels.Count; } }
 		public static string loadedLevelName { get { return sLoadedLevelName; } }

@@ -84,6 +84,7 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0, Return = 13, Escape = 27, Space = 32,
+		Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
 		A = 97, H = 104, I = 105, J = 106, K = 107, L = 108, Q = 113, R = 114, T = 116,
 		KeypadEnter = 271, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
 		F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293

@@ -6,7 +6,7 @@ public static class Utils
 
     public static string[] SplitArg(string arg)
     {
-        return arg.Split('|');
+        return arg.Split(',');
     }
 
     // min inclusive, max exclusive

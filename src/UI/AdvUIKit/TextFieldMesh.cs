@@ -71,7 +71,7 @@ public class TextFieldMesh : MonoBehaviour {
 	private int currentLine;
 	#endregion
 
-	private List<List<TextMesh>> lines;
+	private List<List<TextMesh>> lines = new List<List<TextMesh>>();
 	public Pair<string, TextMesh> clippedText;
 	
 	void Awake()

@@ -21,13 +21,13 @@ public class Node : IDrawable, IDynamicData
         private Rect mRectangleNexusQuest; //the nexus teleport stone
         private Rect mRectangleEnemy; //the enemy icon
 
-        public static Texture2D mTextureNode; //node texture
-        public static Texture2D mTextureNodeQuest;
-        public static Texture2D mTextureQuest;
-        public static Texture2D mTextureNexusQuest;
-        public static Texture2D mTextureQuestStart;//Grey star
-        public static Texture2D mTextureQuestComplete; //Yellow star
-        public static Texture2D mTextureEnemy;//Enemy icon
+        public static Texture2D mTextureNode = UnityHelper.GetTexture("IconNode"); //node texture
+        public static Texture2D mTextureNodeQuest = UnityHelper.GetTexture("IconNodeQuest");
+        public static Texture2D mTextureQuest = UnityHelper.GetTexture("MapExclamationMark");
+        public static Texture2D mTextureNexusQuest = UnityHelper.GetTexture("IconNexus01");
+        public static Texture2D mTextureQuestStart = UnityHelper.GetTexture("QuestStartIcon");//Grey star
+        public static Texture2D mTextureQuestComplete = UnityHelper.GetTexture("QuestCompleteIcon"); //Yellow star
+        public static Texture2D mTextureEnemy = UnityHelper.GetTexture("IconSpawnMonster");//Enemy icon
 
         public static Color mNormalColor; //normal color of the node
         public static Color mHoverColor; //color when the cursor is touching/on the node

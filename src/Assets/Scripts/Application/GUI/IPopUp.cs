@@ -71,7 +71,7 @@ public abstract class IPopUp : MonoBehaviour
     public virtual void OnRealClose(EventArgs ea)
     {
         Closing(ea);
-        DestroyScript();
+        Destroy(gameObject);
     }
 
     protected void Closing(EventArgs ea)
@@ -86,7 +86,6 @@ public abstract class IPopUp : MonoBehaviour
 
     public virtual void DestroyScript()
     {
-        Destroy(gameObject);
     }
 
     public WindowShowingType GetPriority(PriorityType priority)

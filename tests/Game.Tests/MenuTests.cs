@@ -1,0 +1,255 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// J7-J11: profiles, save and continue, options, the in-game quit menu, the demo end, through the handlers their windows call.
+public class MenuTests : IDisposable
+{
+    // each test has its own disk
+    private readonly string mDisk = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "menus-" + Guid.NewGuid().ToString("N"));
+
+    public MenuTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", mDisk);
+        Start();
+    }
+
+    // The LevelManager outlives the scenes: each test leaves it in the menu, where the game starts
+    public void Dispose()
+    {
+        if (!(LevelManager.Instance.CurrentState is LevelManager_State_Menu))
+        {
+            LevelManager.Instance.ChangeState(typeof(LevelManager_State_Menu));
+            PlayerLoop.Run(120);
+        }
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+        if (Directory.Exists(mDisk)) Directory.Delete(mDisk, true);
+    }
+
+    [Fact]
+    public void NamePopupMakesANewProfileCurrentWithASaveAndProfilesGetSuffixesRenamesAndDeletes()
+    {
+        PlayerController player = NewGame("Ann");
+        ProfileManager profiles = GameManager.Instance.Profiles;
+
+        Assert.Equal("Ann", profiles.Current.Name);
+        Assert.Same(player, profiles.Current.Save.PlayerController);
+        Assert.True(File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "profiles.sav")));
+        Assert.Equal("ann 1", profiles.New(" ann "));
+        profiles.SetNewName(profiles.Current, "Bob");
+        Assert.Equal(new[] { "Bob", "ann 1" }, profiles.Names);
+        profiles.Delete(0);
+        Assert.Equal("ann 1", profiles.Current.Name);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void SavedGameComesBackAfterARestartAndQuitWithoutSavingReverts()
+    {
+        PlayerController player = ToMap(NewGame("Ann"));
+        PowerCardBase card = Manager<PowerCardBase, PowercardManager>.Instance.sortedList[0];
+        player.mInventory.AddingCard(card.Clone(), 2);
+        int uses = player.mInventory.SearchForNumOfUses(card.Id);
+        player.Money = 120;
+        player.CurrentNode = "node_camp";
+        GameManager.Instance.Profiles.Current.Options.isMusic = false;
+        SubQuitPopup().OnSaveClicked();
+        PlayerLoop.Run(240);
+
+        Start();
+        Assert.Equal("Ann", GameManager.Instance.Profiles.Current.Name);
+        Assert.False(GameManager.Instance.isMusic);
+        Menu.Continue();
+        PlayerLoop.Run(120);
+        player = LevelManager.Instance.Player;
+        Assert.IsType<LevelManager_State_Map>(LevelManager.Instance.CurrentState);
+        Assert.Equal(120, player.Money);
+        Assert.Equal("node_camp", player.CurrentNode);
+        Assert.Equal(uses, player.mInventory.SearchForNumOfUses(card.Id));
+
+        player.Money = 5;
+        SubQuitPopup quit = SubQuitPopup();
+        quit.CallConfirmation();
+        ((ConfirmPopUp)UnityEngine.Object.FindObjectOfType(typeof(ConfirmPopUp))).OnYesClicked();
+        PlayerLoop.Run(120);
+        Assert.Equal(120, LevelManager.Instance.Player.Money);
+        Assert.IsType<LevelManager_State_Menu>(LevelManager.Instance.CurrentState);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void OptionsAreAppliedAndSaved()
+    {
+        ProfileManager profiles = GameManager.Instance.Profiles;
+        profiles.SetCurrent(profiles.New("Ann"));
+        SettingsWindow window = SettingsWindow();
+        window.ShowWindow();
+        PlayerLoop.Run(2);
+        window.musicGroup.OnRadioButtonClicked(window.musicGroup.mGUIRadioButtons[1]);
+        window.controlGroup.OnRadioButtonClicked(window.controlGroup.mGUIRadioButtons[1]);
+        window.rezGroup.OnRadioButtonClicked(window.rezGroup.mGUIRadioButtons[6]);
+        window.applyButton.buttonClicked();
+
+        Assert.False(GameManager.Instance.isMusic);
+        Assert.True(GameManager.Instance.isClick);
+        Assert.Equal(1920, Screen.width);
+        Start();
+        Assert.False(GameManager.Instance.isMusic);
+        Assert.True(GameManager.Instance.isClick);
+        Assert.Equal(1920, Screen.width);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void SaveAndQuitReturnsToTheMenuWithInputWorking()
+    {
+        PlayerController player = ToMap(NewGame("Ann"));
+        player.Money = 42;
+        SubQuitPopup().OnSaveClicked();
+        PlayerLoop.Run(240);
+
+        Assert.IsType<LevelManager_State_Menu>(LevelManager.Instance.CurrentState);
+        Assert.Equal("Menu", Application.loadedLevelName);
+        Assert.False(LevelManager.Instance.IsSavingAndQuitting);
+        Assert.True(TransitionManager.Instance.isDone);
+        Start();
+        Assert.Equal(42, GameManager.Instance.Profiles.Current.Save.PlayerController.Money);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void DemoEndingMarksTheDemoFinishedAndSaves()
+    {
+        ToMap(NewGame("Ann"));
+        new GameObject("DemoPromoPopup").AddComponent<DemoPromoPopup>().OkButtonDelegate();
+        PlayerLoop.Run(120);
+
+        Assert.IsType<LevelManager_State_Menu>(LevelManager.Instance.CurrentState);
+        Start();
+        Assert.True(GameManager.Instance.isDemo);
+        Assert.True(GameManager.Instance.Profiles.Current.Save.PlayerController.mFinishedTheDemo);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    static LevelManager_State_Menu Menu { get { return (LevelManager_State_Menu)LevelManager.Instance.CurrentState; } }
+
+    // A (re)start of the game on the same disk, with the transition prefab that state changes load levels with
+    static void Start()
+    {
+        StartTests.StartGame();
+        GameObject transition = PlayerLoop.CreatePrefab("DefaultTransition");
+        transition.AddComponent<MeshRenderer>();
+        transition.AddComponent<GUIGraphic>().renderCamera = Camera.main;
+        transition.AddComponent<Animation>();
+        transition.animation.AddClip(new AnimationClip(), "OnOpenTransition");
+        transition.animation.AddClip(new AnimationClip(), "OnCloseTransition");
+        transition.AddComponent<DefaultTransition>();
+        // the black loading screen of the first map load preloads the battle scene: not on these tests' path
+        GameManager.Instance.firstLoad = false;
+    }
+
+    // New game from the menu: the name popup (woken, then hidden, as InterfaceLink.Awake makes it) in NEW_GAME mode, and its OK
+    static PlayerController NewGame(string name)
+    {
+        GameObject link = new GameObject("InterfaceLink");
+        link.active = false;
+        GameObject go = new GameObject("profile_popup");
+        go.active = false;
+        NamePopup popup = go.AddComponent<NamePopup>();
+        popup.okButton = Child<GUIButton>(go, "Ok");
+        popup.cancelButton = Child<GUIButton>(go, "Cancel");
+        go.active = true;
+        go.SetActiveRecursively(false);
+        link.AddComponent<InterfaceLink>().NameGUI = go;
+
+        Menu.ShowNamePopup(NamePopup.Mode.NEW_GAME, name);
+        popup.OkDelegate();
+        return LevelManager.Instance.Player;
+    }
+
+    // The new game goes on to the map (its intro seen)
+    static PlayerController ToMap(PlayerController player)
+    {
+        player.Counter.Add(Manager<MapData, MapManager>.Instance.Current.Id);
+        PlayerLoop.Run(150);
+        Assert.IsType<LevelManager_State_Map>(LevelManager.Instance.CurrentState);
+        return player;
+    }
+
+    // The quit menu's "menu" choice, as QuitPopup.OnMenuClicked opens it, from its prefab
+    static SubQuitPopup SubQuitPopup()
+    {
+        GameObject confirm = PlayerLoop.CreatePrefab("ConfirmationPopup");
+        ConfirmPopUp yesNo = confirm.AddComponent<ConfirmPopUp>();
+        yesNo.yesButton = Child<GUIButton>(confirm, "Yes");
+        yesNo.noButton = Child<GUIButton>(confirm, "No");
+        yesNo.textfield = Child<TextFieldMesh>(confirm, "Text");
+        yesNo.textfield.prefabText = PlayerLoop.CreatePrefab("TextLine");
+        yesNo.textfield.prefabText.AddComponent<TextMesh>();
+
+        GameObject prefab = PlayerLoop.CreatePrefab("SubQuitPopup");
+        SubQuitPopup quit = prefab.AddComponent<SubQuitPopup>();
+        quit.ConfirmationPopup = confirm;
+        quit.saveButton = Child<GUIButton>(prefab, "Save");
+        quit.quitButton = Child<GUIButton>(prefab, "Quit");
+        quit.cancelButton = Child<GUIButton>(prefab, "Cancel");
+        quit.SaveText = Child<TextMesh>(prefab, "SaveText");
+        quit.QuitText = Child<TextMesh>(prefab, "QuitText");
+        quit.CancelText = Child<TextMesh>(prefab, "CancelText");
+
+        SubQuitPopup popup = IPopUp.Create<SubQuitPopup>();
+        popup.QuitType = global::SubQuitPopup.QuitGameType.MENU;
+        PlayerLoop.Run(2);
+        return popup;
+    }
+
+    // The options window as its prefab holds it: radio groups of buttons with their labels, boxes, texts and its animation
+    static SettingsWindow SettingsWindow()
+    {
+        GameObject go = new GameObject("Settings");
+        go.active = false;
+        go.AddComponent<Animation>();
+        go.animation.AddClip(new AnimationClip(), "settings_enter");
+        go.animation.AddClip(new AnimationClip(), "settings_leave");
+        SettingsWindow window = go.AddComponent<SettingsWindow>();
+        window.cancelButton = Child<GUIButton>(go, "Cancel");
+        window.applyButton = Child<GUIButton>(go, "Apply");
+        window.musicGroup = Group(go, 2);
+        window.soundGroup = Group(go, 2);
+        window.controlGroup = Group(go, 2);
+        window.windowGroup = Group(go, 2);
+        window.rezGroup = Group(go, 20);
+        window.qualityGroup = Group(go, 6);
+        window.box0 = Child<GUIGraphic>(go, "Box0");
+        window.box1 = Child<GUIGraphic>(go, "Box1");
+        window.box2 = Child<GUIGraphic>(go, "Box2");
+        window.box3 = Child<GUIGraphic>(go, "Box3");
+        window.selQualityText = Child<TextMesh>(go, "Quality");
+        window.selRezText = Child<TextMesh>(go, "Resolution");
+        window.language = Child<TextMesh>(go, "Language");
+        go.active = true;
+        return window;
+    }
+
+    static GUIRadioButtonGroup Group(GameObject parent, int count)
+    {
+        GameObject go = new GameObject("Group");
+        go.transform.parent = parent.transform;
+        go.active = false;
+        for (int i = 0; i < count; i++)
+        {
+            Child<TextMesh>(Child<GUIRadioButton>(go, "Button" + i).gameObject, "Label");
+        }
+        GUIRadioButtonGroup group = go.AddComponent<GUIRadioButtonGroup>();
+        go.active = true;
+        return group;
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child.AddComponent<T>();
+    }
+}
