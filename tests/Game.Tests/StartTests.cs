@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -7,10 +9,18 @@ using Xunit;
 // J1-J3: the start as the example sets it up, state navigation, the popup queue.
 public class StartTests
 {
+    // what the first start, which loads the game's data, wrote to the error log
+    public static readonly StringWriter LoadErrors = new StringWriter();
+    private static bool sStarted;
+
     public static void StartGame()
     {
         PlayerLoop.Reset();
+        TextWriter errors = Console.Error;
+        if (!sStarted) Console.SetError(LoadErrors);
+        sStarted = true;
         FirstScene.Create();
+        Console.SetError(errors);
         PlayerLoop.Run(120);
     }
 
