@@ -492,8 +492,7 @@ public class Character : MonoBehaviour
     		mSpellPrefabID = "spellVFX_fate_boostAP_ennemy";
     	}
     	
-    	if(args.Length > 1)
-    		mAuraPrefabID = args[1];
+    	mAuraPrefabID = (args.Length > 1) ? args[1] : "";
     		
     }
     

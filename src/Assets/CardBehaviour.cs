@@ -408,7 +408,7 @@ public class Card : MonoBehaviour
 					if (isTooltip) GameManager.Instance.Tooltip.New("Steal limit per turn exceeded", UnityEngine.Color.black, 1);	
 					return false;
 				}
-				else if (Rules.steal_Cooldown != -1 && (LevelManager.Instance.CurrentState as LevelManager_State_Battle).NbRounds >= Rules.steal_Cooldown)
+				else if (Rules.steal_Cooldown != -1 && (LevelManager.Instance.CurrentState as LevelManager_State_Battle).NbRounds < Rules.steal_Cooldown)
 				{
 					if (isTooltip) GameManager.Instance.Tooltip.New("You cannot steal until " + Rules.steal_Cooldown + " rounds", UnityEngine.Color.black, 1);
 					return false;

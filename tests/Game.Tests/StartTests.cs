@@ -16,10 +16,12 @@ public class StartTests
     public static void StartGame()
     {
         PlayerLoop.Reset();
+        // a popup that a former test left waiting to show died with its scene
+        if (sStarted) LevelManager.Instance.mNewWindowComming = false;
         TextWriter errors = Console.Error;
         if (!sStarted) Console.SetError(LoadErrors);
-        sStarted = true;
         FirstScene.Create();
+        sStarted = true;
         Console.SetError(errors);
         PlayerLoop.Run(120);
     }

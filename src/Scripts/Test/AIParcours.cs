@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 
-class AIParcours
+public class AIParcours
 {
     //atribut
     static AIParcours m_aiParcours;
@@ -62,7 +62,8 @@ class AIParcours
         return chemin;
     }
 
-    public void RunAI(Controller player, Halfboard playerHalfBoard, Controller ai, Halfboard systemAIHalfBoard)
+    // Plays and returns the first move of the best path; null when the board has no move
+    public PokerBlitzPossibleMovement RunAI(Controller player, Halfboard playerHalfBoard, Controller ai, Halfboard systemAIHalfBoard)
     {
         mFeuille.Clear();
         mDecisionTree.InitDecisionTree(player, playerHalfBoard, ai, systemAIHalfBoard);
@@ -81,7 +82,10 @@ class AIParcours
                 j++;
         }
         ConstruireChemin(GetThebestLeaf());
+        if (mChemin.Count < 2)
+            return null;
         mChemin[mChemin.Count - 2].m_Value.PerformNodePossibleRealAction();
+        return mChemin[mChemin.Count - 2].m_Value.mmoove;
     }
 
     public int GetThebestLeaf()

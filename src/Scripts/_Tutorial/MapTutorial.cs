@@ -10,7 +10,7 @@ public class MapTutorial : Tutorial
         yield return null;
         hitBox.buttonClicked = OnBattleClicked;
         hitBox.onMouseEnterDelegate = OnMouseOver;
-        hitBox.onMouseOverDelegate = OnMouseOut;
+        hitBox.onMouseExitDelegate = OnMouseOut;
     }
 	
 	void OnBattleClicked()

@@ -235,7 +235,7 @@ public class AIController : Controller
 	bool DoPowerCardMove(bool isShouldSteal)
 	{
         bool checkLog = false;
-        List<PowerCardAction> allPower = m_avatar.GetPCOrganizer().OrganizeHand(this, checkLog);
+        List<PowerCardAction> allPower = m_avatar.GetPCOrganizer().OrganizeHand(this, ref checkLog);
         if (!checkLog && isShouldSteal)
             return false;
 

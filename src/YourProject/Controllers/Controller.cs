@@ -325,16 +325,18 @@ public class Controller
 		return count;
 	}
 
-	// How many of the enemy's usable cards deal that attack type
+	// How many of the enemy's usable attacks a shield of that type would block
 	public int HasCardOfSameType(AI_AttackType type)
 	{
+		Shields shields = new Shields();
+		shields.AddShield(new Shield { mType = type.ToString().ToUpper() });
 		int count = 0;
 		foreach (PowerCardAction action in mEnemy.GetActions())
 		{
 			foreach (BaseAction effect in action.Effects)
 			{
 				Attack attack = effect as Attack;
-				if (attack != null && string.Compare(attack.Type, type.ToString(), true) == 0)
+				if (attack != null && shields.GetShield(new PlayerAttack { type = attack.Type, effect = attack }) != null)
 					count++;
 			}
 		}

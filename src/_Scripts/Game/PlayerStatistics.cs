@@ -197,12 +197,13 @@ public class PlayerStatistics
 
 		foreach(Achievement achie in Manager<Achievement, AchievementManager>.Instance.sortedList)
 		{
-			achievements.Add(achie);
+			achievements.Add(achie.Clone());
 		}
 	}
 
 	public void UpdatePlayerStats(BattleStatistics stats, bool lost)
 	{
+		maxMoney = Math.Max(maxMoney, LevelManager.Instance.Player.Money);
 
 		if(lost)
 		{

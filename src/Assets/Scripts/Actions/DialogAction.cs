@@ -69,7 +69,7 @@ public class DialogAction : ActionHolder<DialogAction.DialogAction_Type, ChoiceD
                 }                
                 break;
             case DialogAction_Type.CUTSCENE:
-                StartCutScene(mParams[0]);
+                GameManager.Instance.StartCoroutine(CutScene());
                 break;
             case DialogAction_Type.REMOVEPOWERCARD:
                 props = mParams[0].Split('|');
@@ -101,6 +101,13 @@ public class DialogAction : ActionHolder<DialogAction.DialogAction_Type, ChoiceD
             default:
                 break;
         }
+    }
+
+    // after the conversation's end has gone back to Idle, as Trade
+    IEnumerator CutScene()
+    {
+        yield return new WaitForEndOfFrame();
+        StartCutScene(mParams[0]);
     }
 
     IEnumerator Trade()

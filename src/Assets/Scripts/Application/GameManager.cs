@@ -27,6 +27,7 @@ public class GameManager : MonoBehaviour
     public bool isDemoPress;
     public bool isTutorial;
     public bool isMap2D;
+    public float map2DIconSpeed;
     public bool isClick;
     public bool isMusic = true;
     public bool isSound = true;
@@ -150,6 +151,7 @@ public class GameManager : MonoBehaviour
         if (Profiles.Current != null && Profiles.Current.HasSave)
         {
             Profiles.Current.Load(0);
+            LevelManager.Instance.Player.QuestLogs.OnGame();
         }
     }
 
@@ -181,6 +183,7 @@ public class GameManager : MonoBehaviour
         PlayerController player;
         CreatePlayer(out player, Manager<AvatarData, AvatarManager>.Instance.GetData(PLAYER_AVATAR));
         mLevelManager.Player = player;
+        player.QuestLogs.OnGame();
     }
 
     // The profile's options become the game's: click mode, music, sound and, but on OS X (where it needs a restart), screen and quality

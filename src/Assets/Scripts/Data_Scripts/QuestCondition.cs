@@ -39,6 +39,7 @@ public class QuestCondition : EventCondition<Quest>
 
     public bool IsDone()
     {
+        mIsComplete = false;
         switch (mType)
         {
             case QuestConditionType.GATHERPC:

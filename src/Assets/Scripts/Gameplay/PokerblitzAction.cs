@@ -11,11 +11,16 @@ public class PokerblitzAction : BaseAction
     public PokerblitzAction (PokerblitzAction action)
         : base(action)
     {
+        mType = action.mType;
+        mNbCards = action.mNbCards;
+        mNbHands = action.mNbHands;
+        mIsRandom = action.mIsRandom;
+        SetFunc ();
     }
 
     public override BaseAction Clone ()
     {
-        return null;
+        return new PokerblitzAction (this);
     }
 
     public enum PokerblitzActionType
@@ -28,7 +33,18 @@ public class PokerblitzAction : BaseAction
     };
     #endregion
 
+    // params TYPE (a PokerblitzActionType), VALUE (cards), HANDS (hands), RANDOM (the hands are the enemy's, at random)
     public override void Load (XmlElement template, XmlElement node)
+    {
+        LoadCooldown (node);
+        mType = (PokerblitzActionType)Enum.Parse (typeof(PokerblitzActionType), GetParam<string> (node, template, "TYPE"), true);
+        mNbCards = GetParam<int> (node, template, "VALUE");
+        mNbHands = GetParam<int> (node, template, "HANDS");
+        mIsRandom = GetParam<bool> (node, template, "RANDOM");
+        SetFunc ();
+    }
+
+    private void SetFunc ()
     {
         switch (mType)
         {

@@ -135,13 +135,17 @@ public class Inventory : IComparer<InventoryItems>
     #endregion
 
     #region Deck
+    // The slot's own card is left in place: InventoryPopup.PlaceCards equips the deck while it walks it
     public void ChangeCard(int slot, InventoryItems item)
     {
-        if (mDecks[slot] != null)
+        if (mDecks[slot] != item)
         {
-            mDecks[slot].isEquipped = false;
+            if (mDecks[slot] != null)
+            {
+                mDecks[slot].isEquipped = false;
+            }
+            mDecks[slot] = item;
         }
-        mDecks[slot] = item;
         item.isEquipped = true;
         item.equippedIndex = slot;
     }

@@ -34,6 +34,12 @@ public class Achievement
 		get{ return mUnlocked; }
 	}
 	
+	// each profile has its own copy of the manager's achievement
+	public Achievement Clone()
+	{
+		return (Achievement)MemberwiseClone();
+	}
+	
 	public bool UnlockAchievement(bool force)
 	{
 		if(mType != AchievementType.Defeat && mType != AchievementType.PlayAllBattles && mType != AchievementType.HpLeft)

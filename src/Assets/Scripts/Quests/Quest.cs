@@ -242,6 +242,15 @@ public class Quest
 			{
 				case QuestStatusType.DESACTIVATED:
 					QuestStatus = newStatus;
+					// a new or loaded game: no mark, lock or met condition of the former one stays
+					if(mLinkedNode != null)
+						foreach(QuestCondition qc in new List<QuestCondition>(mLinkedNode.Keys))
+							RemoveLink(qc);
+					mLinkedNode = new FailSafeDictionary<QuestCondition, ArrayList>();
+					CompleteLock = false;
+					finishEventActivated = false;
+					foreach(QuestCondition qc in mConditionList)
+						qc.IsDone();
 					return; //return and no popup
 				case QuestStatusType.ACTIVATED:
 					OnPopup(QuestStatusType.ACTIVATED);

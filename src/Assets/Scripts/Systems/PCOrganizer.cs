@@ -50,7 +50,7 @@ public class PCOrganizer {
 		}
 	}
 	
-	public List<PowerCardAction> OrganizeHand(AIController AI, bool isNewFirstPriority) {
+	public List<PowerCardAction> OrganizeHand(AIController AI, ref bool isNewFirstPriority) {
 		List<PowerCardAction> actions = new List<PowerCardAction> (AI.GetActions () );
 
 		for (int i  = m_actions.Count - 1; i >= 0 ; --i) {

@@ -61,10 +61,6 @@ public class UnityNode : BaseUnityNode
 		{
 			node = Manager<NodeData, NodeManager>.Instance.Get( dataId );
 			UnityMap.Instance.nodes.Add( node, this );
-			if (node != null)
-			{
-				hidden = node.IsHidden;
-			}
 		}
 		
 		if (!HasTunnel && collider == null)

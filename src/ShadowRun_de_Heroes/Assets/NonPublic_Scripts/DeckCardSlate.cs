@@ -106,7 +106,7 @@ public class DeckCardSlate : MonoBehaviour
 
                 if (pwc.mPowerCardBaseRef.Usable) // Si la carte est utilisable, afficher le bouton pour buy des uses
                 {
-                    if (invItem != null)
+                    if (invItem != null && invItem.mUses > 0)
                     {
                         if (invItem.card.BuyingCost <= LevelManager.Instance.Player.Money)
                         {

@@ -127,6 +127,12 @@ public class InventoryCardSlate : MonoBehaviour
                         mButtonText.text = "";
                         mButton1.transform.localScale = new Vector3(0, 0, 0);
                     }
+                    else if (pwCard.mPowerCardBaseRef.Type == PowerCardType.Blessing && mOwner.GetDeckBlessingCapacity() > 0 ||
+                              pwCard.mPowerCardBaseRef.Type == PowerCardType.Secret && mOwner.GetDeckSecretCapacity() > 0)
+                    {
+                        mButton1.SetButtonClickedDelegate(new GUIButton.SpriteButtonClicked(Nothing));
+                        mButtonText.text = StringTable.Instance.GetString("abe1645fd4518792ca2f66182bd7be84");
+                    }
                     else if (pwCard.mPowerCardBaseRef.Usable) // Si la carte est utilisable 
                     {
                         if(pwCard.mUsesCount > 0)
@@ -139,12 +145,6 @@ public class InventoryCardSlate : MonoBehaviour
                             mButton1.SetButtonClickedDelegate(new GUIButton.SpriteButtonClicked(Nothing));
                             mButtonText.text = StringTable.Instance.GetString("b5815c096dce97e3c7476e0aef24e46d");
                         }
-                    }
-                    else if (pwCard.mPowerCardBaseRef.Type == PowerCardType.Blessing && mOwner.GetDeckBlessingCapacity() > 0 ||
-                              pwCard.mPowerCardBaseRef.Type == PowerCardType.Secret && mOwner.GetDeckSecretCapacity() > 0)
-                    {
-                        mButton1.SetButtonClickedDelegate(new GUIButton.SpriteButtonClicked(Nothing));
-                        mButtonText.text = StringTable.Instance.GetString("abe1645fd4518792ca2f66182bd7be84");
                     }
                     else
                     {

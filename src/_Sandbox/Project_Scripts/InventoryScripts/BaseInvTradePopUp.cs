@@ -68,6 +68,7 @@ public abstract class BaseInvTradePopUp : IPopUp {
 		InventoryCard card_I = card_clone.AddComponent<InventoryCard>();
 		card_I.item = item;
 		card_I.parent = this;
+		card_I.renderCamera = quitButton.renderCamera; // the popup's camera, for the drag
 		card_I.transform.localScale = new Vector3(90,90,1);
 		card_I.transform.localRotation = Quaternion.Euler(0,180,0);
 		card_I.gameObject.tag = "Card";

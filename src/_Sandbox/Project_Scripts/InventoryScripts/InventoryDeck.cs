@@ -34,6 +34,7 @@ public class InventoryDeck : MonoBehaviour {
 		int i = cards.FindIndex((InventoryCard c)=>card == c);
 
 		inventory.inventory.RemoveCardFromDeck(card.item);
+		inventory.inventory.SortDeck(); // the slots follow the cards (AddCard fills slot cards.Count)
 		cards.RemoveAt(i);
 		RepositionCards(i);
 		inventory.UpdateBars();

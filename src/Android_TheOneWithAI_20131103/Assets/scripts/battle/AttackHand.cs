@@ -162,9 +162,19 @@ public class AttackHand
 		return (result != 0) ? result : a.Color.CompareTo(b.Color);
 	}
 
+	// Exchanges the cards of two attack hands (the Switch power card)
 	public static void Swap(AttackHand a, AttackHand b)
 	{
-		throw new NotImplementedException();
+		List<Card> fromA = new List<Card>(a.mCards);
+		List<Card> fromB = new List<Card>(b.mCards);
+		a.mCards.Clear();
+		b.mCards.Clear();
+		foreach (Card card in fromB)
+			a.AddCard(card, false);
+		foreach (Card card in fromA)
+			b.AddCard(card, false);
+		a.UpdateButton();
+		b.UpdateButton();
 	}
 
 	public int GetDamage(CardCombination combination)
@@ -363,24 +373,38 @@ public class AttackHand
 			mStack.PerformFlip();
 	}
 
+	// The pokerblitz power cards: Distort gives the last cards new values from the deck, Decimate takes
+	// the last cards away, Fill adds cards from the deck, Delete takes the whole hand away.
 	public void Distort(int nbCards)
 	{
-		throw new NotImplementedException();
+		for (int i = Mathf.Max(mCards.Count - nbCards, 0); i < mCards.Count; i++)
+			ReplaceCard(mStack.Halfboard.Deck.GetNextCard(), i);
+		UpdateButton();
 	}
 
 	public void Decimate(int nbCards)
 	{
-		throw new NotImplementedException();
+		mCardDraggedIndex = Mathf.Max(mCards.Count - nbCards, 0);
+		foreach (Card card in TakeDraggedCards())
+			Object.Destroy(card.gameObject);
+		UpdateButton();
+		mStack.PerformFlip();
 	}
 
 	public void Fill(int nbCards)
 	{
-		throw new NotImplementedException();
+		for (int i = 0; i < nbCards && mCards.Count < MaxCards; i++)
+		{
+			Card card = mStack.Halfboard.Deck.GetNextCard();
+			card.SetSide(mStack.Halfboard.Id == 0);
+			AddCard(card, true);
+		}
+		UpdateButton();
 	}
 
 	public void Delete()
 	{
-		throw new NotImplementedException();
+		Decimate(mCards.Count);
 	}
 	#endregion
 }

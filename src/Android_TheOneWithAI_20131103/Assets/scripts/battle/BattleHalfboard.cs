@@ -15,7 +15,7 @@ public class Halfboard
     private bool isPlacingCardsDuringGame = false;
     private int mId;
     private CardStack[] mStacks = null;
-    public List<PowerCardObject> mPowercards = null;
+    public List<PowerCardObject> mPowercards = new List<PowerCardObject>();
     private Deck mDeck = null;
     private Controller mController = null;
     private GameObject mEndTurnButton = null;
@@ -224,7 +224,7 @@ public class Halfboard
 
     public IEnumerator PlacePowerCards()
     {
-        if (mPowercards.Count > 0 && Manager<BattleData, BattleManager>.Instance.Current.EnemyDeckAvailable)
+        if (mPowercards.Count > 0)
         {
             float time = 0.0f;
             float timeToPlace = BattleValue.Instance.TimeToPlace;
@@ -560,13 +560,13 @@ public class Halfboard
     public void DisableEndTurnButton()
     {
         if (mEndTurnButton != null)
-            mEndTurnButton.SetActiveRecursively( true );
+            mEndTurnButton.SetActiveRecursively( false );
     }
 
     public void EnableEndTurnButton()
     {
         if (mEndTurnButton != null)
-            mEndTurnButton.SetActiveRecursively( false );
+            mEndTurnButton.SetActiveRecursively( true );
     }
 
     public void OnEndConversation()

@@ -117,20 +117,30 @@ public class CardStack
 	}
 
 	// Draws a card from the deck onto an empty column (draw_FillEmptyStack) or onto every column
-	// (draw_StackAdding); face down, or straight into an empty attack hand without draw_FacedownAdding.
+	// (draw_StackAdding), or onto a random column of the board (draw_RandomStackAdding); face down, or
+	// straight into an empty attack hand without draw_FacedownAdding. With draw_AttackHandAdding the card
+	// joins the attack hand face up; a full hand takes it in place of its last card with draw_AddReplaceAttackHand.
 	public void OnDrawStage()
 	{
 		Rules rules = Rules;
-		if (rules.draw_AttackHandAdding || rules.draw_AddReplaceAttackHand || rules.draw_RandomStackAdding)
-			throw new NotImplementedException();
-		if ((rules.draw_FillEmptyStack && mCards.Count == 0 && mAttackHand.Count == 0) || rules.draw_StackAdding)
+		if (!((rules.draw_FillEmptyStack && mCards.Count == 0 && mAttackHand.Count == 0) || rules.draw_StackAdding))
+			return;
+		CardStack stack = rules.draw_RandomStackAdding ? mHalfboard.Stacks[UnityEngine.Random.Range(0, mHalfboard.Stacks.Length)] : this;
+		CardValue value = mHalfboard.Deck.GetNextCard();
+		if (rules.draw_AttackHandAdding && stack.mAttackHand.Count > 0)
 		{
-			Card card = mHalfboard.Deck.GetNextCard();
-			card.SetSide(mHalfboard.Id == 0);
-			AddCardOnTop(card, BattleValue.CalculatePokerBlitzCardPosition(mIndex, mCards.Count, mHalfboard.Id == 0));
-			if (!rules.draw_FacedownAdding)
-				PerformFlip();
+			if (stack.mAttackHand.Count < AttackHand.MaxCards)
+				stack.mAttackHand.AddCard(value, true);
+			else if (rules.draw_AddReplaceAttackHand)
+				stack.mAttackHand.ReplaceCard(value, AttackHand.MaxCards - 1);
+			stack.mAttackHand.UpdateButton();
+			return;
 		}
+		Card card = value;
+		card.SetSide(mHalfboard.Id == 0);
+		stack.AddCardOnTop(card, BattleValue.CalculatePokerBlitzCardPosition(stack.mIndex, stack.mCards.Count, mHalfboard.Id == 0));
+		if (!rules.draw_FacedownAdding)
+			stack.PerformFlip();
 	}
 
 	public void OnFlipStage()

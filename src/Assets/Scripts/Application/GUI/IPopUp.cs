@@ -37,6 +37,8 @@ public abstract class IPopUp : MonoBehaviour
     public static T Create<T>() where T : IPopUp
     {
         GameObject go = Instantiate(Resources.Load(typeof(T).Name)) as GameObject;
+        // a window outlives a level load: the transition hides it and shows it again
+        DontDestroyOnLoad(go);
         T popup = go.GetComponent<T>();
         LevelManager.Instance.AddPopUp(popup);
         return popup;

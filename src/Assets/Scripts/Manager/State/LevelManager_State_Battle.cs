@@ -284,7 +284,6 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 							    mWinner = mEnemy;
 						    }
 					    }
-					    if (mWinner == mPlayer)
 					    {
 						    mStateMachine.changeState(typeof(LevelManager_State_Battle_State_Win));
 					    }
@@ -304,6 +303,7 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 			    BattleValue.Instance.StartRoundText(StringTable.Instance.GetString("c4539c4ac49e06c992789d8d0746f93f", "" + mNbRounds), Color.white);
 			}
 		    mBattle.OnNewRound();
+		    mBattle.BroadcastBattleEvent(this, new BattleArgs(BattleMsgType.newBattleRound, mNbRounds));
 	    }
 
 	    mNbSteals = 0;
@@ -394,15 +394,13 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 
 	    if ((sender as Controller) == mEnemy)
 	    {
-		    for (int i = 0; i < LevelManager.Instance.Player.mHalfboard.mPowercards.Count; ++i)
+		    for (int i = 0; i < mPlayer.mHalfboard.mPowercards.Count; ++i)
 		    {
-			    if (LevelManager.Instance.Player.mInventory.mDecks[i] != null)
+			    PowerCardObject pco = mPlayer.mHalfboard.mPowercards[i];
+			    InventoryItems item = mPlayer.mInventory.mDecks.Find(d => d != null && pco != null && d.card == pco.mPowerCardBaseRef);
+			    if (item != null)
 			    {
-				    PowerCardObject pco = LevelManager.Instance.Player.mHalfboard.mPowercards[i];
-				    if (pco != null)
-				    {
-					    LevelManager.Instance.Player.mInventory.mDecks[i].mUses = pco.mUsesCount;
-				    }
+				    item.mUses = pco.mUsesCount;
 			    }
 		    }
 	    }
@@ -462,7 +460,9 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 
         mPlayer.HP0 -= Player_HP0;
 		mEnemy.HP0 -= Player_HP0;
-        mPlayer.PokerBlitzAttack -= mBattle.CurrentChest.OnPokerBlitzAttack;
+        if (mBattle.CurrentChest != null)
+            mPlayer.PokerBlitzAttack -= mBattle.CurrentChest.OnPokerBlitzAttack;
+        mBattle.emHandler -= BattleEnd;
 	    InventoryAccepted -= OnInventoryAccept;
 	    InventoryDeclined -= OnInventoryDeclined;
 	    if (LevelManager.Instance.HasVersus)
@@ -557,7 +557,7 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 		}
 
         mStateMachine.CheckInput();
-		if (Input.GetKeyDown(KeyCode.T))
+		if (GameManager.Instance.useDEVCheats && Input.GetKeyDown(KeyCode.T))
         {
         	mPlayer.mHalfboard.GetCardStack()[0].GetAttackHand().ReplaceCard(new CardValue(0, 1), 0);
         	mPlayer.mHalfboard.GetCardStack()[0].GetAttackHand().AddCard(new CardValue(0, 3), false);
@@ -781,8 +781,8 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 	        mOuter.mEnemy.Rage = (int)((mOuter.mBattle.EnemyRagePenalty > float.Epsilon ? mOuter.mBattle.EnemyRagePenalty : 1) * mOuter.mEnemy.Rage);
 
 	        mOuter.mPlayer.OnNewGame();
-	        mOuter.mPlayer.mCurrentHealth = (int)((mOuter.mBattle.EnemyLifePenalty > float.Epsilon ? mOuter.mBattle.PlayerLifePenalty : 1) * mOuter.mPlayer.mCurrentHealth);
-	        mOuter.mPlayer.Rage = (int)((mOuter.mBattle.EnemyRagePenalty > float.Epsilon ? mOuter.mBattle.PlayerRagePenalty : 1) * mOuter.mPlayer.Rage);
+	        mOuter.mPlayer.mCurrentHealth = (int)((mOuter.mBattle.PlayerLifePenalty > float.Epsilon ? mOuter.mBattle.PlayerLifePenalty : 1) * mOuter.mPlayer.mCurrentHealth);
+	        mOuter.mPlayer.Rage = (int)((mOuter.mBattle.PlayerRagePenalty > float.Epsilon ? mOuter.mBattle.PlayerRagePenalty : 1) * mOuter.mPlayer.Rage);
 
 	        BattleValue.Instance.Player2.Startt();
 	        BattleValue.Instance.Player1.Startt();

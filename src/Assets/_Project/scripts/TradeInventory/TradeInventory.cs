@@ -308,7 +308,7 @@ public class TradeInventory : IPopUp
 		}
 		foreach (InventoryItems item in mPlayerInventory.mCurrentItems[PowerCardType.Trophy])
 		{
-			mPlayerSortedInventory[mSliderCategory[3]].Add(item);
+			mPlayerSortedInventory[mSliderCategory[4]].Add(item);
 		}
 		
 		//all sort out runic type types
@@ -415,7 +415,7 @@ public class TradeInventory : IPopUp
 				mMerchantSortedInventory[MERCHANT + mSliderCategory[18]].Add(item);				
 			}
 			
-			mMerchantSortedInventory[MERCHANT + mSliderCategory[3]].Add(item);
+			mMerchantSortedInventory[MERCHANT + mSliderCategory[4]].Add(item);
 		}
 		
 		foreach (InventoryItems item in mNPCInventory.mCurrentItems[PowerCardType.Runic])

@@ -139,6 +139,7 @@ public class NexusAction : ActionHolder<NexusAction.NexusAction_Type, NexusLocat
                 break;
             case NexusAction_Type.STARTQUEST:
                 LevelManager.Instance.Player.Counter.AddToCount(mCondition.GetId());
+                StartQuest(mParams[0], mOwner.NpcId);
                 break;
             case NexusAction_Type.SETHIDDEN:
                 LevelManager.Instance.Player.Counter.AddToCount(mCondition.GetId());

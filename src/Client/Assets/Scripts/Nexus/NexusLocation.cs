@@ -270,7 +270,7 @@ public class NexusLocation
             }
             else
             {
-                Thread thread = new Thread(_BroadcastTalkEvent); thread.Start(); Thread.Sleep(500);
+                _BroadcastTalkEvent();
             }
         }
     }

@@ -66,21 +66,6 @@ public class Battle
 		mData = data;
 		mRules = Manager<Rules, RuleManager>.Instance.Get(mData.RulesId);
         mAvatar = Manager<AvatarData, AvatarManager>.Instance.Get(mData.AvatarId);
-		mTreasurePossibility = new List<Pair<int, string>>();
-		if(mData.GreenTreasure != null && mData.GreenTreasure.Second.Length > 0)
-		{
-			mTreasurePossibility.Add(mData.GreenTreasure);
-		}
-		if(mData.BlueTreasure != null && mData.BlueTreasure.Second.Length > 0)
-		{
-			mTreasurePossibility.Add(mData.BlueTreasure);
-		}
-		if(mData.PurpleTreasure != null && mData.PurpleTreasure.Second.Length > 0)
-		{
-			mTreasurePossibility.Add(mData.PurpleTreasure);
-		}
-
-		mHasTreasure = mTreasurePossibility.Count > 0;
         BattleEnded = false;
 	}
 
@@ -244,6 +229,22 @@ public class Battle
 		Win = null;
 
 		mNextTreasureTimer = mData.FirstTreasure;
+		// a battle is fought again with all its chests
+		mTreasurePossibility = new List<Pair<int, string>>();
+		if(mData.GreenTreasure != null && mData.GreenTreasure.Second.Length > 0)
+		{
+			mTreasurePossibility.Add(mData.GreenTreasure);
+		}
+		if(mData.BlueTreasure != null && mData.BlueTreasure.Second.Length > 0)
+		{
+			mTreasurePossibility.Add(mData.BlueTreasure);
+		}
+		if(mData.PurpleTreasure != null && mData.PurpleTreasure.Second.Length > 0)
+		{
+			mTreasurePossibility.Add(mData.PurpleTreasure);
+		}
+
+		mHasTreasure = mTreasurePossibility.Count > 0;
 
 		mTreasureReward = new List<KeyValuePair<PowerCardBase, int> >();
 		BattleEnded = false;
@@ -324,6 +325,7 @@ public class Battle
 			mCurrentChestObject = MonoBehaviour.Instantiate(BattleValue.Instance.Treasure.gameObject) as GameObject;
 			mCurrentChest = mCurrentChestObject.GetComponent<Chest>();
 			mCurrentChest.SetTreasure(t, treasure.First);
+			mCurrentChest.Type = treasure == mData.BlueTreasure ? Chest.CHEST_TYPE.Blue : (treasure == mData.PurpleTreasure ? Chest.CHEST_TYPE.Purple : Chest.CHEST_TYPE.Green);
 			mCurrentChest.Opened += new System.EventHandler(OnChestOpened);
 			mCurrentChest.TimerFinished += new System.EventHandler(OnChestTimerFinished);
 			if(OnNewTreasure != null)

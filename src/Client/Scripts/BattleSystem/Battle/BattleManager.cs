@@ -19,6 +19,6 @@ public class BattleManager : Manager<BattleData, BattleManager>
 	public void GoToScene(string id)
 	{
 		mCurrent = Get(id);
-		LevelManager.Instance.ChangeState(typeof(LevelManager_State_Battle));
+		LevelManager.Instance.ChangeState(LevelManager.Instance.HasVersus ? typeof(LevelManager_State_BattleVersus) : typeof(LevelManager_State_Battle));
 	}
 }

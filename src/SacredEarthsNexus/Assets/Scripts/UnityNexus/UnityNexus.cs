@@ -86,6 +86,7 @@ public class UnityNexus : MonoBehaviour {
 		LevelManager_State_Nexus state = LevelManager.Instance.CurrentState as LevelManager_State_Nexus;
 		if( state != null )
 		{
+			Nexus = Manager<NexusData, NexusManager>.Instance.Current;
 		}
     }
 

@@ -94,6 +94,7 @@ public class CompleteQuestPopUp : IPopUp
 				acceptDelegate = StartEndingSequence;
 				LevelManager.Instance.Player.mFinishedTheGame = true;
 				GameManager.Instance.Profiles.Current.mPlayerStats.finished=true;
+				GameManager.Instance.Profiles.Current.mPlayerStats.EndGameAchievement();
 			}
 			else if( quest.Id == "001bc108e168df9add154f09dd91fe68" && GameManager.Instance.isDemoPress)
 			{

@@ -25,7 +25,7 @@ public class NewAllyPopup : OkPopup
     public void SetAvatar(Avatar avatar)
     {
         Set(StringTable.Instance.GetString("077126533afcd682e28592068731bc6a"),
-                StringTable.Instance.GetString("3fd50b8d82afb1c42cd229becdf9a084", avatar.Name));
+                StringTable.Instance.GetString("3fd50b8d82afb1c42cd229becdf9a084", StringTable.Instance.GetString(avatar.Name)));
         titleShadow.text = StringTable.Instance.GetString("077126533afcd682e28592068731bc6a");
         portrait.renderer.material = avatar.PreBattlePortrait;
     }

@@ -62,7 +62,7 @@ public class LevelManager_State_Map : IState<LevelManager>
         yield return null;
     }
 
-    private float mTimer;
+    private float mTimer = -1f;
 
     public void execute(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance)
     {

@@ -9,15 +9,10 @@ public class LevelManager_SubState_CutScene : IState<LevelManager>
 
     private CutSceneBase mCutScene;
 
-    /// The message is a movie object of GameManager (it plays itself, then goes back to Idle) or a cut scene id.
+    /// The message is a movie object of GameManager or the resource name of a cut scene (it plays itself, then goes back to Idle).
     public void enter(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance, object message)
     {
-        GameObject movie = message as GameObject;
-        if (movie == null)
-        {
-            // cut scenes by id ("39", action params): their objects are not in the fragment
-            throw new System.NotImplementedException();
-        }
+        GameObject movie = message as GameObject ?? Resources.Load(message as string) as GameObject;
         mCutScene = (Object.Instantiate(movie) as GameObject).GetComponent<CutSceneBase>();
     }
 

@@ -21,7 +21,8 @@ public class LevelManager_SubState_Dialog : IState<LevelManager>
         conversation.Start();
         if (!HasConversationException(conversation))
         {
-            GameObject convGO = Object.Instantiate(GameManager.Instance.ConversationWindow) as GameObject;
+            // in a battle, the battle screen's own conversation window
+            GameObject convGO = LevelManager.Instance.CurrentState is LevelManager_State_Battle ? BattleValue.Instance.battleConversation.gameObject : Object.Instantiate(GameManager.Instance.ConversationWindow) as GameObject;
             unityConversation = convGO.GetComponent<UnityConversation>();
             unityConversation.CurrentConversation = conversation;
         }
@@ -63,7 +64,7 @@ public class LevelManager_SubState_Dialog : IState<LevelManager>
 
     public void exit(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance)
     {
-        if (unityConversation != null)
+        if (unityConversation != null && !(unityConversation is BattleConversation))
         {
             Object.Destroy(unityConversation.gameObject);
             unityConversation = null;

@@ -6,6 +6,8 @@ public class LevelManager_SubState_Inventory : IState<LevelManager>
     public void enter(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance, object message)
     {
         TradeInventory tradeInventory = IPopUp.Create<TradeInventory>();
+        // the other popups wait for the inventory (NormalWindowFlags), the inventory itself shows
+        tradeInventory.FlagsContainer = PopUpFlagsContainer.OnAllFlags;
         tradeInventory.InitLists();
         if (message is NPC)
         {

@@ -12,16 +12,27 @@ public class LevelManager_State_Map2D : IState<LevelManager>
         LevelManager.Instance.Player.OldIcon.Render2D();
     }
 
-    /// Needs the scene of the 2D map and the icon (MapMovingObject) with its speed, which the fragment does not give.
+    /// The IMGUI map over the empty scene; the player's icon (kept between states) starts at the player's node, else at the map's default one.
     public void enter(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance, object message)
     {
-        throw new System.NotImplementedException();
+        PlayerController player = LevelManager.Instance.Player;
+        mCurrentMap = Manager<MapData, MapManager>.Instance.Current;
+        player.CurrentMap = mCurrentMap.Id;
+        if (player.OldIcon == null)
+        {
+            Node node = string.IsNullOrEmpty(player.CurrentNode) ? mCurrentMap.DefaultNode : mCurrentMap.GetNode(player.CurrentNode);
+            player.OldIcon = new MapMovingObject(node, GameManager.Instance.map2DIconSpeed);
+        }
+
+        Transition trans = (Object.Instantiate(Resources.Load("DefaultTransition")) as GameObject).GetComponent<DefaultTransition>();
+        TransitionManager.Instance.LoadLevel(trans, "empty");
     }
 
     public void execute(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance)
     {
         mCurrentMap.Update(mOffset);
         LevelManager.Instance.Player.OldIcon.Update();
+        LevelManager.Instance.Player.CurrentNode = LevelManager.Instance.Player.OldIcon.CurrentNode.Id;
     }
 
     public void checkInput(IStateMachine<LevelManager> statemachine, LevelManager ObjectInstance)

@@ -10,8 +10,6 @@ public class LevelManager_State_Nexus : IState<LevelManager>
     public void enter(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance, object message)
     {
         Nexus nexus = Manager<NexusData, NexusManager>.Instance.Current;
-        LevelManager.Instance.Player.LastNexusID = nexus.Data.Id;
-        LevelManager.Instance.Player.LastNexusNodeID = LevelManager.Instance.Player.CurrentNode;
 
         Transition trans = (Object.Instantiate(Resources.Load("DefaultTransition")) as GameObject).GetComponent<DefaultTransition>();
         if (LevelManager.Instance.NextNexusLoadIsWhite)

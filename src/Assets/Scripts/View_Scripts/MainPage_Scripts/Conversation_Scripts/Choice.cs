@@ -106,6 +106,7 @@ public class Choice
 
     public void Activate()
     {
+        mOwner.Conversation.OnChoice(this);
         mOwner.Conversation.GoTo(mData.NextDialog);
         mData.Actions.ForEach(delegate(DialogAction action) { action.Activate(); });
 

@@ -9,6 +9,8 @@ public class Conversation
     private ConversationData mData;
     private Dictionary<string, Dialog> mDialogs;
     private Dialog mCurrentDialog;
+    // the dialogs shown and the choices picked (-1: none), written to the player's logs at the end
+    private List<KeyValuePair<string, int>> mRoute = new List<KeyValuePair<string, int>>();
 
     //----------- METHODS --------------
     public Conversation(ConversationData data)
@@ -40,6 +42,7 @@ public class Conversation
     /// Enters the dialog of the first root condition that holds, else the first dialog.
     public void Start()
     {
+        mRoute.Clear();
         foreach (ConversationRootCondition condition in mData.RootConditions)
         {
             if (condition.isComplete())
@@ -56,13 +59,36 @@ public class Conversation
         GoTo(string.Empty);
     }
 
-    /// An unknown or empty id ends the conversation.
+    /// An unknown or empty id ends the conversation and logs it.
     public void GoTo(string dialogId)
     {
         Dialog dialog;
         mCurrentDialog = (dialogId != null && mDialogs.TryGetValue(dialogId, out dialog)) ? dialog : null;
         if (mCurrentDialog != null)
-        { mCurrentDialog.Start(); }
+        {
+            mRoute.Add(new KeyValuePair<string, int>(dialogId, -1));
+            mCurrentDialog.Start();
+        }
+        else
+        { WriteLog(); }
+    }
+
+    public void OnChoice(Choice choice)
+    {
+        mRoute.Add(new KeyValuePair<string, int>(mCurrentDialog.Id, choice.Id));
+    }
+
+    private void WriteLog()
+    {
+        ConversationLogs logs = LevelManager.Instance.Player.ConversationLogs;
+        logs.Add(Id, new ConversationLog(this));
+        foreach (KeyValuePair<string, int> step in mRoute)
+        {
+            logs.AddDialog(Id, step.Key);
+            if (step.Value >= 0)
+            { logs.AddChoice(Id, step.Key, step.Value); }
+        }
+        mRoute.Clear();
     }
 
     public void Update()

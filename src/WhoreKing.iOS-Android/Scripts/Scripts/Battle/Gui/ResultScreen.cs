@@ -111,8 +111,11 @@ public class ResultScreen : MonoBehaviour
 		StartCoroutine(DoActions(onBeginConversation));
 	}
 	
+	// A versus battle: the winner's side of the screen, the score of player 1's battle
 	public void OnBattleEnd(PlayerController win, PlayerController lose, int nbRounds)
 	{
+		winner = win;
+		OnBattleEnd((LevelManager.Instance.CurrentState as LevelManager_State_Battle).playerStats, nbRounds, null, false, LoseType.Normal);
 	}
 
 	BattleStatistics stats;

@@ -48,6 +48,10 @@ public class QuestLogs
 	}
 
 	public void OnGame() {
+		// every quest starts again from this log
+		foreach (Quest quest in Manager<Quest, QuestManager>.Instance.sortedList) {
+			quest.ChangeQuestStatus(QuestStatusType.DESACTIVATED);
+		}
 
 		foreach (QuestLog qLog in mLogs.Values) {
 			qLog.SetQuestStatus ();

@@ -166,12 +166,15 @@ public class BattleConversation : UnityConversation
             case BattleConversationState.EndConversation:
                 this.npcText.Text = " ";
                 currentState = BattleConversationState.BeginConversation;
+                base.OnEndConversation();
                 currentConversation = null;
                 currentDialog = null;
-                base.OnEndConversation();
 
                 (LevelManager.Instance.CurrentState as LevelManager_State_Battle).HalfBoards[0].OnEndConversation();
                 (LevelManager.Instance.CurrentState as LevelManager_State_Battle).HalfBoards[1].OnEndConversation();
+                // Berendur's conversation leads to the power-card tutorial, which ends his exception
+                if (LevelManager.Instance.InBerendurException && GameManager.Instance.isTutorial)
+                    BattleValue.Instance.powercardTutorial.StartTutorial(LevelManager.Instance.CurrentState as LevelManager_State_Battle);
                 break;
             case BattleConversationState.NewDialog:
                 break;

@@ -194,14 +194,9 @@ public class Chest : MonoBehaviour
     {
         if (Manager<BattleData, BattleManager>.Instance.Current != null)
         {
-            if (LevelManager.Instance.HasPopUp)
-            {
-                gameObject.SetActiveRecursively(false);
-            }
-            else if (!gameObject.active)
-            {
-                gameObject.SetActiveRecursively(true);
-            }
+            // hidden, not deactivated: an inactive chest gets no Update and loses its coroutines
+            foreach (Renderer r in GetComponentsInChildren<Renderer>())
+                r.enabled = !LevelManager.Instance.HasPopUp;
         }
     }
 }

@@ -44,6 +44,7 @@ public class UnityMap : MonoBehaviour
 
     private void Start()
     {
+        if (LevelManager.Instance.Player != null) LevelManager.Instance.Player.Icon = icon;
         if (LevelManager.Instance.Player != null && !string.IsNullOrEmpty(LevelManager.Instance.Player.CurrentNode))
         {
             icon.CurrentNode = nodes[Manager<NodeData, NodeManager>.Instance.Get(LevelManager.Instance.Player.CurrentNode)];

@@ -1,0 +1,308 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// J25-J26: the AI opponent's turns in a battle started from the map, and the decision-tree AI on the battle's board.
+public class Ai6Tests : IDisposable
+{
+    private readonly string mDisk = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ai-" + Guid.NewGuid().ToString("N"));
+
+    public Ai6Tests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", mDisk);
+    }
+
+    public void Dispose()
+    {
+        if (LevelManager.Instance.CurrentState is LevelManager_State_Battle)
+            JoinAI();
+        if (!(LevelManager.Instance.CurrentState is LevelManager_State_Menu))
+        {
+            LevelManager.Instance.ChangeState(typeof(LevelManager_State_Menu));
+            PlayerLoop.Run(120);
+        }
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+        if (Directory.Exists(mDisk)) Directory.Delete(mDisk, true);
+    }
+
+    // the boss (PBLevel 100) begins; the wolf and the duelist let the player begin
+    const string Boss = "5ef8aa715af224e212692d90fe30afa7";
+    const string Duel = "battle_duel";
+
+    [Fact]
+    public void AtPBLevel100TheAIAttacksWithAHandThatKillsBeforeItHeals()
+    {
+        StartBattle(Boss);
+        Deal(1, "KC KD KH 2S 3S", "4C 4D", "6C 7D", "8C 8D", "TC JD", "QC QD", "AS AH");
+        Deal(0, "4H 4S", "6H 7S", "8H 8S", "TH JS", "QH QS", "2C 2D", "3C 3D");
+        Player.Health = 9;
+        Enemy.Health = 40;
+
+        Assert.True(RunUntil(() => Hand(1, 0).Count < 5, 600));
+        Assert.Equal(Enemy.mMaxAP - 1, Enemy.ActionPoint);
+        Assert.True(RunUntil(() => Player.Health == 0, 300));
+        Assert.Equal(40, Enemy.Health);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    // The duelist plans to steal the player's full house, yet its health rule puts the heal first
+    [Fact]
+    public void UnderEightyPercentHealthTheAIHealsEvenWhenItMeansToSteal()
+    {
+        StartBattle(Duel);
+        Deal(1, "5H 5S", "9C", "2C 7S", "3D 8S", "4S JD", "6D QS", "TC AD");
+        Deal(0, "KS KH KD", "5C", "5D", "2H 3H", "7C 8D", "4D 9H", "6C JC");
+        Enemy.Health = 20;
+        Assert.True(RunUntil(() => LevelManager.Instance.HasDistributed, 300));
+        EndTurn();
+
+        PowerCardAction heal = Enemy.mHalfboard.mPowercards.Find(c => c.mPowerCardBaseRef.Id == "pc_blessing_heal").mPowerCardRef.ActiveActions[0];
+        Assert.True(RunUntil(() => Enemy.ActionPoint < Enemy.mMaxAP, 600));
+        Assert.True(heal.IsActivated);
+        Assert.Equal(1, Hand(0, 1).Count);
+        Assert.True(RunUntil(() => Enemy.Health == 30, 300));
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void OtherwiseTheAIMovesTowardItsBestHandAndEndsItsTurnOutOfActionPoints()
+    {
+        StartBattle(Boss);
+        Deal(1, "KH", "KS", "KD", "5C", "5D", "2D 9S", "3H 8C");
+        Next(1, "2S 3S 4S 6S 7S");
+        Deal(0, "4H 4S", "6H 7S", "8H 8S", "TH JS", "QH QS", "2C 2D", "3C 3D");
+
+        Assert.True(RunUntil(() => LevelManager.Instance.HasDistributed && Battle.CurrentTurn == 0, 1200));
+        Assert.Equal(0, Enemy.ActionPoint);
+        Assert.Contains(Enemy.mHalfboard.Stacks, s => s.AttackHand.Count == 5 && s.AttackHand.Combination == CardCombination.FullHouse);
+        Assert.Equal(60, Player.Health);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    // J26: RunAI plays the first move of the best path (the king onto the straight flush, then its attack)
+    [Fact]
+    public void RunAIPlaysTheFirstMoveOfTheBestPathAndSaysWhenThereIsNone()
+    {
+        StartBattle(Duel);
+        Halfboard player = Battle.HalfBoards[0], ai = Battle.HalfBoards[1];
+        Assert.Null(AIParcours.GetInstance().RunAI(Player, player, Enemy, ai));
+
+        Deal(1, "9H TH JH QH", "KH");
+        Enemy.ActionPoint = 3;
+        PokerBlitzPossibleMovement move = AIParcours.GetInstance().RunAI(Player, player, Enemy, ai);
+
+        Assert.Equal(1, move.mStackNumberSource);
+        Assert.Equal(0, move.mStackNumberDestination);
+        Assert.Equal(CardCombination.StraightFlush, Hand(1, 0).Combination);
+        Assert.Equal(2, Enemy.ActionPoint);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    static LevelManager_State_Battle Battle { get { return (LevelManager_State_Battle)LevelManager.Instance.CurrentState; } }
+    static PlayerController Player { get { return LevelManager.Instance.Player; } }
+    static Controller Enemy { get { return Player.mEnemy; } }
+    static AttackHand Hand(int side, int stack) { return Battle.HalfBoards[side].Stacks[stack].AttackHand; }
+
+    static void EndTurn()
+    {
+        ((EndTurnButton)UnityEngine.Object.FindObjectOfType(typeof(EndTurnButton))).MouseUp();
+    }
+
+    // The attack hands of a side before its first flip (as the tutorials set their boards), one "KC KD" a stack
+    static void Deal(int side, params string[] hands)
+    {
+        for (int i = 0; i < hands.Length; i++)
+            foreach (string card in hands[i].Split(' '))
+                if (card.Length > 0)
+                    Hand(side, i).AddCard(Value(card), false);
+    }
+
+    // The cards that the next flips of a side's stacks show
+    static void Next(int side, string cards)
+    {
+        string[] values = cards.Split(' ');
+        for (int i = 0; i < values.Length; i++)
+            Battle.HalfBoards[side].Stacks[i].SetNextCard(Value(values[i]));
+    }
+
+    static CardValue Value(string card) { return new CardValue("23456789TJQKA".IndexOf(card[0]), "CDHS".IndexOf(card[1])); }
+
+    // Frames until done, the AI's calculation finished before each as in the editor
+    static bool RunUntil(Func<bool> done, int frames)
+    {
+        for (int i = 0; i < frames && !done(); i++)
+        {
+            JoinAI();
+            PlayerLoop.Frame();
+        }
+        return done();
+    }
+
+    // the AI calculates on a worker thread
+    static void JoinAI()
+    {
+        Thread t = Enemy is AIController ? (Thread)typeof(AIController).GetField("t", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Enemy) : null;
+        if (t != null) t.Join();
+    }
+
+    // A new game, on the map, then the battle through its manager, up to its deal (before the first flip)
+    static LevelManager_State_Battle StartBattle(string id)
+    {
+        StartTests.StartGame();
+        Prefabs();
+        GameManager.Instance.firstLoad = false;
+        NewGame();
+        Player.Counter.Add(Manager<MapData, MapManager>.Instance.Current.Id);
+        Assert.True(RunUntil(() => LevelManager.Instance.CurrentState is LevelManager_State_Map && TransitionManager.Instance.isDone, 600));
+        PlayerLoop.LevelLoading += level => { if (level == "Battle") Scene(); };
+        Manager<BattleData, BattleManager>.Instance.GoToScene(id);
+        Assert.True(RunUntil(() => Battle.CurrentState is LevelManager_State_Battle.LevelManager_State_Battle_State_Play, 300));
+        return Battle;
+    }
+
+    static void NewGame()
+    {
+        GameObject link = new GameObject("InterfaceLink");
+        link.active = false;
+        GameObject go = new GameObject("profile_popup");
+        go.active = false;
+        NamePopup popup = go.AddComponent<NamePopup>();
+        popup.okButton = Child<GUIButton>(go, "Ok");
+        popup.cancelButton = Child<GUIButton>(go, "Cancel");
+        go.active = true;
+        go.SetActiveRecursively(false);
+        link.AddComponent<InterfaceLink>().NameGUI = go;
+        ((LevelManager_State_Menu)LevelManager.Instance.CurrentState).ShowNamePopup(NamePopup.Mode.NEW_GAME, "Ann");
+        popup.OkDelegate();
+    }
+
+    // The prefabs that the battle loads from Resources
+    static void Prefabs()
+    {
+        GameObject transition = PlayerLoop.CreatePrefab("DefaultTransition");
+        transition.AddComponent<MeshRenderer>();
+        transition.AddComponent<GUIGraphic>();
+        transition.AddComponent<DefaultTransition>();
+        Clips(transition, 0f, "OnOpenTransition", "OnCloseTransition");
+
+        GameObject card = PlayerLoop.CreatePrefab("Card");
+        Child<MeshRenderer>(card, "Mesh").materials = new[] { new Material((Shader)null), new Material((Shader)null) };
+        Clips(Child<CardSheen>(card, "Sheen").gameObject, 0.5f, "vfx_pokerBlitzSheen");
+        Clips(card, 0.5f, "Flip", "Steal");
+        card.AddComponent<Rigidbody>();
+        card.AddComponent<Card>().cardSheen = card.transform.Find("Sheen").gameObject;
+        foreach (string material in new[] { "Cards_Clubs", "Cards_Diamonds", "Cards_Hearts", "Cards_Spades", "_flagMA Sprite" })
+            PlayerLoop.SetResource(material, new Material((Shader)null));
+
+        QuadRenderer quad = PlayerLoop.CreatePrefab("QuadLine").AddComponent<QuadRenderer>();
+        quad.texturesList = new Texture2D[4];
+        quad.materialList = new[] { new Material((Shader)null), new Material((Shader)null) };
+
+        PowerCard(PlayerLoop.CreatePrefab("Powercard"));
+        PowercardAnimation slide = PowerCard(PlayerLoop.CreatePrefab("VFX_powerCard_default_Prefab")).gameObject.AddComponent<PowercardAnimation>();
+        Clips(slide.gameObject, 0.5f, "VFX_slidePowercard_0_5sec_bounce_LEFT", "VFX_slidePowercard_0_5sec_bounce_RIGHT");
+        PlayerLoop.CreatePrefab("spellVFX_heal").AddComponent<SpellVFX>();
+        PlayerLoop.CreatePrefab("Location01");
+        PlayerLoop.CreatePrefab("StealTracer");
+        foreach (string mesh in new[] { "changeling", "wolfpriest", "skullgrim" })
+        {
+            GameObject avatar = PlayerLoop.CreatePrefab(mesh);
+            Clips(avatar, 0.5f, Character.IDLE, Character.FUMBLE, Character.ATTACK01, Character.HIT, Character.ACTIVATE, Character.CAST);
+            foreach (string clip in new[] { Character.FUMBLE, Character.ATTACK01 })
+                avatar.animation.GetClip(clip).AddEvent(new AnimationEvent { functionName = "ApplyDmg", time = 0.1f });
+            avatar.AddComponent<Character>();
+        }
+    }
+
+    static PowerCardObject PowerCard(GameObject go)
+    {
+        PowerCardObject card = go.AddComponent<PowerCardObject>();
+        card.mButtons = new[] { Child<PowerCardActionButton>(go, "Button") };
+        card.mGlow = Child<Transform>(go, "Glow").gameObject;
+        Clips(card.mGlow, 0.5f, "VFX_SelectionGlow_idle", "VFX_SelectionGlow");
+        card.mAbilityN = Child<TextMesh>(go, "Name");
+        card.mAbilityN.gameObject.AddComponent<MeshRenderer>();
+        return card;
+    }
+
+    // The objects of the "Battle" scene that the code reads
+    static void Scene()
+    {
+        GameObject go = new GameObject("BattleValue");
+        go.active = false;
+        BattleValue bv = go.AddComponent<BattleValue>();
+        foreach (FieldInfo f in typeof(BattleValue).GetFields())
+            if (f.FieldType == typeof(UnityPosition)) f.SetValue(bv, Child<UnityPosition>(go, f.Name));
+        bv.PokerBlitzCard = Child<MeshRenderer>(go, "Card").gameObject;
+        bv.PowercardSize = Child<MeshRenderer>(go, "Size").gameObject;
+        bv.Cameras = Child<Transform>(go, "Cameras").gameObject;
+        bv.EndTurnButton1 = PlayerLoop.CreatePrefab("EndTurn1");
+        bv.EndTurnButton2 = PlayerLoop.CreatePrefab("EndTurn2");
+        foreach (GameObject button in new[] { bv.EndTurnButton1, bv.EndTurnButton2 })
+        {
+            button.AddComponent<UnityButton>();
+            button.AddComponent<EndTurnButton>();
+        }
+        bv.AttackHandButton = PlayerLoop.CreatePrefab("AttackButton");
+        bv.AttackHandButton.AddComponent<AttackButton>();
+        bv.PowercardCard = (GameObject)Resources.Load("Powercard");
+        bv.audioSourceAll = go.AddComponent<AudioSource>();
+        bv.InitiativeText = Child<Transform>(go, "Initiative").gameObject;
+        InitText init = Child<InitText>(bv.InitiativeText, "Text");
+        init.mainText = Child<TextMesh>(init.gameObject, "Main");
+        init.upperText = Child<TextMesh>(init.gameObject, "Upper");
+        bv.ActionTextMesh = Child<TextMesh>(go, "ActionText");
+        bv.ActionTextMesh.gameObject.AddComponent<MeshRenderer>();
+        bv.Player1 = Feedback(go, "Player1");
+        bv.Player2 = Feedback(go, "Player2");
+        bv.bordUserFeedback = Child<BoardUserFeedback>(go, "Board");
+        bv.bordUserFeedback.RoundP1 = Child<TextMesh>(go, "RoundP1");
+        bv.bordUserFeedback.RoundP2 = Child<TextMesh>(go, "RoundP2");
+        bv.bordUserFeedback.TextP1 = Child<TextMesh>(go, "TextP1");
+        bv.bordUserFeedback.TextP2 = Child<TextMesh>(go, "TextP2");
+        bv.zoomController = Child<ZoomController>(go, "Zoom");
+        new GameObject("Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+        go.active = true;
+    }
+
+    static UserFeedback Feedback(GameObject parent, string name)
+    {
+        UserFeedback feedback = Child<UserFeedback>(parent, name);
+        Clips(feedback.gameObject, 0.5f, "OnBeginGameNewTurn", "NewTurn", "OnBeginGameEndTurn", "endTurn");
+        feedback.PlayerName = Child<UpdatePlayerName>(feedback.gameObject, "Name");
+        feedback.PlayerName.mText = Child<TextMesh>(feedback.gameObject, "NameText");
+        feedback.ApGlobe = Child<UpdateAp>(Child<Transform>(feedback.gameObject, "Globe").gameObject, "Ap");
+        feedback.lifeBar = Bar(feedback.gameObject, "Life");
+        feedback.rageBar = Bar(feedback.gameObject, "Rage");
+        feedback.aiPlaying = Child<Transform>(feedback.gameObject, "AI").gameObject;
+        Clips(feedback.aiPlaying, 0.5f, "playingTurnEffect");
+        return feedback;
+    }
+
+    static UnityBar Bar(GameObject parent, string name)
+    {
+        GameObject go = Child<GUIGraphic>(parent, name).gameObject;
+        UnityBar bar = go.AddComponent<UnityBar>();
+        bar.text = Child<TextMesh>(go, "Text");
+        bar.textShadow = Child<TextMesh>(go, "Shadow");
+        return bar;
+    }
+
+    static void Clips(GameObject go, float length, params string[] names)
+    {
+        Animation animation = go.animation ?? go.AddComponent<Animation>();
+        foreach (string name in names)
+            animation.AddClip(new AnimationClip { length = length }, name);
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return typeof(T) == typeof(Transform) ? (T)(Component)child.transform : child.AddComponent<T>();
+    }
+}
