@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -29,7 +28,7 @@ public class Ai6Tests : IDisposable
         if (Directory.Exists(mDisk)) Directory.Delete(mDisk, true);
     }
 
-    // the boss (PBLevel 100) begins; the wolf and the duelist let the player begin
+    // the boss (PBLevel 100, offensive) begins; the duelist (magical) lets the player begin
     const string Boss = "5ef8aa715af224e212692d90fe30afa7";
     const string Duel = "battle_duel";
 
@@ -121,7 +120,7 @@ public class Ai6Tests : IDisposable
                     Hand(side, i).AddCard(Value(card), false);
     }
 
-    // The cards that the next flips of a side's stacks show
+    // The cards that the next flips of a side's stacks show (the tutorials' hook), so that no dealt card changes the best hand
     static void Next(int side, string cards)
     {
         string[] values = cards.Split(' ');

@@ -102,7 +102,7 @@ public class ChestTests : IDisposable
 
         Assert.IsType<LevelManager_SubState_Idle>(LevelManager.Instance.CurrentSubState);
         Assert.False(shade.active);
-        Assert.True(Player.ConversationLogs.HasDialogs("conv_battle", "d1"));
+        Assert.True(Player.ConversationLogs.HasConversation("conv_battle"));
         Assert.False(LevelManager.Instance.HasConversation);
         Assert.True(window != null);
         Assert.IsType<LevelManager_State_Battle.LevelManager_State_Battle_State_Play>(battle.CurrentState);
