@@ -110,6 +110,26 @@ public class ChestTests : IDisposable
     }
 
     [Fact]
+    public void TheDemosLastConversationSkippedInABattleEndsTheDemo()
+    {
+        StartBattle(Wolf);
+        UserMessagePopup message = PlayerLoop.CreatePrefab("UI/UserFeedback/UserMessagePopup").AddComponent<UserMessagePopup>();
+        message.okButton = Child<GUIButton>(message.gameObject, "Ok");
+        message.okButtonText = Child<TextMesh>(message.gameObject, "OkText");
+        message.textfield = Text(message.gameObject, "Text");
+        Event("<event><condition id='1'><param value='50'/></condition><action id='0'><param value='1e311b273e3736bce2a0136517eeb88f'/></action></event>");
+        Player.Attack(20, "HP", "MELEE", null);
+        PlayerLoop.Run(180);
+        Assert.Equal("1e311b273e3736bce2a0136517eeb88f", BattleValue.Instance.battleConversation.CurrentConversation.Id);
+        Press(KeyCode.Escape);
+        PlayerLoop.Run(60);
+
+        Assert.True(Player.ConversationLogs.HasConversation("1e311b273e3736bce2a0136517eeb88f"));
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(UserMessagePopup)));
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
     public void BattleEventsRestartTheBattleWithItsChestsAfterItsRoundAndSendThePlayerBackToTheLastNexus()
     {
         LevelManager_State_Battle battle = StartBattle("battle_chest");
