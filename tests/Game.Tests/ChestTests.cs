@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 // J27-J29: the treasure chest in battle, the scripted battle events and battle conversations, the tutorials.
-// The battle starts as in Battle5Tests (whose prefab and scene builders it calls); the "Battle" scene gets the chest,
+// The battle starts as in BattleTests (whose prefab and scene builders it calls); the "Battle" scene gets the chest,
 // the conversation window and the tutorials.
 public class ChestTests : IDisposable
 {
@@ -293,13 +293,13 @@ public class ChestTests : IDisposable
     static LevelManager_State_Battle Battle { get { return (LevelManager_State_Battle)LevelManager.Instance.CurrentState; } }
     static PlayerController Player { get { return LevelManager.Instance.Player; } }
 
-    // A new game on the map, then the battle (tutorials on: its tutorial); the "Battle" level as in Battle5Tests, and the scene objects here
+    // A new game on the map, then the battle (tutorials on: its tutorial); the "Battle" level as in BattleTests, and the scene objects here
     static LevelManager_State_Battle StartBattle(string id, bool tutorial = false, bool battleTutorialSeen = false)
     {
         StartTests.StartGame();
         B5("Prefabs");
         Prefabs();
-        // the achievement popup of the UI camera, woken again with its prefab (as Battle5Tests has it)
+        // the achievement popup of the UI camera, woken again with its prefab (as BattleTests has it)
         GameObject unlock = PlayerLoop.CreatePrefab("UI/Achievement_HighScoreList/achievementsUnlock");
         Clips(unlock, 0.5f, "achievementUnlock");
         unlock.AddComponent<AchievementUnlock>().title = Child<TextMesh>(unlock, "Title");
@@ -420,13 +420,13 @@ public class ChestTests : IDisposable
 
     static object B5(string name, params object[] args)
     {
-        return typeof(Battle5Tests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+        return typeof(BattleTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
     }
 
     static void Clips(GameObject go, float length, params string[] names) { B5("Clips", go, length, names); }
 
     static T Child<T>(GameObject parent, string name) where T : Component
     {
-        return (T)typeof(Battle5Tests).GetMethod("Child", BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(typeof(T)).Invoke(null, new object[] { parent, name });
+        return (T)typeof(BattleTests).GetMethod("Child", BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(typeof(T)).Invoke(null, new object[] { parent, name });
     }
 }

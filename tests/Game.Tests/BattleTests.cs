@@ -6,11 +6,11 @@ using UnityEngine;
 using Xunit;
 
 // J19-J24: a battle started from the map with a new player, its turns, moves and steals, poker-hand attacks, power cards, its end.
-public class Battle5Tests : IDisposable
+public class BattleTests : IDisposable
 {
     private readonly string mDisk = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 
-    public Battle5Tests()
+    public BattleTests()
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", mDisk);
     }

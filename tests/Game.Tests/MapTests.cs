@@ -5,11 +5,11 @@ using UnityEngine;
 using Xunit;
 
 // J12-J14: the world map entered, travelled (3D and 2D), and its node and path events, through the calls its scene objects make.
-public class Map7Tests : IDisposable
+public class MapTests : IDisposable
 {
     const string MapScene = "Map_GrimWhyte_newNodes";
 
-    public Map7Tests()
+    public MapTests()
     {
         StartTests.StartGame();
         GameObject transition = PlayerLoop.CreatePrefab("DefaultTransition");

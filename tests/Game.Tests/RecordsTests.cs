@@ -7,13 +7,13 @@ using UnityEngine;
 using Xunit;
 
 // J34-J37: a battle's statistics and achievements, the achievements and high-score screens, Steam (its glue stand-in), the credits and the ending.
-public class Records13Tests : IDisposable
+public class RecordsTests : IDisposable
 {
     private readonly string mDisk = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "records-" + Guid.NewGuid().ToString("N"));
 
     private readonly float mFrameStep = PlayerLoop.FrameStep;
 
-    public Records13Tests()
+    public RecordsTests()
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", mDisk);
     }

@@ -6,7 +6,7 @@ using Xunit;
 
 // J30-J33: the inventory and deck, trade with an NPC, the drag-and-drop trade popup, the ally gallery and the new card notices,
 // through the handlers that their buttons and animation events call.
-public class Inv11Tests : IDisposable
+public class InventoryTests : IDisposable
 {
     const string FROST = "6463d4ac33ddaa1b8e9a17358cc185ad";
     const string BRINBARROW = "8a7e65cee84a744dc7b567bf701b0d0b";
@@ -15,7 +15,7 @@ public class Inv11Tests : IDisposable
     static readonly FieldInfo sPriority = typeof(LevelManager).GetField("mCurrentPriority", BindingFlags.NonPublic | BindingFlags.Instance);
     readonly object mPriority;
 
-    public Inv11Tests()
+    public InventoryTests()
     {
         StartTests.StartGame();
         mPriority = sPriority.GetValue(LevelManager.Instance);

@@ -6,12 +6,12 @@ using Xunit;
 
 // J16-J17: conversations in the conversation window (GameManager.ConversationWindow) with their conditions, actions and logs;
 // cut scenes with their movie, fades and conversation.
-public class Conv9Tests : IDisposable
+public class ConversationTests : IDisposable
 {
     readonly PlayerController mPlayer;
 
     // A new game on the map (its intro seen), with the conversation window
-    public Conv9Tests()
+    public ConversationTests()
     {
         StartTests.StartGame();
         GameObject transition = PlayerLoop.CreatePrefab("DefaultTransition");

@@ -5,12 +5,12 @@ using UnityEngine;
 using Xunit;
 
 // J18: quests accepted through their dialog action, progressed by each kind of condition, finished, turned in; the quest log; a save and a load.
-public class Quest10Tests : IDisposable
+public class QuestTests : IDisposable
 {
     private readonly string mDisk = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "quests-" + Guid.NewGuid().ToString("N"));
     private PlayerController mPlayer;
 
-    public Quest10Tests()
+    public QuestTests()
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", mDisk);
         Start();

@@ -5,14 +5,14 @@ using Xunit;
 
 // J15: a nexus entered from its map node, its locations and their actions, leaving it. The nexus level is built
 // as its scene holds it (UnityNexus, its locations with their action buttons, the menu, EnterNexus with its intro).
-public class Nexus8Tests : IDisposable
+public class NexusTests : IDisposable
 {
     readonly PlayerController mPlayer;
     readonly List<string> mLevels = new List<string>();
     Color mTransitionColor;
 
     // A new game on the map, its intro seen
-    public Nexus8Tests()
+    public NexusTests()
     {
         StartTests.StartGame();
         GameObject transition = PlayerLoop.CreatePrefab("DefaultTransition");

@@ -6,11 +6,11 @@ using UnityEngine;
 using Xunit;
 
 // J25-J26: the AI opponent's turns in a battle started from the map, and the decision-tree AI on the battle's board.
-public class Ai6Tests : IDisposable
+public class AITests : IDisposable
 {
     private readonly string mDisk = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ai-" + Guid.NewGuid().ToString("N"));
 
-    public Ai6Tests()
+    public AITests()
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", mDisk);
     }
