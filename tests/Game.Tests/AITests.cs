@@ -154,29 +154,13 @@ public class AITests : IDisposable
         StartTests.StartGame();
         Prefabs();
         GameManager.Instance.firstLoad = false;
-        NewGame();
+        BattleTests.NewGame();
         Player.Counter.Add(Manager<MapData, MapManager>.Instance.Current.Id);
         Assert.True(RunUntil(() => LevelManager.Instance.CurrentState is LevelManager_State_Map && TransitionManager.Instance.isDone, 600));
         PlayerLoop.LevelLoading += level => { if (level == "Battle") Scene(); };
         Manager<BattleData, BattleManager>.Instance.GoToScene(id);
         Assert.True(RunUntil(() => Battle.CurrentState is LevelManager_State_Battle.LevelManager_State_Battle_State_Play, 300));
         return Battle;
-    }
-
-    static void NewGame()
-    {
-        GameObject link = new GameObject("InterfaceLink");
-        link.active = false;
-        GameObject go = new GameObject("profile_popup");
-        go.active = false;
-        NamePopup popup = go.AddComponent<NamePopup>();
-        popup.okButton = Child<GUIButton>(go, "Ok");
-        popup.cancelButton = Child<GUIButton>(go, "Cancel");
-        go.active = true;
-        go.SetActiveRecursively(false);
-        link.AddComponent<InterfaceLink>().NameGUI = go;
-        ((LevelManager_State_Menu)LevelManager.Instance.CurrentState).ShowNamePopup(NamePopup.Mode.NEW_GAME, "Ann");
-        popup.OkDelegate();
     }
 
     // The prefabs that the battle loads from Resources
@@ -186,12 +170,12 @@ public class AITests : IDisposable
         transition.AddComponent<MeshRenderer>();
         transition.AddComponent<GUIGraphic>();
         transition.AddComponent<DefaultTransition>();
-        Clips(transition, 0f, "OnOpenTransition", "OnCloseTransition");
+        BattleTests.Clips(transition, 0f, "OnOpenTransition", "OnCloseTransition");
 
         GameObject card = PlayerLoop.CreatePrefab("Card");
-        Child<MeshRenderer>(card, "Mesh").materials = new[] { new Material((Shader)null), new Material((Shader)null) };
-        Clips(Child<CardSheen>(card, "Sheen").gameObject, 0.5f, "vfx_pokerBlitzSheen");
-        Clips(card, 0.5f, "Flip", "Steal");
+        BattleTests.Child<MeshRenderer>(card, "Mesh").materials = new[] { new Material((Shader)null), new Material((Shader)null) };
+        BattleTests.Clips(BattleTests.Child<CardSheen>(card, "Sheen").gameObject, 0.5f, "vfx_pokerBlitzSheen");
+        BattleTests.Clips(card, 0.5f, "Flip", "Steal");
         card.AddComponent<Rigidbody>();
         card.AddComponent<Card>().cardSheen = card.transform.Find("Sheen").gameObject;
         foreach (string material in new[] { "Cards_Clubs", "Cards_Diamonds", "Cards_Hearts", "Cards_Spades", "_flagMA Sprite" })
@@ -203,14 +187,14 @@ public class AITests : IDisposable
 
         PowerCard(PlayerLoop.CreatePrefab("Powercard"));
         PowercardAnimation slide = PowerCard(PlayerLoop.CreatePrefab("VFX_powerCard_default_Prefab")).gameObject.AddComponent<PowercardAnimation>();
-        Clips(slide.gameObject, 0.5f, "VFX_slidePowercard_0_5sec_bounce_LEFT", "VFX_slidePowercard_0_5sec_bounce_RIGHT");
+        BattleTests.Clips(slide.gameObject, 0.5f, "VFX_slidePowercard_0_5sec_bounce_LEFT", "VFX_slidePowercard_0_5sec_bounce_RIGHT");
         PlayerLoop.CreatePrefab("spellVFX_heal").AddComponent<SpellVFX>();
         PlayerLoop.CreatePrefab("Location01");
         PlayerLoop.CreatePrefab("StealTracer");
         foreach (string mesh in new[] { "changeling", "wolfpriest", "skullgrim" })
         {
             GameObject avatar = PlayerLoop.CreatePrefab(mesh);
-            Clips(avatar, 0.5f, Character.IDLE, Character.FUMBLE, Character.ATTACK01, Character.HIT, Character.ACTIVATE, Character.CAST);
+            BattleTests.Clips(avatar, 0.5f, Character.IDLE, Character.FUMBLE, Character.ATTACK01, Character.HIT, Character.ACTIVATE, Character.CAST);
             foreach (string clip in new[] { Character.FUMBLE, Character.ATTACK01 })
                 avatar.animation.GetClip(clip).AddEvent(new AnimationEvent { functionName = "ApplyDmg", time = 0.1f });
             avatar.AddComponent<Character>();
@@ -220,10 +204,10 @@ public class AITests : IDisposable
     static PowerCardObject PowerCard(GameObject go)
     {
         PowerCardObject card = go.AddComponent<PowerCardObject>();
-        card.mButtons = new[] { Child<PowerCardActionButton>(go, "Button") };
-        card.mGlow = Child<Transform>(go, "Glow").gameObject;
-        Clips(card.mGlow, 0.5f, "VFX_SelectionGlow_idle", "VFX_SelectionGlow");
-        card.mAbilityN = Child<TextMesh>(go, "Name");
+        card.mButtons = new[] { BattleTests.Child<PowerCardActionButton>(go, "Button") };
+        card.mGlow = BattleTests.Child<Transform>(go, "Glow").gameObject;
+        BattleTests.Clips(card.mGlow, 0.5f, "VFX_SelectionGlow_idle", "VFX_SelectionGlow");
+        card.mAbilityN = BattleTests.Child<TextMesh>(go, "Name");
         card.mAbilityN.gameObject.AddComponent<MeshRenderer>();
         return card;
     }
@@ -235,10 +219,10 @@ public class AITests : IDisposable
         go.active = false;
         BattleValue bv = go.AddComponent<BattleValue>();
         foreach (FieldInfo f in typeof(BattleValue).GetFields())
-            if (f.FieldType == typeof(UnityPosition)) f.SetValue(bv, Child<UnityPosition>(go, f.Name));
-        bv.PokerBlitzCard = Child<MeshRenderer>(go, "Card").gameObject;
-        bv.PowercardSize = Child<MeshRenderer>(go, "Size").gameObject;
-        bv.Cameras = Child<Transform>(go, "Cameras").gameObject;
+            if (f.FieldType == typeof(UnityPosition)) f.SetValue(bv, BattleTests.Child<UnityPosition>(go, f.Name));
+        bv.PokerBlitzCard = BattleTests.Child<MeshRenderer>(go, "Card").gameObject;
+        bv.PowercardSize = BattleTests.Child<MeshRenderer>(go, "Size").gameObject;
+        bv.Cameras = BattleTests.Child<Transform>(go, "Cameras").gameObject;
         bv.EndTurnButton1 = PlayerLoop.CreatePrefab("EndTurn1");
         bv.EndTurnButton2 = PlayerLoop.CreatePrefab("EndTurn2");
         foreach (GameObject button in new[] { bv.EndTurnButton1, bv.EndTurnButton2 })
@@ -250,58 +234,21 @@ public class AITests : IDisposable
         bv.AttackHandButton.AddComponent<AttackButton>();
         bv.PowercardCard = (GameObject)Resources.Load("Powercard");
         bv.audioSourceAll = go.AddComponent<AudioSource>();
-        bv.InitiativeText = Child<Transform>(go, "Initiative").gameObject;
-        InitText init = Child<InitText>(bv.InitiativeText, "Text");
-        init.mainText = Child<TextMesh>(init.gameObject, "Main");
-        init.upperText = Child<TextMesh>(init.gameObject, "Upper");
-        bv.ActionTextMesh = Child<TextMesh>(go, "ActionText");
+        bv.InitiativeText = BattleTests.Child<Transform>(go, "Initiative").gameObject;
+        InitText init = BattleTests.Child<InitText>(bv.InitiativeText, "Text");
+        init.mainText = BattleTests.Child<TextMesh>(init.gameObject, "Main");
+        init.upperText = BattleTests.Child<TextMesh>(init.gameObject, "Upper");
+        bv.ActionTextMesh = BattleTests.Child<TextMesh>(go, "ActionText");
         bv.ActionTextMesh.gameObject.AddComponent<MeshRenderer>();
-        bv.Player1 = Feedback(go, "Player1");
-        bv.Player2 = Feedback(go, "Player2");
-        bv.bordUserFeedback = Child<BoardUserFeedback>(go, "Board");
-        bv.bordUserFeedback.RoundP1 = Child<TextMesh>(go, "RoundP1");
-        bv.bordUserFeedback.RoundP2 = Child<TextMesh>(go, "RoundP2");
-        bv.bordUserFeedback.TextP1 = Child<TextMesh>(go, "TextP1");
-        bv.bordUserFeedback.TextP2 = Child<TextMesh>(go, "TextP2");
-        bv.zoomController = Child<ZoomController>(go, "Zoom");
+        bv.Player1 = BattleTests.Feedback(go, "Player1");
+        bv.Player2 = BattleTests.Feedback(go, "Player2");
+        bv.bordUserFeedback = BattleTests.Child<BoardUserFeedback>(go, "Board");
+        bv.bordUserFeedback.RoundP1 = BattleTests.Child<TextMesh>(go, "RoundP1");
+        bv.bordUserFeedback.RoundP2 = BattleTests.Child<TextMesh>(go, "RoundP2");
+        bv.bordUserFeedback.TextP1 = BattleTests.Child<TextMesh>(go, "TextP1");
+        bv.bordUserFeedback.TextP2 = BattleTests.Child<TextMesh>(go, "TextP2");
+        bv.zoomController = BattleTests.Child<ZoomController>(go, "Zoom");
         new GameObject("Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
         go.active = true;
-    }
-
-    static UserFeedback Feedback(GameObject parent, string name)
-    {
-        UserFeedback feedback = Child<UserFeedback>(parent, name);
-        Clips(feedback.gameObject, 0.5f, "OnBeginGameNewTurn", "NewTurn", "OnBeginGameEndTurn", "endTurn");
-        feedback.PlayerName = Child<UpdatePlayerName>(feedback.gameObject, "Name");
-        feedback.PlayerName.mText = Child<TextMesh>(feedback.gameObject, "NameText");
-        feedback.ApGlobe = Child<UpdateAp>(Child<Transform>(feedback.gameObject, "Globe").gameObject, "Ap");
-        feedback.lifeBar = Bar(feedback.gameObject, "Life");
-        feedback.rageBar = Bar(feedback.gameObject, "Rage");
-        feedback.aiPlaying = Child<Transform>(feedback.gameObject, "AI").gameObject;
-        Clips(feedback.aiPlaying, 0.5f, "playingTurnEffect");
-        return feedback;
-    }
-
-    static UnityBar Bar(GameObject parent, string name)
-    {
-        GameObject go = Child<GUIGraphic>(parent, name).gameObject;
-        UnityBar bar = go.AddComponent<UnityBar>();
-        bar.text = Child<TextMesh>(go, "Text");
-        bar.textShadow = Child<TextMesh>(go, "Shadow");
-        return bar;
-    }
-
-    static void Clips(GameObject go, float length, params string[] names)
-    {
-        Animation animation = go.animation ?? go.AddComponent<Animation>();
-        foreach (string name in names)
-            animation.AddClip(new AnimationClip { length = length }, name);
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return typeof(T) == typeof(Transform) ? (T)(Component)child.transform : child.AddComponent<T>();
     }
 }

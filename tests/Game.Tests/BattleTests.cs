@@ -425,7 +425,7 @@ public class BattleTests : IDisposable
         return Battle;
     }
 
-    static void NewGame()
+    internal static void NewGame()
     {
         GameObject link = new GameObject("InterfaceLink");
         link.active = false;
@@ -565,7 +565,7 @@ public class BattleTests : IDisposable
         return script;
     }
 
-    static UserFeedback Feedback(GameObject parent, string name)
+    internal static UserFeedback Feedback(GameObject parent, string name)
     {
         UserFeedback feedback = Child<UserFeedback>(parent, name);
         Clips(feedback.gameObject, 0.5f, "OnBeginGameNewTurn", "NewTurn", "OnBeginGameEndTurn", "endTurn");
@@ -579,7 +579,7 @@ public class BattleTests : IDisposable
         return feedback;
     }
 
-    static UnityBar Bar(GameObject parent, string name)
+    internal static UnityBar Bar(GameObject parent, string name)
     {
         GameObject go = Child<GUIGraphic>(parent, name).gameObject;
         UnityBar bar = go.AddComponent<UnityBar>();
@@ -588,14 +588,14 @@ public class BattleTests : IDisposable
         return bar;
     }
 
-    static void Clips(GameObject go, float length, params string[] names)
+    internal static void Clips(GameObject go, float length, params string[] names)
     {
         Animation animation = go.animation ?? go.AddComponent<Animation>();
         foreach (string name in names)
             animation.AddClip(new AnimationClip { length = length }, name);
     }
 
-    static T Child<T>(GameObject parent, string name) where T : Component
+    internal static T Child<T>(GameObject parent, string name) where T : Component
     {
         GameObject child = new GameObject(name);
         child.transform.parent = parent.transform;
