@@ -144,12 +144,7 @@ public class ConversationTests : IDisposable
         GameObject guiCamera = new GameObject("GUI Camera");
         guiCamera.tag = "GUI Camera";
         guiCamera.AddComponent<Camera>();
-        GameObject prefab = PlayerLoop.CreatePrefab("39");
-        Movie movie = prefab.AddComponent<Movie>();
-        movie.whiteFade = Fader(prefab, "White");
-        movie.movie = Fader(prefab, "Movie");
-        movie.movie.texture = new MovieTexture();
-        movie.conversation = "conv_battle";
+        CutScene("39").conversation = "conv_battle";
         Status("001bc108e168df9add154f09dd91fe68", QuestStatusType.ARCHIVED);
 
         ConversationManager.Instance.GoToScene("conv_elder");
@@ -160,7 +155,7 @@ public class ConversationTests : IDisposable
         UnityConversation window = (UnityConversation)UnityEngine.Object.FindObjectOfType(typeof(UnityConversation));
         Assert.Equal("conv_battle", window.CurrentConversation.Id);
         Assert.True(window.specialCase);
-        Assert.Equal(new Rect(0, 0, Screen.width, Screen.height), ((Movie)UnityEngine.Object.FindObjectOfType(typeof(Movie))).movie.pixelInset);
+        Assert.Equal(new Rect(0, 0, Screen.width, Screen.height), ((MovieCutScene)UnityEngine.Object.FindObjectOfType(typeof(MovieCutScene))).movie.pixelInset);
         Assert.True(mPlayer.ConversationLogs.HasChoice("conv_elder", "lair", 1));
 
         window.skipButton.buttonClicked();
@@ -169,7 +164,7 @@ public class ConversationTests : IDisposable
         Assert.IsType<LevelManager_SubState_CutScene>(LevelManager.Instance.CurrentSubState);
         PlayerLoop.Run(60);
         Assert.IsType<LevelManager_SubState_Idle>(LevelManager.Instance.CurrentSubState);
-        Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(Movie)));
+        Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(MovieCutScene)));
         Assert.True(mPlayer.ConversationLogs.HasDialogs("conv_battle", "d1"));
         Assert.Empty(PlayerLoop.Exceptions);
     }
@@ -197,30 +192,20 @@ public class ConversationTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
-    // A cut scene prefab as the game holds them: fades in on its movie, plays it, its conversation, fades out
-    public class Movie : CutSceneBase
+    // A cut scene prefab as the game holds them: the movie class with its white fade (fade clips of half a second) and its movie
+    public static MovieCutScene CutScene(string name)
     {
-        public GUITexture movie;
-        public string conversation;
-
-        protected override IEnumerator Play()
-        {
-            yield return StartCoroutine(FadeIn(movie, Color.black));
-            yield return StartCoroutine(PlayAndWait(movie));
-            yield return StartCoroutine(StartConversation(conversation));
-            yield return StartCoroutine(FadeOut(movie, Color.black));
-        }
-    }
-
-    static GUITexture Fader(GameObject parent, string name)
-    {
-        GUITexture texture = Child<GUITexture>(parent, name);
-        texture.gameObject.AddComponent<Animation>();
+        GameObject prefab = PlayerLoop.CreatePrefab(name);
+        MovieCutScene cutScene = prefab.AddComponent<MovieCutScene>();
+        cutScene.whiteFade = Child<GUITexture>(prefab, "White");
+        cutScene.whiteFade.gameObject.AddComponent<Animation>();
         AnimationClip clip = new AnimationClip();
         clip.length = 0.5f;
-        texture.animation.AddClip(clip, "GUITextureFadeIn");
-        texture.animation.AddClip(clip, "GUITextureFadeOut");
-        return texture;
+        cutScene.whiteFade.animation.AddClip(clip, "GUITextureFadeIn");
+        cutScene.whiteFade.animation.AddClip(clip, "GUITextureFadeOut");
+        cutScene.movie = Child<GUITexture>(prefab, "Movie");
+        cutScene.movie.texture = new MovieTexture();
+        return cutScene;
     }
 
     void Status(string id, QuestStatusType status)

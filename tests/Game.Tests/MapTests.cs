@@ -50,9 +50,7 @@ public class MapTests : IDisposable
     [Fact]
     public void ANewGamePlaysTheIntroThenLoadsTheMapWithThePlayerAtTheStartNode()
     {
-        GameObject movie = PlayerLoop.CreatePrefab("IntroMovie");
-        movie.AddComponent<Movie>();
-        GameManager.Instance.IntroMovie = movie;
+        GameManager.Instance.IntroMovie = ConversationTests.CutScene("IntroMovie").gameObject;
         LevelManager.Instance.ChangeState(typeof(LevelManager_State_Map));
         PlayerLoop.Run(60);
         Assert.Equal("empty", Application.loadedLevelName);
@@ -109,7 +107,7 @@ public class MapTests : IDisposable
     public void ArrivingAtAConversationACutSceneOrANexusNodeStartsIt()
     {
         ConversationWindow();
-        PlayerLoop.CreatePrefab("39").AddComponent<Movie>();
+        ConversationTests.CutScene("39");
         Player.Counter.Add("CUTSCENE69cde7241093448ec7240a8218b4f092");
         EnterMap();
 
@@ -342,14 +340,5 @@ public class MapTests : IDisposable
         go.active = false;
         go.transform.parent = parent.transform;
         return go;
-    }
-
-    // A movie of the game: it plays for a second
-    public class Movie : CutSceneBase
-    {
-        protected override IEnumerator Play()
-        {
-            yield return new WaitForSeconds(1f);
-        }
     }
 }

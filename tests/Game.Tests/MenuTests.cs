@@ -168,11 +168,14 @@ public class MenuTests : IDisposable
         return LevelManager.Instance.Player;
     }
 
-    // The new game goes on to the map (its intro seen)
+    // The new game goes on to the map through its intro movie (a GUI camera in each scene)
     static PlayerController ToMap(PlayerController player)
     {
-        player.Counter.Add(Manager<MapData, MapManager>.Instance.Current.Id);
-        PlayerLoop.Run(150);
+        GameManager.Instance.IntroMovie = ConversationTests.CutScene("IntroMovie").gameObject;
+        PlayerLoop.LevelLoading += level => new GameObject("GUI Camera") { tag = "GUI Camera" }.AddComponent<Camera>();
+        PlayerLoop.Run(300);
+        Assert.Equal("Map_GrimWhyte_newNodes", Application.loadedLevelName);
+        Assert.IsType<LevelManager_SubState_Idle>(LevelManager.Instance.CurrentSubState);
         Assert.IsType<LevelManager_State_Map>(LevelManager.Instance.CurrentState);
         return player;
     }
