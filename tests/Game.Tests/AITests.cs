@@ -82,20 +82,20 @@ public class AITests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
-    // J26: RunAI plays the first move of the best path (the king onto the straight flush, then its attack)
+    // J26: RunAI plays the first move of the best path (the king onto the straight flush, then its attack); none on an empty board
     [Fact]
-    public void RunAIPlaysTheFirstMoveOfTheBestPathAndSaysWhenThereIsNone()
+    public void RunAIPlaysTheFirstMoveOfTheBestPathAndNothingWhenThereIsNone()
     {
         StartBattle(Duel);
         Halfboard player = Battle.HalfBoards[0], ai = Battle.HalfBoards[1];
-        Assert.Null(AIParcours.GetInstance().RunAI(Player, player, Enemy, ai));
+        Enemy.ActionPoint = 3;
+        AIParcours.GetInstance().RunAI(Player, player, Enemy, ai);
+        Assert.Equal(3, Enemy.ActionPoint);
 
         Deal(1, "9H TH JH QH", "KH");
-        Enemy.ActionPoint = 3;
-        PokerBlitzPossibleMovement move = AIParcours.GetInstance().RunAI(Player, player, Enemy, ai);
+        AIParcours.GetInstance().RunAI(Player, player, Enemy, ai);
 
-        Assert.Equal(1, move.mStackNumberSource);
-        Assert.Equal(0, move.mStackNumberDestination);
+        Assert.Equal(5, Hand(1, 0).Count);
         Assert.Equal(CardCombination.StraightFlush, Hand(1, 0).Combination);
         Assert.Equal(2, Enemy.ActionPoint);
         Assert.Empty(PlayerLoop.Exceptions);

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 
-public class AIParcours
+class AIParcours
 {
     //atribut
     static AIParcours m_aiParcours;
@@ -62,8 +62,7 @@ public class AIParcours
         return chemin;
     }
 
-    // Plays and returns the first move of the best path; null when the board has no move
-    public PokerBlitzPossibleMovement RunAI(Controller player, Halfboard playerHalfBoard, Controller ai, Halfboard systemAIHalfBoard)
+    public void RunAI(Controller player, Halfboard playerHalfBoard, Controller ai, Halfboard systemAIHalfBoard)
     {
         mFeuille.Clear();
         mDecisionTree.InitDecisionTree(player, playerHalfBoard, ai, systemAIHalfBoard);
@@ -83,9 +82,8 @@ public class AIParcours
         }
         ConstruireChemin(GetThebestLeaf());
         if (mChemin.Count < 2)
-            return null;
+            return;
         mChemin[mChemin.Count - 2].m_Value.PerformNodePossibleRealAction();
-        return mChemin[mChemin.Count - 2].m_Value.mmoove;
     }
 
     public int GetThebestLeaf()

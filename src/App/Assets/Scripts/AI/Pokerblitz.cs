@@ -123,7 +123,7 @@ internal class Pokerblitz
             switch (m_aiType)
             {
                 case AI_Pokerblitz_type.Defence:
-                    if (combination < CardCombination.ThreeOfAKind &&
+                    if (combination < CardCombination.OnTrip &&
                     combination != CardCombination.ThreeOfAKind)
                     {
                         hand2play.Clear();
@@ -286,7 +286,7 @@ internal class Pokerblitz
         {
             if (Math.Abs(pileCount[0] - pileCount[1]) == 1 && stack.Count == 5)
             {
-                if (stackCombination == (uint)CardCombination.OnePair)
+                if (stackCombination == (uint)CardCombination.OnPair)
                 {
                     return false;
                 }
@@ -534,7 +534,7 @@ internal class Pokerblitz
                 if (isEvaluateOpponent)
                 {
                     //test if it violates the reactive move counter measure
-                    if (cardSum >= (uint)CardCombination.ThreeOfAKind &&
+                    if (cardSum >= (uint)CardCombination.OnTrip &&
                         m_moveCount != 2 &&
                         movesList.Count == 2)
                     {

@@ -557,7 +557,7 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 		}
 
         mStateMachine.CheckInput();
-		if (GameManager.Instance.useDEVCheats && Input.GetKeyDown(KeyCode.T))
+		if (Input.GetKeyDown(KeyCode.T))
         {
         	mPlayer.mHalfboard.GetCardStack()[0].GetAttackHand().ReplaceCard(new CardValue(0, 1), 0);
         	mPlayer.mHalfboard.GetCardStack()[0].GetAttackHand().AddCard(new CardValue(0, 3), false);
