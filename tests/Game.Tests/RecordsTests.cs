@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
 
@@ -102,12 +101,13 @@ public class RecordsTests : IDisposable
             if (f.FieldType == typeof(TextMesh)) f.SetValue(result, Child<TextMesh>(result.gameObject, f.Name));
         result.SetText(stats, 3);
 
-        Assert.Equal(new[] { 1, 30, 600, 1, 3 }, Array.ConvertAll(new[] { "STAT_STREAK", "STAT_DAMAGE", "STAT_LOOT", "STAT_TREASURES", "STAT_ACHIEVEMENTS" }, GetStoredStat));
-        Assert.Equal(1, GetAchievement("ach_defeat"));
+        Dictionary<string, int> stored = Stored("stats");
+        Assert.Equal(new[] { 1, 30, 600, 1, 3 }, Array.ConvertAll(new[] { "STAT_STREAK", "STAT_DAMAGE", "STAT_LOOT", "STAT_TREASURES", "STAT_ACHIEVEMENTS" }, id => stored[id]));
+        Assert.Contains("ach_defeat", File.ReadAllLines(System.IO.Path.Combine(STEAM, "achievements")));
         Assert.Equal("", GameManager.Instance.UICamera.GetComponentInChildren<AchievementUnlock>().title.text);
         int score = GameManager.Instance.Profiles.Current.mPlayerStats.highScore;
         Assert.True(score > 0);
-        Assert.Equal(score, GetLeaderboardScore("High Score"));
+        Assert.Equal(score, Stored("leaderboards")["High Score"]);
 
         PropulsorSteam steam = GameManager.Instance.propulsor;
         byte[] file = System.Text.Encoding.UTF8.GetBytes("profiles of Ann");
@@ -322,10 +322,13 @@ public class RecordsTests : IDisposable
         return credits;
     }
 
-    // What the Steam glue holds, read back from it
-    [DllImport("propulsor_glue")] static extern int GetStoredStat(string id);
-    [DllImport("propulsor_glue")] static extern int GetAchievement(string id);
-    [DllImport("propulsor_glue")] static extern int GetLeaderboardScore(string lbName);
+    // What the Steam glue keeps between runs, read from its file of "name=value" lines in its folder (the app's cloud folder)
+    const string STEAM = "steam_cloud/102200";
+
+    static Dictionary<string, int> Stored(string file)
+    {
+        return File.ReadAllLines(System.IO.Path.Combine(STEAM, file)).Select(line => line.Split('=')).ToDictionary(kv => kv[0], kv => int.Parse(kv[1]));
+    }
 
     // The first scene as the example makes it, with the achievement toast's prefab that the UI camera loads; with Steam, its
     // GameManager is the scene's with usePropulsorSteam set, as its inspector would have it
