@@ -13,7 +13,6 @@ namespace SmartXLS
 		// Rows and columns count from 0; -1 when the sheet is empty.
 		public int getLastRow() { IXLRow last = m_Sheet.LastRowUsed(); return last == null ? -1 : last.RowNumber() - 1; }
 		public void setText(int row, int col, string text) { m_Sheet.Cell(row + 1, col + 1).Value = text; }
-		public string getText(int row, int col) { return m_Sheet.Cell(row + 1, col + 1).GetString(); }
 		public void writeXLSX(string fileName) { m_Book.SaveAs(fileName); }
 	}
 }

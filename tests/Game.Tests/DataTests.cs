@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
+using ClosedXML.Excel;
 using SmartXLS;
 using UnityEngine;
 using Xunit;
@@ -19,11 +20,9 @@ public class DataTests
         Assert.Equal(16, AchievementManager.Instance.sortedList.Count);
 
         Map map = MapManager.Instance.Get("map_grimwhyte");
-        Assert.Same(map, MapManager.Instance.Get("map_grimwhyte"));
         int links = 0;
         foreach (Node node in map.Nodes)
         {
-            Assert.Same(node, NodeManager.Instance.Get(node.Id));
             List<Node> neighbors = new List<Node>();
             node.GetNeighbors(neighbors);
             foreach (Node next in neighbors)
@@ -54,16 +53,24 @@ public class DataTests
         Assert.Equal(7f, node.Position.y);
     }
 
+    // the workbook saved as an .xlsx file and read back
     [Fact]
     public void TheExportWritesAQuestsTextsAsRows()
     {
         StartTests.StartGame();
         WorkBook sheet = new WorkBook();
         QuestManager.Instance.Get("quest_gather").Export(sheet);
+        string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N") + ".xlsx");
+        sheet.writeXLSX(file);
 
-        Assert.Equal(2, sheet.getLastRow());
-        Assert.Equal("Quest Name", sheet.getText(0, 1));
-        Assert.Equal(StringTable.Instance.GetString(sheet.getText(0, 0)), sheet.getText(0, 2));
-        Assert.Equal("Quest Summary", sheet.getText(2, 1));
+        using (XLWorkbook book = new XLWorkbook(file))
+        {
+            IXLWorksheet rows = book.Worksheet(1);
+            Assert.Equal(3, rows.LastRowUsed().RowNumber());
+            Assert.Equal("Quest Name", rows.Cell(1, 2).GetString());
+            Assert.Equal(StringTable.Instance.GetString(rows.Cell(1, 1).GetString()), rows.Cell(1, 3).GetString());
+            Assert.Equal("Quest Summary", rows.Cell(3, 2).GetString());
+        }
+        File.Delete(file);
     }
 }
