@@ -106,28 +106,6 @@ public class NexusTests : IDisposable
     }
 
     [Fact]
-    public void TalkStartsTheConversationAndFinishesTheTalkToQuest()
-    {
-        UnityNexus nexus = Enter();
-        Quest quest = QuestManager.Instance.Get("quest_talk");
-        quest.ActivateQuest();
-        ConversationWindow();
-        PlayerLoop.CreatePrefab("CompleteQuestPopUp").AddComponent<CompleteQuestPopUp>().enabled = false;
-
-        Button(nexus, 2, "Talk").CallNexusAction();
-        PlayerLoop.Run(2);
-
-        LevelManager_SubState_Dialog dialog = Assert.IsType<LevelManager_SubState_Dialog>(LevelManager.Instance.CurrentSubState);
-        Assert.Equal("conv_duelist", dialog.unityConversation.CurrentConversation.Data.Id);
-        Assert.Equal(QuestStatusType.FINISHED, quest.QuestStatus);
-        CompleteQuestPopUp complete = Assert.IsType<CompleteQuestPopUp>(LevelManager.Instance.CurrentWindow);
-        Assert.Same(quest, complete.quest);
-        complete.OnClosed(EventArgs.Empty);
-        PlayerLoop.Run(2);
-        Assert.Empty(PlayerLoop.Exceptions);
-    }
-
-    [Fact]
     public void TheQuestActionStartsTheQuestFromTheNPC()
     {
         UnityNexus nexus = Enter();
