@@ -256,10 +256,12 @@ public class MapTests : IDisposable
     {
         GameObject prefab = PlayerLoop.CreatePrefab("NewBattlePopup");
         prefab.AddComponent<Animation>();
-        NewBattlePopup popup = prefab.AddComponent<NewBattlePopup>();
-        popup.portrait = Child<GUIGraphic>(prefab, "Portrait");
-        popup.fightButton = Child<UnityButton>(prefab, "Fight");
-        popup.inventoryButton = Child<UnityButton>(prefab, "Inventory");
+        prefab.AddComponent<NewBattlePopup>();
+        GameObject group = Child<Transform>(prefab, "battleTransition_GUIGroup").gameObject;
+        Child<GUIGraphic>(Child<Transform>(group, "battleTransition_avatar").gameObject, "Portrait");
+        GameObject buttons = Child<Transform>(group, "battleTransitionButton").gameObject;
+        Child<UnityButton>(buttons, "battleTransition_buttonRight");
+        Child<UnityButton>(buttons, "battleTransition_buttonLeft");
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("Battle") { tag = "Battle" });
     }
 

@@ -190,7 +190,9 @@ public class QuestTests : IDisposable
             mPlayer.QuestLogs.Add(ids[i], new QuestLog(QuestManager.Instance.Get(ids[i])));
             QuestManager.Instance.Get(ids[i]).QuestStatus = statuses[i];
         }
-        Window<QuestLogPopup>();
+        Window<QuestLogPopup>("questTitle=titleText", "questSummary=Scrollview Quest Summary/Items/Quest Summary GO/QuestSummary",
+            "closeButton=Ok Button", "status=Items/Status_text/STATUS_active_done",
+            "statusShadow=Items/Status_text/STATUS_active_done/STATUS_active_done_shadow");
         QuestListPage page = PlayerLoop.CreatePrefab("UI/QuestLog/QuestListPage").AddComponent<QuestListPage>();
         page.mQuestElements = new System.Collections.Generic.List<QuestListElement>();
         for (int i = 0; i < 4; i++)
@@ -245,9 +247,14 @@ public class QuestTests : IDisposable
 
         PlayerLoop.CreatePrefab("TextLine").AddComponent<TextMesh>();
         PlayerLoop.CreatePrefab("Powercard").AddComponent<PowerCardObject>();
-        Window<NewQuestPopUp>();
+        Window<NewQuestPopUp>("title=Scrollview All/Items/titleText", "titleShadow=Scrollview All/Items/titleTextShadow",
+            "questObjectiveTitle=Scrollview All/Items/Quest Objectives", "rewardText=Scrollview All/Items/Rewards",
+            "questObjectives=Scrollview All/Items/questObjectivesText", "questDescription=Scrollview All/Items/questInfoText",
+            "portrait=Scrollview All/Items/Portrait_Frame/Portrait", "acceptButton=Ok Button");
         Window<FinishQuestPopUp>();
-        Window<CompleteQuestPopUp>();
+        Window<CompleteQuestPopUp>("title=Scrollview All/Items/questTitle", "titleShadow=Scrollview All/Items/questTitleShadow",
+            "questCompleteDescription=Scrollview All/Items/questInfoText", "portrait=Scrollview All/Items/Portrait_Frame/Portrait",
+            "acceptButton=Ok Button", "scrollview=Scrollview All");
         Window<NewPowercardPopup>();
         Window<NewAllyPopup>();
         GameObject conversation = PlayerLoop.CreatePrefab("ConversationWindow");
@@ -300,16 +307,17 @@ public class QuestTests : IDisposable
         PlayerLoop.Run(2);
     }
 
-    // A window's prefab as the editor holds it: under each of its fields, a child with that part
-    static T Window<T>() where T : IPopUp
+    // A window's prefab as the editor holds it: under each of its fields, a child with that part; the parts that its Awake
+    // finds by their path are at that path ("field=a/b/name")
+    static T Window<T>(params string[] paths) where T : IPopUp
     {
         GameObject prefab = PlayerLoop.CreatePrefab(typeof(T).Name);
         T window = prefab.AddComponent<T>();
-        Wire(window, typeof(IPopUp));
+        Wire(window, typeof(IPopUp), paths);
         return window;
     }
 
-    static void Wire(Component part, Type upTo)
+    static void Wire(Component part, Type upTo, params string[] paths)
     {
         for (Type t = part.GetType(); t != upTo && t != typeof(MonoBehaviour); t = t.BaseType)
         {
@@ -318,11 +326,11 @@ public class QuestTests : IDisposable
                 if (field.GetValue(part) != null) continue;
                 if (field.FieldType == typeof(GameObject))
                 {
-                    field.SetValue(part, Child<Transform>(part.gameObject, field.Name).gameObject);
+                    field.SetValue(part, Place(part.gameObject, field.Name, paths));
                 }
                 else if (typeof(Component).IsAssignableFrom(field.FieldType))
                 {
-                    Component child = Child<Transform>(part.gameObject, field.Name).gameObject.AddComponent(field.FieldType);
+                    Component child = Place(part.gameObject, field.Name, paths).AddComponent(field.FieldType);
                     field.SetValue(part, child);
                     if (child is GUIGraphic) child.gameObject.AddComponent<MeshRenderer>();
                     if (child is TextFieldMesh) ((TextFieldMesh)child).prefabText = (GameObject)Resources.Load("TextLine");
@@ -331,6 +339,18 @@ public class QuestTests : IDisposable
                 }
             }
         }
+    }
+
+    // The child of a field: named after it, or at its path when given, made along the path where missing
+    static GameObject Place(GameObject root, string field, string[] paths)
+    {
+        string path = Array.Find(paths, p => p.StartsWith(field + "="));
+        foreach (string name in (path == null ? field : path.Substring(field.Length + 1)).Split('/'))
+        {
+            Transform next = root.transform.Find(name);
+            root = next != null ? next.gameObject : Child<Transform>(root, name).gameObject;
+        }
+        return root;
     }
 
     static T Child<T>(GameObject parent, string name) where T : Component

@@ -68,11 +68,11 @@ public class QuestLogPopup : IPopUp
 		this.hexArchivedColor = ((int)(archivedColor.r * 255f)).ToString("X2") + ((int)(archivedColor.g * 255f)).ToString("X2") + ((int)(archivedColor.b * 255f)).ToString("X2");
 		
 		this.SetGameobject(ref this.questSummaryGo, "Quest Summary GO", new string[] { "Scrollview Quest Summary", "Items" });
-		this.SetComponent<TextFieldMesh>(ref this.questTitle, "titleText", new string[0]);
-		this.SetComponent<TextFieldMesh>(ref this.questSummary, "QuestSummary", new string[] { "Scrollview Quest Summary", "Items", "Quest Summary GO" });
-		this.SetComponent<GUIButton>(ref this.closeButton, "Ok Button", new string[0]);
-		this.SetComponent<TextMesh>(ref this.status, "STATUS_active_done", new string[] { "Items", "Status_text" });
-		this.SetComponent<TextMesh>(ref this.statusShadow, "STATUS_active_done_shadow", new string[] { "Items", "Status_text", "STATUS_active_done" });
+		this.SetComponent<TextFieldMesh>(out this.questTitle, "titleText", new string[0]);
+		this.SetComponent<TextFieldMesh>(out this.questSummary, "QuestSummary", new string[] { "Scrollview Quest Summary", "Items", "Quest Summary GO" });
+		this.SetComponent<GUIButton>(out this.closeButton, "Ok Button", new string[0]);
+		this.SetComponent<TextMesh>(out this.status, "STATUS_active_done", new string[] { "Items", "Status_text" });
+		this.SetComponent<TextMesh>(out this.statusShadow, "STATUS_active_done_shadow", new string[] { "Items", "Status_text", "STATUS_active_done" });
 		
 		this.mode = MODE_ACTIVE;
 		this.mCurrentQuestIndex = 0;

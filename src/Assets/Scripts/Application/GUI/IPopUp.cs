@@ -100,13 +100,10 @@ public abstract class IPopUp : MonoBehaviour
         if (field == null) field = FindChild(name, path);
     }
 
-    protected void SetComponent<T>(ref T field, string name, params string[] path) where T : Component
+    protected void SetComponent<T>(out T field, string name, params string[] path) where T : Component
     {
-        if (field == null)
-        {
-            GameObject go = FindChild(name, path);
-            if (go != null) field = go.GetComponent<T>();
-        }
+        GameObject go = FindChild(name, path);
+        field = go != null ? go.GetComponent<T>() : null;
     }
 
     private GameObject FindChild(string name, string[] path)

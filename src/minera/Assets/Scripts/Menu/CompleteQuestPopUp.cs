@@ -22,12 +22,12 @@ public class CompleteQuestPopUp : IPopUp
 	{
 		base.Awake ();
 		mFlagsContainer = PopUpFlagsContainer.QuestWindowFlags;
-		SetComponent(ref title, "questTitle", "Scrollview All", "Items" );
-		SetComponent(ref titleShadow, "questTitleShadow", "Scrollview All", "Items" );
-		SetComponent(ref questCompleteDescription, "questInfoText",  "Scrollview All", "Items");
-		SetComponent(ref portrait, "Portrait",  "Scrollview All", "Items", "Portrait_Frame");
-		SetComponent(ref acceptButton, "Ok Button");
-		SetComponent(ref scrollview, "Scrollview All");
+		SetComponent(out title, "questTitle", "Scrollview All", "Items" );
+		SetComponent(out titleShadow, "questTitleShadow", "Scrollview All", "Items" );
+		SetComponent(out questCompleteDescription, "questInfoText",  "Scrollview All", "Items");
+		SetComponent(out portrait, "Portrait",  "Scrollview All", "Items", "Portrait_Frame");
+		SetComponent(out acceptButton, "Ok Button");
+		SetComponent(out scrollview, "Scrollview All");
 	}
 	
 	protected override void Start( )

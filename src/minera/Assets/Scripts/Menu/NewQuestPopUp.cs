@@ -33,14 +33,14 @@ public class NewQuestPopUp : IPopUp
 	{
 		base.Awake ();
 		activated = false;
-		SetComponent(ref title, "titleText", "Scrollview All", "Items" );
-		SetComponent(ref titleShadow, "titleTextShadow", "Scrollview All", "Items" );
-		SetComponent(ref questObjectiveTitle, "Quest Objectives", "Scrollview All", "Items" );
-		SetComponent(ref rewardText, "Rewards", "Scrollview All", "Items" );
-		SetComponent(ref questObjectives, "questObjectivesText", "Scrollview All", "Items" );
-		SetComponent(ref questDescription, "questInfoText",  "Scrollview All", "Items");
-		SetComponent(ref portrait, "Portrait",  "Scrollview All", "Items", "Portrait_Frame");
-		SetComponent(ref acceptButton, "Ok Button");
+		SetComponent(out title, "titleText", "Scrollview All", "Items" );
+		SetComponent(out titleShadow, "titleTextShadow", "Scrollview All", "Items" );
+		SetComponent(out questObjectiveTitle, "Quest Objectives", "Scrollview All", "Items" );
+		SetComponent(out rewardText, "Rewards", "Scrollview All", "Items" );
+		SetComponent(out questObjectives, "questObjectivesText", "Scrollview All", "Items" );
+		SetComponent(out questDescription, "questInfoText",  "Scrollview All", "Items");
+		SetComponent(out portrait, "Portrait",  "Scrollview All", "Items", "Portrait_Frame");
+		SetComponent(out acceptButton, "Ok Button");
 	}
 	
 	protected override void Start( )

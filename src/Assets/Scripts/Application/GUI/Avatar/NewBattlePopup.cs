@@ -26,9 +26,9 @@ public class NewBattlePopup : IPopUp
         base.Awake();
         mCards = new List<GameObject>();
         SetGameobject(ref shield, "battleTransition_shield");
-        SetComponent(ref portrait, "Portrait", "battleTransition_GUIGroup", "battleTransition_avatar");
-        SetComponent(ref fightButton, "battleTransition_buttonRight", "battleTransition_GUIGroup", "battleTransitionButton");
-        SetComponent(ref inventoryButton, "battleTransition_buttonLeft", "battleTransition_GUIGroup", "battleTransitionButton");
+        SetComponent(out portrait, "Portrait", "battleTransition_GUIGroup", "battleTransition_avatar");
+        SetComponent(out fightButton, "battleTransition_buttonRight", "battleTransition_GUIGroup", "battleTransitionButton");
+        SetComponent(out inventoryButton, "battleTransition_buttonLeft", "battleTransition_GUIGroup", "battleTransitionButton");
         isFading = false;
         fightButton.buttonClicked = OnBattleClicked;
         inventoryButton.buttonClicked = OnInventoryClicked;
