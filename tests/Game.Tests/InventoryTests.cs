@@ -221,6 +221,7 @@ public class InventoryTests : IDisposable
         Assert.Equal(2, Inv.SearchForNumOfUses(BRINBARROW));
 
         TradeInventory window = Open(null);
+        Assert.True(Slate(window, "ALLCARDS", BRINBARROW).mCardGO.GetComponentInChildren<PowerCardObject>().mNewCard.active);
         window.InvWinInst().mAllyGallery.buttonClicked();
         AllyGallery gallery = (AllyGallery)UnityEngine.Object.FindObjectOfType(typeof(AllyGallery));
         List<GameObject> slates = gallery.slideMaster.m_gameObjects["main"];
@@ -236,6 +237,35 @@ public class InventoryTests : IDisposable
         Assert.True(gallery == null && window != null);
         window.InvWinInst().ExitButtonHandler();
         PlayerLoop.Run(2);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void TheTradersSwapTakesTheFireBoltHeldTwiceAndTheDragAndDropDeckShowsTheDeckWithTheHoleItLeft()
+    {
+        ActionHolder<QuestAction.QuestAction_Type, Quest>.AddPowerCard("pc_fire_bolt", 1); // quest_nexus's loot
+        Conversation trader = ConversationManager.Instance.Get("conv_trader");
+        trader.Start();
+        trader.CurrentDialog.Choices.Find(c => c.Id == 4).Activate(); // "Will you take my Fire Bolt for a Blessing?"
+
+        Assert.Equal(0, Inv.GetNumOfPCType("pc_fire_bolt"));
+        Assert.Equal(0, Inv.SearchForNumOfUses("pc_fire_bolt"));
+        trader.Start();
+        Assert.DoesNotContain(trader.CurrentDialog.Choices, c => c.Id == 4);
+        PlayerLoop.Run(2);
+        foreach (string notice in new[] { "gain", "lose", "gain" })
+        {
+            Assert.StartsWith("You " + notice, ((NewPowercardPopup)LevelManager.Instance.CurrentWindow).textfield.Text);
+            ((NewPowercardPopup)LevelManager.Instance.CurrentWindow).OnOkClicked();
+            PlayerLoop.Run(2);
+        }
+
+        InventoryPopup popup = Popup<InventoryPopup>();
+        PlayerLoop.Run(2);
+        Assert.Equal(Inv.mDecks.FindAll(i => i != null).Count, popup.deck.cards.Count);
+        popup.quitButton.buttonClicked();
+        PlayerLoop.Run(2);
+        Assert.True(popup == null);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
@@ -278,6 +308,7 @@ public class InventoryTests : IDisposable
         GameObject card = PlayerLoop.CreatePrefab("Powercard");
         PowerCardObject pco = card.AddComponent<PowerCardObject>();
         pco.mUseDwEffect = Child(card, "UseDwEffect");
+        pco.mNewCard = Child(card, "NewBadge");
         Child(card, "Face").AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/VertexLit"));
         PlayerLoop.CreatePrefab("TextLine").AddComponent<TextMesh>().gameObject.AddComponent<MeshRenderer>();
 

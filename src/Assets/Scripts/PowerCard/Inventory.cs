@@ -48,6 +48,7 @@ public class Inventory : IComparer<InventoryItems>
         if (item == null)
         {
             item = card;
+            item.IsNew = true;
             mCurrentItems[card.Type].Add(item);
         }
         item.nb++;
@@ -75,7 +76,8 @@ public class Inventory : IComparer<InventoryItems>
             return;
         }
 
-        item.nb--;
+        // The player loses the card: a usable card whole, as its copies share its uses; a card without uses a copy at a time (sold and counted by the copy)
+        item.nb = item.card.Usable ? 0 : item.nb - 1;
         if (item.nb <= 0)
         {
             mCurrentItems[item.card.Type].Remove(item);
@@ -91,7 +93,11 @@ public class Inventory : IComparer<InventoryItems>
             if (item != null)
             {
                 item.mUses = Math.Max(0, item.mUses - temp.mUses);
-                RemoveCard(temp.card);
+                item.nb--; // the copy gained in the battle only
+                if (item.nb <= 0)
+                {
+                    RemoveCard(temp.card);
+                }
             }
         }
         mTemporaryCards.Clear();

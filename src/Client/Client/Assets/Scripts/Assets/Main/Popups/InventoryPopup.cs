@@ -41,6 +41,7 @@ public class InventoryPopup : BaseInvTradePopUp
 
     protected void PlaceCards()
     {
+        inventory.SortDeck(); // the deck's slots follow its cards (InventoryDeck.AddCard fills slot cards.Count): a hole would move a card inside this loop
         foreach (InventoryItems item in inventory.mDecks)
         {
             if (item != null)
