@@ -543,7 +543,7 @@ public class BattleTests : IDisposable
     }
 
     // A scene script whose references are children of its object; the objects play the clips
-    static T Make<T>(GameObject parent, params string[] clips) where T : Component
+    internal static T Make<T>(GameObject parent, params string[] clips) where T : Component
     {
         GameObject go = new GameObject(typeof(T).Name);
         go.active = false;

@@ -113,10 +113,7 @@ public class ChestTests : IDisposable
     public void TheDemosLastConversationSkippedInABattleEndsTheDemo()
     {
         StartBattle(Wolf);
-        UserMessagePopup message = PlayerLoop.CreatePrefab("UI/UserFeedback/UserMessagePopup").AddComponent<UserMessagePopup>();
-        message.okButton = Child<GUIButton>(message.gameObject, "Ok");
-        message.okButtonText = Child<TextMesh>(message.gameObject, "OkText");
-        message.textfield = Text(message.gameObject, "Text");
+        MenuTests.DemoPromoPopup();
         Event("<event><condition id='1'><param value='50'/></condition><action id='0'><param value='1e311b273e3736bce2a0136517eeb88f'/></action></event>");
         Player.Attack(20, "HP", "MELEE", null);
         PlayerLoop.Run(180);
@@ -125,7 +122,7 @@ public class ChestTests : IDisposable
         PlayerLoop.Run(60);
 
         Assert.True(Player.ConversationLogs.HasConversation("1e311b273e3736bce2a0136517eeb88f"));
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(UserMessagePopup)));
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(DemoPromoPopup)));
         Assert.Empty(PlayerLoop.Exceptions);
     }
 

@@ -174,29 +174,6 @@ public class ConversationTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
-    [Fact]
-    public void ANarratorConversationShowsAsAMessagePopupThatClosesBackToIdle()
-    {
-        UserMessagePopup message = PlayerLoop.CreatePrefab("UI/UserFeedback/UserMessagePopup").AddComponent<UserMessagePopup>();
-        message.okButton = Child<GUIButton>(message.gameObject, "Ok");
-        message.okButtonText = Child<TextMesh>(message.gameObject, "OkText");
-        message.textfield = Child<TextFieldMesh>(message.gameObject, "Text");
-
-        ConversationManager.Instance.GoToScene("5cebd78f03c05020b9bd7c91b1e13705");
-        PlayerLoop.Run(2);
-        message = (UserMessagePopup)UnityEngine.Object.FindObjectOfType(typeof(UserMessagePopup));
-        Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(UnityConversation)));
-        Assert.Equal("Here ends the demo of the changeling's journey.", message.textfield.text);
-        Assert.True(LevelManager.Instance.HasUserMessagePopup);
-        Assert.IsType<LevelManager_SubState_Dialog>(LevelManager.Instance.CurrentSubState);
-        Press(KeyCode.Return);
-
-        Assert.True(message == null);
-        Assert.False(LevelManager.Instance.HasUserMessagePopup);
-        Assert.IsType<LevelManager_SubState_Idle>(LevelManager.Instance.CurrentSubState);
-        Assert.Empty(PlayerLoop.Exceptions);
-    }
-
     // A cut scene prefab as the game holds them: fades in on its movie, plays it, its conversation, fades out
     public class Movie : CutSceneBase
     {

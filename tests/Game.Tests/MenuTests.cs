@@ -15,10 +15,10 @@ public class MenuTests : IDisposable
         Start();
     }
 
-    // The LevelManager outlives the scenes: each test leaves it in the menu, where the game starts
+    // The LevelManager outlives the scenes: each test leaves it in the menu, where the game starts, its level still to load
     public void Dispose()
     {
-        if (!(LevelManager.Instance.CurrentState is LevelManager_State_Menu))
+        if (!(LevelManager.Instance.CurrentState is LevelManager_State_Menu) || Menu.levelLoaded)
         {
             LevelManager.Instance.ChangeState(typeof(LevelManager_State_Menu));
             PlayerLoop.Run(120);
@@ -37,8 +37,8 @@ public class MenuTests : IDisposable
         Assert.Same(player, profiles.Current.Save.PlayerController);
         Assert.True(File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "profiles.sav")));
         Assert.Equal("ann 1", profiles.New(" ann "));
-        profiles.SetNewName(profiles.Current, "Bob");
-        Assert.Equal(new[] { "Bob", "ann 1" }, profiles.Names);
+        profiles.SetNewName(profiles.Current, "ANN");
+        Assert.Equal(new[] { "ANN", "ann 1" }, profiles.Names);
         profiles.Delete(0);
         Assert.Equal("ann 1", profiles.Current.Name);
         Assert.Empty(PlayerLoop.Exceptions);
@@ -119,16 +119,61 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void DemoEndingMarksTheDemoFinishedAndSaves()
+    public void DeletingAProfileThenCancellingKeepsTheOthersAndBringsTheMenuBack()
+    {
+        ProfileManager profiles = GameManager.Instance.Profiles;
+        profiles.New("Ann");
+        profiles.SetCurrent(profiles.New("Bob"));
+        InterfaceLink link = MenuScene();
+        ProfileWindow window = link.ProfileGUI.GetComponent<ProfileWindow>();
+        link.Profile.buttonClicked();
+        Assert.False(link.NewGame.gameObject.active);
+        window.deleteButton.buttonClicked();
+        link.ConfirmBox.GetComponent<ConfirmationBox>().okButton.buttonClicked();
+        window.cancelButton.buttonClicked();
+
+        Assert.Equal(new[] { "Ann" }, profiles.Names);
+        Assert.Equal("Ann", profiles.Current.Name);
+        Assert.True(link.NewGame.gameObject.active);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void TheDemosEndingConversationShowsItsPromotionWhoseOkEndsTheDemoThatContinueDoesNotTakeUpAgain()
     {
         ToMap(NewGame("Ann"));
-        new GameObject("DemoPromoPopup").AddComponent<DemoPromoPopup>().OkButtonDelegate();
+        DemoPromoPopup();
+        ConversationManager.Instance.GoToScene("5cebd78f03c05020b9bd7c91b1e13705");
+        PlayerLoop.Run(2);
+        DemoPromoPopup promo = (DemoPromoPopup)UnityEngine.Object.FindObjectOfType(typeof(DemoPromoPopup));
+        Assert.Equal(StringTable.Instance.GetStringWithTags("7cdc87023350f5d50608620d520791bd"), promo.Description.Text);
+        promo.okButton.buttonClicked();
         PlayerLoop.Run(120);
-
         Assert.IsType<LevelManager_State_Menu>(LevelManager.Instance.CurrentState);
+
         Start();
         Assert.True(GameManager.Instance.isDemo);
         Assert.True(GameManager.Instance.Profiles.Current.Save.PlayerController.mFinishedTheDemo);
+        Menu.Continue();
+        Assert.IsType<LevelManager_State_Menu>(LevelManager.Instance.CurrentState);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void NewGameAndContinueEnterThe2DMapWhenTheGameHasIt()
+    {
+        GameManager.Instance.isMap2D = true;
+        foreach (string icon in new[] { "IconGuardian", "IconSpawnMonster", "IconChangeling" }) PlayerLoop.SetResource(icon, new Texture2D(32, 32));
+        NewGame("Ann");
+        PlayerLoop.Run(150);
+        Assert.IsType<LevelManager_State_Map2D>(LevelManager.Instance.CurrentState);
+        LevelManager.Instance.ChangeState(typeof(LevelManager_State_Menu));
+        PlayerLoop.Run(120);
+
+        Menu.Continue();
+        PlayerLoop.Run(120);
+        Assert.IsType<LevelManager_State_Map2D>(LevelManager.Instance.CurrentState);
+        Assert.Equal("empty", Application.loadedLevelName);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
@@ -202,6 +247,57 @@ public class MenuTests : IDisposable
         popup.QuitType = global::SubQuitPopup.QuitGameType.MENU;
         PlayerLoop.Run(2);
         return popup;
+    }
+
+    // The Menu level as its scene holds it (InterfaceLink with its buttons, texts and profile window), with the prefabs that
+    // InterfaceLink.Awake loads; the menu is entered again to load it
+    static InterfaceLink MenuScene()
+    {
+        PlayerLoop.CreatePrefab("UI/Profile/profile_popup");
+        GameObject box = PlayerLoop.CreatePrefab("UI/UserFeedback/confirmationBox");
+        ConfirmationBox confirm = box.AddComponent<ConfirmationBox>();
+        confirm.okButton = Child<GUIButton>(box, "Ok");
+        confirm.cancelButton = Child<GUIButton>(box, "Cancel");
+        confirm.text = Child<TextFieldMesh>(box, "Text");
+        confirm.text.prefabText = PlayerLoop.CreatePrefab("TextLine");
+        confirm.text.prefabText.AddComponent<TextMesh>();
+        Action<string> menu = null;
+        menu = level => { PlayerLoop.LevelLoading -= menu; BattleTests.Make<InterfaceLink>(new GameObject("Menu")).ProfileGUI = ProfileWindow(); };
+        PlayerLoop.LevelLoading += menu;
+        LevelManager.Instance.ChangeState(typeof(LevelManager_State_Menu));
+        PlayerLoop.Run(120);
+        return InterfaceLink.instance;
+    }
+
+    // The profile window as the Menu scene holds it, hidden: its buttons, radio group of profiles, boxes, text and animation
+    static GameObject ProfileWindow()
+    {
+        GameObject go = new GameObject("Profile");
+        go.active = false;
+        BattleTests.Clips(go, 0.5f, "settings_enter", "settings_leave");
+        ProfileWindow window = go.AddComponent<ProfileWindow>();
+        window.okButton = Child<GUIButton>(go, "Ok");
+        window.newButton = Child<GUIButton>(go, "New");
+        Child<TextMesh>(window.newButton.gameObject, "Label");
+        window.editButton = Child<GUIButton>(go, "Edit");
+        window.deleteButton = Child<GUIButton>(go, "Delete");
+        window.cancelButton = Child<GUIButton>(go, "Cancel");
+        window.profileGroup = Group(go, 13);
+        window.selProfileText = Child<TextMesh>(go, "Selected");
+        window.box0 = Child<GUIGraphic>(go, "Box0");
+        window.box1 = Child<GUIGraphic>(go, "Box1");
+        window.box2 = Child<GUIGraphic>(go, "Box2");
+        window.box3 = Child<GUIGraphic>(go, "Box3");
+        return go;
+    }
+
+    // The demo's promotion as its prefab holds it: the message popup's parts, its buy, social and OK buttons, texts and entrance clip
+    internal static void DemoPromoPopup()
+    {
+        DemoPromoPopup promo = BattleTests.Make<DemoPromoPopup>(PlayerLoop.CreatePrefab("UI/UserFeedback/DemoPromoPopup"));
+        BattleTests.Clips(promo.gameObject, 0.5f, "demoEnding_enter");
+        promo.Description.prefabText = promo.DescriptionShadow.prefabText = PlayerLoop.CreatePrefab("TextLine");
+        promo.Description.prefabText.AddComponent<TextMesh>();
     }
 
     // The options window as its prefab holds it: radio groups of buttons with their labels, boxes, texts and its animation

@@ -90,7 +90,7 @@ public class ProfileManager
 			hasChanged = false;
 			foreach(Profile prof in mProfiles)
 			{
-				if(String.Equals(ProfileName, prof.Name, StringComparison.OrdinalIgnoreCase))
+				if(prof != p && String.Equals(ProfileName, prof.Name, StringComparison.OrdinalIgnoreCase))
 				{
 					num = num + 1;
 					ProfileName = String.Format("{0} {1}", name, num);

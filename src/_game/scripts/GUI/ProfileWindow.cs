@@ -180,6 +180,8 @@ public class ProfileWindow : MonoBehaviour {
 	}
 	
 	public void ConfirmDelete() {
+		// The profile the window opened on (oIndex) moves up past the deleted one; deleted, the next current one takes its place
+		if (oIndex >= selIndex && oIndex > 0) oIndex--;
 		// Delete profile
 		GameManager.Instance.Profiles.Delete(selIndex);
 		selIndex = 0;

@@ -12,6 +12,8 @@ public class LevelManager_SubState_Dialog : IState<LevelManager>
 
     private static readonly string[] STORY_BOTS = { "StoryBot1", "StoryBot2", "StoryBot3", "StoryBot4", "StoryBot5", "StoryBot6" };
     private static readonly int[] STORY_DRAWINGS = { 0, 1, 2, 4, 5, 3 };
+    // the conversation that UnityConversation and CompleteQuestPopUp start at the demo's end
+    private const string DEMO_ENDING = "5cebd78f03c05020b9bd7c91b1e13705";
 
     /// The message is the Conversation to hold.
     public void enter(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance, object message)
@@ -28,14 +30,15 @@ public class LevelManager_SubState_Dialog : IState<LevelManager>
         }
     }
 
-    /// A conversation without NPC name shows as a message popup, a StoryBot one as a storybook (as in CutSceneBase).
+    /// A conversation without NPC name shows as a message popup (the demo's ending one as the demo's promotion), a StoryBot one as a storybook (as in CutSceneBase).
     private bool HasConversationException(Conversation conversation)
     {
         string name = conversation.PrimaryNPC.Name;
         int storyBot = System.Array.IndexOf(STORY_BOTS, name);
-        if (name == "")
+        bool demoEnding = conversation.Id == DEMO_ENDING;
+        if (name == "" || demoEnding)
         {
-            GameObject go = Object.Instantiate(Resources.Load("UI/UserFeedback/UserMessagePopup") as GameObject) as GameObject;
+            GameObject go = Object.Instantiate(Resources.Load(demoEnding ? "UI/UserFeedback/DemoPromoPopup" : "UI/UserFeedback/UserMessagePopup") as GameObject) as GameObject;
             go.GetComponentInChildren<UserMessagePopup>().Set(conversation);
             return true;
         }

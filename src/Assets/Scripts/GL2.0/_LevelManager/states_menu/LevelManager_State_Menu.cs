@@ -66,12 +66,13 @@ public class LevelManager_State_Menu : IState<LevelManager>
         }
     }
 
-    // The current profile's game, as last saved
+    // The current profile's game, as last saved; in the demo, not once the demo is finished
     public void Continue()
     {
         if (GameManager.Instance.Profiles.Current == null || !GameManager.Instance.Profiles.Current.HasSave) return;
+        if (GameManager.Instance.isDemo && GameManager.Instance.Profiles.Current.Save.PlayerController.mFinishedTheDemo) return;
         GameManager.Instance.Load();
-        LevelManager.Instance.ChangeState(typeof(LevelManager_State_Map));
+        LevelManager.Instance.ChangeState(GameManager.Instance.isMap2D ? typeof(LevelManager_State_Map2D) : typeof(LevelManager_State_Map));
     }
 
     public void render2D(IStateMachine<LevelManager> statemachine, LevelManager ObjectInstance)
@@ -105,7 +106,7 @@ public class LevelManager_State_Menu : IState<LevelManager>
     {
         GameManager.Instance.Save(true);
         yield return new WaitForSeconds(1.5f);
-        LevelManager.Instance.ChangeState(typeof(LevelManager_State_Map));
+        LevelManager.Instance.ChangeState(GameManager.Instance.isMap2D ? typeof(LevelManager_State_Map2D) : typeof(LevelManager_State_Map));
     }
 
     // A new resolution on OS X needs a restart: the profiles are saved, then the game quits
