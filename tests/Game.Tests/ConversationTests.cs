@@ -60,6 +60,8 @@ public class ConversationTests : IDisposable
         Assert.Equal("shelter", window.CurrentDialog.Id);
         Assert.Same(QuestManager.Instance.Get("quest_nexus"), ((NewQuestPopUp)LevelManager.Instance.CurrentWindow).quest);
         Assert.Empty(window.choices);
+        // the quest's notice, over the talk: its OK, and the talk goes on
+        Press(KeyCode.Return);
         PlayerLoop.Run(120);
         Assert.False(mPlayer.ConversationLogs.HasConversation("conv_trader"));
         Press(KeyCode.Return);
@@ -120,7 +122,8 @@ public class ConversationTests : IDisposable
         Quest skullgrim = QuestManager.Instance.Get("dd3def5b20473bfc76c6337517638bff");
         Status(skullgrim.Id, QuestStatusType.FINISHED);
         Pick("conv_elder", 0);
-        Assert.Same(skullgrim, ((CompleteQuestPopUp)UnityEngine.Object.FindObjectOfType(typeof(CompleteQuestPopUp))).quest);
+        // queued behind the card notices: hidden until its turn
+        Assert.Contains(UnityEngine.Object.FindObjectsOfTypeAll(typeof(CompleteQuestPopUp)).Cast<CompleteQuestPopUp>(), p => p.quest == skullgrim && !p.gameObject.active);
 
         mPlayer.CurrentNode = "node_camp";
         mPlayer.CurrentNode = "node_stones";

@@ -119,6 +119,15 @@ public class QuestTests : IDisposable
         Ok();
         Assert.Equal(QuestStatusType.ARCHIVED, travel.QuestStatus);
         Assert.Equal(bolts + 1, mPlayer.mInventory.SearchForNumOfUses("pc_fire_bolt"));
+        // the reward's card notice shows over the hidden talk; after its OK the talk goes on: the elder writes his words, then waits for the player
+        UnityConversation talk = ((LevelManager_SubState_Dialog)LevelManager.Instance.CurrentSubState).unityConversation;
+        Assert.True(Assert.IsType<NewPowercardPopup>(LevelManager.Instance.CurrentWindow).gameObject.active);
+        Assert.False(talk.gameObject.active);
+        Ok();
+        Assert.True(talk.gameObject.active);
+        Assert.False(LevelManager.Instance.HasPopUpQueued);
+        PlayerLoop.Run(120);
+        Assert.True(talk.continueButton.gameObject.active);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 

@@ -41,6 +41,8 @@ public abstract class IPopUp : MonoBehaviour
         DontDestroyOnLoad(go);
         T popup = go.GetComponent<T>();
         LevelManager.Instance.AddPopUp(popup);
+        // queued behind the current window, it shows when its turn comes (LevelManager.SetPriority)
+        if (LevelManager.Instance.HasPopUpQueued) popup.Visible = false;
         return popup;
     }
 

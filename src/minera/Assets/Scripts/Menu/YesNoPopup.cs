@@ -33,7 +33,7 @@ public class YesNoPopup : IPopUp
 	{
 		if( yesButton.gameObject.active )
 		{
-			if( Input.GetKeyUp(KeyCode.Space) || Input.GetKeyDown( KeyCode.Return ) )
+			if( Input.GetKeyUp(KeyCode.Space) || Input.GetKeyUp( KeyCode.Return ) )
 			{
 				OnYesClicked();
 			}
