@@ -98,6 +98,14 @@ namespace UnityEngine
 			padding = new RectOffset(); padding.left = other.padding.left; padding.right = other.padding.right; padding.top = other.padding.top; padding.bottom = other.padding.bottom;
 			alignment = other.alignment; clipping = other.clipping; font = other.font; stretchWidth = other.stretchWidth; wordWrap = other.wordWrap;
 		}
+		// There are no glyphs here: the text is measured as a fixed-width font of 8 x 16 pixel cells, its longest line by its lines, plus the padding.
+		public Vector2 CalcSize(GUIContent content)
+		{
+			string[] lines = content.text.Split('\n');
+			int longest = 0;
+			foreach (string line in lines) longest = Math.Max(longest, line.Length);
+			return new Vector2(longest * 8 + padding.left + padding.right, lines.Length * 16 + padding.top + padding.bottom);
+		}
 	}
 
 	public class GUIStyleState

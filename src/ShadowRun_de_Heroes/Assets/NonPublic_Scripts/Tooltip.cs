@@ -105,4 +105,22 @@ public class Tooltip : MonoBehaviour
 				mLife += Time.deltaTime;	
 		}
 	}
+	
+	void OnGUI()
+	{
+		if (mText.Length > 0 && mLife > mTimeToWait)
+		{
+			if (!mInitialized)
+			{
+				Vector2 size = mStyle.CalcSize(new GUIContent(mText));
+				mRect.width = size.x;
+				mRect.height = size.y;
+				mInitialized = true;
+			}
+			
+			GUI.DrawTexture(mRect, mFillTexture);
+			mStyle.normal.textColor = mColor;
+			GUI.Label(mRect, mText, mStyle);
+		}
+	}
 }
