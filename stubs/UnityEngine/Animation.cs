@@ -9,6 +9,7 @@ namespace UnityEngine
 	{
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 		[NonSerialized] readonly List<AnimationState> m_Queue = new List<AnimationState>();
+		[NonSerialized] int m_Plays;
 		public AnimationClip clip;
 
 		// The clips are art that is not here: a name that was never added gets a zero-length clip of that name.
@@ -40,7 +41,7 @@ namespace UnityEngine
 			AnimationState s = State(animation);
 			float time = s.time;
 			Stop();
-			s.m_Playing = true; s.time = time; // as in Unity, a clip is rewound when it ends or stops, not when it starts
+			s.m_Playing = true; s.time = time; m_Plays++; // as in Unity, a clip is rewound when it ends or stops, not when it starts
 			return true;
 		}
 		public bool Play(string animation, AnimationPlayMode mode) { return Play(animation, PlayMode.StopSameLayer); }
@@ -75,10 +76,12 @@ namespace UnityEngine
 				s.time += dt * s.speed;
 				bool ended = s.speed >= 0f ? s.time >= s.length : s.time <= 0f;
 				float lo = Math.Min(from, s.time), hi = Math.Max(from, s.time);
+				int plays = m_Plays;
 				foreach (AnimationEvent e in s.m_Clip.m_Events.ToArray())
 					if (((e.time >= lo && e.time < hi) || (ended && e.time == s.time)) && gameObject.active)
 						gameObject.SendMessage(e.functionName, null, e.messageOptions);
-				if (ended)
+				// what an event played (this clip again, or another) stands: the ended clip stops only if no event played
+				if (ended && plays == m_Plays)
 				{
 					s.m_Playing = false; s.time = 0f;
 					if (m_Queue.Count > 0) { AnimationState next = m_Queue[0]; m_Queue.RemoveAt(0); next.m_Playing = true; next.time = 0f; }

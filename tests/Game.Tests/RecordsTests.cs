@@ -57,6 +57,11 @@ public class RecordsTests : IDisposable
         Assert.Equal("Rich", toast.title.text);
         PlayerLoop.Run(70);
         Assert.Equal("Card master", toast.title.text);
+        // each toast's end plays the next one
+        Assert.True(toast.animation.IsPlaying("achievementUnlock"));
+        PlayerLoop.Run(70);
+        Assert.Equal("Boss slayer", toast.title.text);
+        Assert.True(toast.animation.IsPlaying("achievementUnlock"));
 
         GameManager.Instance.Profiles.SetCurrent(GameManager.Instance.Profiles.New("Bob"));
         Assert.DoesNotContain(GameManager.Instance.Profiles.Current.mPlayerStats.achievements, a => a.unlocked);
