@@ -358,6 +358,7 @@ public class Character : MonoBehaviour
 				if(attack.Type == "MELEE")
 				{
 					currentActionAnime = ATTACK01;
+					LoadSpell(AnimationRepo.Instance.GetAnimationID( AnimationTypes.AttackSpell, attack.Type));
 				}	
 				else
 				{

@@ -237,11 +237,11 @@ namespace UnityEngine
 				foreach (GameObject go in sObjects.ToArray())
 					if (go.transform.m_Parent == null && !go.m_DontDestroyOnLoad) DestroyNow(go);
 			if (!Levels.Contains(level)) Levels.Add(level);
-			Application.sLoadedLevel = Levels.IndexOf(level);
-			Application.sLoadedLevelName = level;
+			// loadedLevel and loadedLevelName name the last level loaded by LoadLevel, an additive load keeps them
+			if (!additive) { Application.sLoadedLevel = Levels.IndexOf(level); Application.sLoadedLevelName = level; }
 			if (LevelLoading != null) LevelLoading(level);
 			if (sPendingOperation != null) { sPendingOperation.m_Done = true; sPendingOperation = null; }
-			foreach (MonoBehaviour mb in LiveScripts()) Send(mb, "OnLevelWasLoaded", Application.sLoadedLevel);
+			foreach (MonoBehaviour mb in LiveScripts()) Send(mb, "OnLevelWasLoaded", Levels.IndexOf(level));
 		}
 
 		// Copies the fields that Unity serialises (public or [SerializeField], of a type it serialises; all of the engine's own) from an object

@@ -78,7 +78,7 @@ public class AITests : IDisposable
         Assert.True(RunUntil(() => LevelManager.Instance.HasDistributed && Battle.CurrentTurn == 0, 1200));
         Assert.Equal(0, Enemy.ActionPoint);
         Assert.Contains(Enemy.mHalfboard.Stacks, s => s.AttackHand.Count == 5 && s.AttackHand.Combination == CardCombination.FullHouse);
-        Assert.Equal(60, Player.Health);
+        Assert.Equal(Player.MaxHealth, Player.Health);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 

@@ -46,7 +46,8 @@ public class BattleTests : IDisposable
         Assert.Single(battle.HalfBoards[1].mPowercards);
         Assert.Equal(0, battle.CurrentTurn);
         Assert.Equal(3, Player.ActionPoint);
-        Assert.Equal(50, Player.Health);
+        // the passive of the Secret of Vigor in the starting deck
+        Assert.Equal(50 + 10, Player.Health);
         Assert.Equal(30, Enemy.Health);
         Assert.Empty(PlayerLoop.Exceptions);
     }
@@ -218,7 +219,7 @@ public class BattleTests : IDisposable
         Attack(0, 5);
         PlayerLoop.Run(120);
 
-        Assert.Equal(50 - battle.HalfBoards[0].Rules.attack_FumbleDamage, Player.Health);
+        Assert.Equal(Player.MaxHealth - battle.HalfBoards[0].Rules.attack_FumbleDamage, Player.Health);
         Assert.Equal(30, Enemy.Health);
         Assert.Empty(PlayerLoop.Exceptions);
     }
@@ -252,6 +253,79 @@ public class BattleTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
+    // the Strike hits once (the attack clip's event), a battle event on the player's blow fires, the AI plays its turn after
+    [Fact]
+    public void AStrikeHitsOnceFiresThePlayersDamageEventAndTheAIsTurnFollows()
+    {
+        LevelManager_State_Battle battle = StartBattle(Wolf, "node_camp", "node_road");
+        ChestTests.Event("<event><condition id='2'><param value='4'/></condition><action id='2'/></event>");
+
+        Use(Strike);
+        Assert.Equal(30 - 4, Enemy.Health);
+        Assert.Equal("node_camp", Player.NewDestination?.Id);
+        EndTurn();
+        for (int i = 0; i < 1200 && battle.CurrentTurn == 1; i++) { JoinAI(); PlayerLoop.Frame(); }
+        Assert.Equal(0, battle.CurrentTurn);
+        Assert.Equal(2, battle.NbRounds);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    // the Secret of Vigor of the starting deck
+    [Fact]
+    public void AgainstAnEnemyWithoutDeckTheSecretsPassiveIsOff()
+    {
+        StartBattle("battle_monster");
+        Assert.Equal(50, Player.MaxHealth);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    // the boss's life penalty (x1.25) is its health for the whole battle; the boss, who begins, waits
+    [Fact]
+    public void TheBossKeepsTheHealthOfItsLifePenaltyAfterAHit()
+    {
+        OnMap();
+        Manager<BattleData, BattleManager>.Instance.GoToScene(Boss);
+        AIController boss = (AIController)Enemy;
+        boss.SetManual(true);
+        try
+        {
+            PlayerLoop.Run(300);
+            Assert.Equal(100, Enemy.Health);
+            Player.Attack(15, "HP", "MELEE", null);
+            PlayerLoop.Run(120);
+            Assert.Equal(100 - 15, Enemy.Health);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+        finally
+        {
+            boss.SetManual(false);
+        }
+    }
+
+    // the popup of a battle node loads the battle's scene over the map, which is not loaded again under it
+    [Fact]
+    public void FightOnTheMapsBattlePopupAFewFramesAfterItOpenedStartsTheBattle()
+    {
+        OnMap();
+        GameObject prefab = PlayerLoop.CreatePrefab("NewBattlePopup");
+        prefab.AddComponent<Animation>();
+        NewBattlePopup popup = prefab.AddComponent<NewBattlePopup>();
+        popup.portrait = Child<MeshRenderer>(prefab, "Portrait").gameObject.AddComponent<GUIGraphic>();
+        popup.fightButton = Child<UnityButton>(prefab, "Fight");
+        popup.inventoryButton = Child<UnityButton>(prefab, "Inventory");
+        Manager<Quest, QuestManager>.Instance.Get("quest_battle").ActivateQuest();
+        Manager<NodeData, NodeManager>.Instance.GetData("node_road").CheckEvents(Event_CheckType.ONNODE);
+        PlayerLoop.Run(10);
+        Assert.IsType<LevelManager_State_Map>(LevelManager.Instance.CurrentState);
+        Assert.NotNull(BattleValue.Instance);
+
+        ((NewBattlePopup)LevelManager.Instance.CurrentWindow).fightButton.buttonClicked();
+        PlayerLoop.Run(300);
+        Assert.IsType<LevelManager_State_Battle.LevelManager_State_Battle_State_Play>(Battle.CurrentState);
+        Assert.Equal("battle_wolves", Manager<BattleData, BattleManager>.Instance.Current.Id);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
     [Fact]
     public void AWonBattlePutsTheLootInTheInventoryMarksTheLogWonAndTheResultScreenGoesBackToTheMap()
     {
@@ -281,7 +355,7 @@ public class BattleTests : IDisposable
         Assert.NotSame(battle, Battle);
         Assert.IsType<LevelManager_State_Battle.LevelManager_State_Battle_State_Play>(Battle.CurrentState);
         Assert.Equal(2, Player.BattleLogs.Get(Wolf).NbTry);
-        Assert.Equal(50, Player.Health);
+        Assert.Equal(Player.MaxHealth, Player.Health);
 
         Lose(Battle);
         ((LosePopUp)UnityEngine.Object.FindObjectOfType(typeof(LosePopUp))).OnFleeClick();
@@ -329,6 +403,8 @@ public class BattleTests : IDisposable
 
     // the wolf, who lets the player begin
     const string Wolf = "47131c2a5a6adb4a23b5cdca9a2678bc";
+    const string Strike = "f5ecc5ef58459b77caa065c15f29d0c6";
+    const string Boss = "5ef8aa715af224e212692d90fe30afa7";
 
     static LevelManager_State_Battle Battle { get { return (LevelManager_State_Battle)LevelManager.Instance.CurrentState; } }
     static PlayerController Player { get { return LevelManager.Instance.Player; } }
@@ -397,9 +473,18 @@ public class BattleTests : IDisposable
         }
     }
 
-    // A new game (its deck with the given power cards; the nodes the player walks through; "versus": two players), on the map,
-    // then the battle through its manager; the "Battle" level gets the objects its scene holds
+    // The battle through its manager, from the map
     static LevelManager_State_Battle StartBattle(string id, params string[] cards)
+    {
+        OnMap(cards);
+        Manager<BattleData, BattleManager>.Instance.GoToScene(id);
+        PlayerLoop.Run(300);
+        return Battle;
+    }
+
+    // A new game (its deck with the given power cards; the nodes the player walks through; "versus": two players), on the map;
+    // the "Battle" level gets the objects its scene holds
+    static void OnMap(params string[] cards)
     {
         StartTests.StartGame();
         Prefabs();
@@ -420,9 +505,6 @@ public class BattleTests : IDisposable
             if (node.StartsWith("node")) Player.CurrentNode = node;
         LevelManager.Instance.HasVersus = Array.IndexOf(cards, "versus") >= 0;
         PlayerLoop.LevelLoading += level => { if (level == "Battle") Scene(); };
-        Manager<BattleData, BattleManager>.Instance.GoToScene(id);
-        PlayerLoop.Run(300);
-        return Battle;
     }
 
     internal static void NewGame()
@@ -480,7 +562,7 @@ public class BattleTests : IDisposable
         LosePopUp popup = lose.AddComponent<LosePopUp>();
         popup.FleeButton = Child<GUIButton>(lose, "Flee");
         popup.RetryButton = Child<GUIButton>(lose, "Retry");
-        foreach (string mesh in new[] { "changeling", "wolf" })
+        foreach (string mesh in new[] { "changeling", "wolf", "skullgrim" })
         {
             GameObject avatar = PlayerLoop.CreatePrefab(mesh);
             Clips(avatar, 0.5f, Character.IDLE, Character.FUMBLE, Character.ATTACK01, Character.HIT, Character.ACTIVATE, Character.CAST);

@@ -272,7 +272,7 @@ public class ChestTests : IDisposable
     const string Wolf = "47131c2a5a6adb4a23b5cdca9a2678bc";
 
     // A battle event as the battle's data holds one, switched on
-    static void Event(string xml)
+    internal static void Event(string xml)
     {
         XmlDocument doc = new XmlDocument();
         doc.LoadXml(xml);

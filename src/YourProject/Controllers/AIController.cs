@@ -95,7 +95,7 @@ public class AIController : Controller
         {
             if (ActionPoint == 0)
             {
-                if (!mChararacter.inAction && !LevelManager.Instance.HasPopUp && !Manager<BattleData, BattleManager>.Instance.Current.IsChestOpening && !Manager<BattleData, BattleManager>.Instance.Current.BattleEnded)
+                if (!mChararacter.inAction && mChararacter.mAttack.Count == 0 && !LevelManager.Instance.HasPopUp && !Manager<BattleData, BattleManager>.Instance.Current.IsChestOpening && !Manager<BattleData, BattleManager>.Instance.Current.BattleEnded)
                     (LevelManager.Instance.CurrentState as LevelManager_State_Battle).NextStage();
                 return;
             }
@@ -217,7 +217,16 @@ public class AIController : Controller
     {
         System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
         sw.Start();
-        m_pokerblitzAI.Calculate(mHalfboard.GetCardStack(), mEnemy.mHalfboard.GetCardStack());
+        try
+        {
+            m_pokerblitzAI.Calculate(mHalfboard.GetCardStack(), mEnemy.mHalfboard.GetCardStack());
+        }
+        catch (Exception)
+        {
+            // the battle was left while its AI calculated on this thread: the state and the board it read are gone
+            if (LevelManager.Instance.CurrentState is LevelManager_State_Battle) throw;
+            return;
+        }
         sw.Stop();
         Debug.Log("startCalculate! =" + sw.ElapsedMilliseconds);
         isCalculateComplete = true;

@@ -100,7 +100,7 @@ public class BattleCondition : EventCondition<BattleEvent>, ICondition
                 if (e.cType == BattleMsgType.eDamaged)
                 {
                     Controller ctrl = sender as Controller;
-                    if (ctrl is PlayerController)
+                    if (ctrl is AIController)
                     {
                         int dmgUsed = int.Parse(mParams[0]);
                         if (e.value >= dmgUsed)
@@ -115,7 +115,7 @@ public class BattleCondition : EventCondition<BattleEvent>, ICondition
                 if (e.cType == BattleMsgType.eDamaged)
                 {
                     Controller ctrl = sender as Controller;
-                    if (ctrl is AIController)
+                    if (ctrl is PlayerController)
                     {
                         int dmgUsed = int.Parse(mParams[0]);
                         if (e.value >= dmgUsed)

@@ -27,7 +27,9 @@ public class SpellVFX : MonoBehaviour
 		yield return new WaitForSeconds(mHitTime);
 		if (IsCasting)
 		{
-			mOwner.ApplyDmg();
+			// a melee's hit is the attack clip's own (its event), as for a poker-hand attack
+			if (mOwner.currentActionAnime != Character.ATTACK01)
+				mOwner.ApplyDmg();
 			mOwner.AttackFinish();
 		}
 		yield return new WaitForSeconds(Mathf.Max(mLifeTime - mHitTime, 0f));

@@ -336,6 +336,9 @@ public class Halfboard
             card.mCurrentOwner = Owner;
             card.mUsesCount = item.mUses;
             card.SetPowerCard( item.card, true, false );
+            // its passives apply, but those that the battle's enter switched off (no enemy deck: Secrets, type 0)
+            if (card.mPowerCardRef != null && (Manager<BattleData, BattleManager>.Instance.Current.EnemyDeckAvailable || !(item.card.Type == PowerCardType.Secret || (int)item.card.Type == 0)))
+                card.mPowerCardRef.OnEquip();
             mPowercards.Add( card );
 
             if (isPowerCardDistributed && !isPlacingCardsDuringGame)

@@ -777,7 +777,7 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 	        mOuter.mEnemy.StartBattle();
 	        BattleValue.Instance.PowercardCard = Resources.Load("Powercard") as GameObject;
 	        mOuter.mEnemy.OnNewGame();
-	        mOuter.mEnemy.mCurrentHealth = (int)((mOuter.mBattle.EnemyLifePenalty > float.Epsilon ? mOuter.mBattle.EnemyLifePenalty : 1) * mOuter.mEnemy.mCurrentHealth);
+	        mOuter.mEnemy.mCurrentHealth = mOuter.mEnemy.mMaxHealth = (int)((mOuter.mBattle.EnemyLifePenalty > float.Epsilon ? mOuter.mBattle.EnemyLifePenalty : 1) * mOuter.mEnemy.mCurrentHealth);
 	        mOuter.mEnemy.Rage = (int)((mOuter.mBattle.EnemyRagePenalty > float.Epsilon ? mOuter.mBattle.EnemyRagePenalty : 1) * mOuter.mEnemy.Rage);
 
 	        mOuter.mPlayer.OnNewGame();
