@@ -307,12 +307,7 @@ public class BattleTests : IDisposable
     public void FightOnTheMapsBattlePopupAFewFramesAfterItOpenedStartsTheBattle()
     {
         OnMap();
-        GameObject prefab = PlayerLoop.CreatePrefab("NewBattlePopup");
-        prefab.AddComponent<Animation>();
-        NewBattlePopup popup = prefab.AddComponent<NewBattlePopup>();
-        popup.portrait = Child<MeshRenderer>(prefab, "Portrait").gameObject.AddComponent<GUIGraphic>();
-        popup.fightButton = Child<UnityButton>(prefab, "Fight");
-        popup.inventoryButton = Child<UnityButton>(prefab, "Inventory");
+        NexusTests.NewBattlePopupPrefab();
         Manager<Quest, QuestManager>.Instance.Get("quest_battle").ActivateQuest();
         Manager<NodeData, NodeManager>.Instance.GetData("node_road").CheckEvents(Event_CheckType.ONNODE);
         PlayerLoop.Run(10);

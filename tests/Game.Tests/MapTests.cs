@@ -252,14 +252,7 @@ public class MapTests : IDisposable
     // The battle popup as its prefab holds it, over the battle scene that the map preloads
     static void NewBattlePopupPrefab()
     {
-        GameObject prefab = PlayerLoop.CreatePrefab("NewBattlePopup");
-        prefab.AddComponent<Animation>();
-        prefab.AddComponent<NewBattlePopup>();
-        GameObject group = Child<Transform>(prefab, "battleTransition_GUIGroup").gameObject;
-        Child<GUIGraphic>(Child<Transform>(group, "battleTransition_avatar").gameObject, "Portrait");
-        GameObject buttons = Child<Transform>(group, "battleTransitionButton").gameObject;
-        Child<UnityButton>(buttons, "battleTransition_buttonRight");
-        Child<UnityButton>(buttons, "battleTransition_buttonLeft");
+        NexusTests.NewBattlePopupPrefab();
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("Battle") { tag = "Battle" });
     }
 

@@ -289,7 +289,7 @@ public class NexusTests : IDisposable
     }
 
     // The battle popup as its prefab holds it
-    static void NewBattlePopupPrefab()
+    internal static void NewBattlePopupPrefab()
     {
         GameObject prefab = PlayerLoop.CreatePrefab("NewBattlePopup");
         prefab.AddComponent<Animation>();
