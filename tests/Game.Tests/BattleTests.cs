@@ -42,7 +42,7 @@ public class BattleTests : IDisposable
             }
             Assert.Equal(52 - 28, board.Deck.CardList.Count);
         }
-        Assert.Equal(5, battle.HalfBoards[0].mPowercards.Count);
+        Assert.Equal(4, battle.HalfBoards[0].mPowercards.Count);
         Assert.Single(battle.HalfBoards[1].mPowercards);
         Assert.Equal(0, battle.CurrentTurn);
         Assert.Equal(3, Player.ActionPoint);
@@ -226,7 +226,7 @@ public class BattleTests : IDisposable
     [Fact]
     public void PowerCardsHealShieldAndLockPayingTheirCostAndRechargeAfterwards()
     {
-        LevelManager_State_Battle battle = StartBattle(Wolf, "pc_iron_shield", "pc_doom_chain");
+        LevelManager_State_Battle battle = StartBattle(Wolf, "pc_blessing_heal", "pc_iron_shield", "pc_doom_chain");
         Player.Health = 30;
         Player.Rage = 8;
 
@@ -242,7 +242,7 @@ public class BattleTests : IDisposable
         Assert.True(battle.HalfBoards[1].mPowercards[0].mPowerCardRef.IsLocked);
         Assert.Equal(0, Player.ActionPoint);
         Assert.Equal(0, Player.Rage);
-        Assert.Equal(1, heal.mUsesCount);
+        Assert.Equal(2, heal.mUsesCount); // of three: the two the player starts with and the one given with it
         Assert.True(heal.mPowerCardRef.ActiveActions[0].IsActivated);
         Assert.Equal(0, shield.mUsesCount);
         Player.Health = 30;

@@ -9,7 +9,7 @@ using Xunit;
 
 // J27-J29: the treasure chest in battle, the scripted battle events and battle conversations, the tutorials.
 // The battle starts as in BattleTests (whose prefab and scene builders it calls); the "Battle" scene gets the chest,
-// the conversation window and the tutorials.
+// the conversation window and the tutorials. The map is MapTests'.
 public class ChestTests : IDisposable
 {
     private readonly string mDisk = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "chest-" + Guid.NewGuid().ToString("N"));
@@ -206,6 +206,45 @@ public class ChestTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
+    [Fact]
+    public void ThePeddlersCartInATutorialGameStartsTheInventoryTutorialWhileTheStartingBlessingIsNotEquipped()
+    {
+        using (new MapTests())
+        {
+            GameManager.Instance.isTutorial = true;
+            // the intro and the map tutorial seen
+            Player.isTutorialIntro = Player.isTutorialMap = true;
+            Call(typeof(MapTests), "EnterMap");
+            PlayerLoop.CreatePrefab("TextLine").AddComponent<TextMesh>();
+            InventoryTutorial tutorial = Tutorial<InventoryTutorial>(UnityMap.Instance.gameObject, 2);
+            tutorial.gameObject.tag = "Inventory Tutorial";
+            tutorial.inventoryButton = Child<GUIButton>(tutorial.gameObject, "Inventory");
+            Assert.Equal(new[] { "node_hollow", Cart }, Call(typeof(MapTests), "Travel", Cart));
+            PlayerLoop.Run(60);
+
+            Assert.True(Player.isTutorialInventory);
+            Assert.True(LevelManager.Instance.isInTutorial);
+            Assert.IsType<LevelManager_SubState_Idle>(LevelManager.Instance.CurrentSubState);
+            Assert.True(Player.mInventory.mCurrentItems[PowerCardType.Blessing][0].IsNew);
+            Assert.Equal(new[] { true, false }, tutorial.list.Select(p => p.gameObject.active));
+            Press(KeyCode.Return);
+            PlayerLoop.Run(60);
+            Assert.Equal(new[] { false, true }, tutorial.list.Select(p => p.gameObject.active));
+            EscapeTutorial(tutorial);
+            Assert.True(Player.mInventory.mCurrentItems[PowerCardType.Blessing][0].isEquipped);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+
+    // Escape on the tutorial's page, then yes in its confirmation: the tutorial ends
+    static void EscapeTutorial(Tutorial tutorial)
+    {
+        Press(KeyCode.Escape);
+        ((ConfirmPopUp)tutorial.list[1].confirmationPopup).OnYesClicked();
+        PlayerLoop.Run(120);
+        Assert.False(LevelManager.Instance.isInTutorial);
+    }
+
     // The chest is as its treasure has it; a fumble opens no lock, an attack with a lock's combination opens it, the last one the chest
     static Chest.CHEST_TYPE Open(Chest chest)
     {
@@ -268,8 +307,9 @@ public class ChestTests : IDisposable
         }
     }
 
-    // the wolf, who lets the player begin
+    // the wolf, who lets the player begin; the peddler's cart, the node of the inventory tutorial
     const string Wolf = "47131c2a5a6adb4a23b5cdca9a2678bc";
+    const string Cart = "3d632a7f2ba4123ea6754b58e828a080";
 
     // A battle event as the battle's data holds one, switched on
     static void Event(string xml)
@@ -420,7 +460,13 @@ public class ChestTests : IDisposable
 
     static object B5(string name, params object[] args)
     {
-        return typeof(BattleTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+        return Call(typeof(BattleTests), name, args);
+    }
+
+    // A helper of another test class
+    static object Call(Type tests, string name, params object[] args)
+    {
+        return tests.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
     }
 
     static void Clips(GameObject go, float length, params string[] names) { B5("Clips", go, length, names); }

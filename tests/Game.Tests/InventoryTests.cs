@@ -50,12 +50,13 @@ public class InventoryTests : IDisposable
         TradeInventory window = Open(null);
         InventoryWindow tabs = window.InvWinInst();
 
-        Assert.True(Slot(window, 4).active);
-        Assert.False(Slot(window, 5).active);
-        Assert.Equal("pc_secret_vigor", DeckSlate(window, 4).mCardGO.GetComponentInChildren<PowerCardObject>().mPowerCardBaseRef.Id);
+        Assert.True(Slot(window, 3).active);
+        Assert.False(Slot(window, 4).active);
+        Assert.Equal("pc_secret_vigor", DeckSlate(window, 3).mCardGO.GetComponentInChildren<PowerCardObject>().mPowerCardBaseRef.Id);
         tabs.mFate.buttonClicked();
         Assert.Equal("No uses", Slate(window, "FATE", "pc_fate_edge").mButtonText.text);
         tabs.mBlessing.buttonClicked();
+        Slate(window, "BLESSING", "pc_blessing_heal").mButton1.buttonClicked();
         Assert.Equal("One in the deck", Slate(window, "BLESSING", "pc_blessing_ward").mButtonText.text);
 
         tabs.mIce.buttonClicked();
@@ -102,12 +103,12 @@ public class InventoryTests : IDisposable
         Assert.Equal(100, Player.Money);
         Assert.Equal(1, Inv.SearchForNumOfUses("pc_iron_shield"));
         Assert.Equal(1, window.mNPCInventory.SearchForNumOfUses("pc_iron_shield"));
-        Assert.Equal("pc_iron_shield", Inv.mDecks[5].cardId);
-        DeckSlate(window, 5).mButton1.buttonClicked();
+        Assert.Equal("pc_iron_shield", Inv.mDecks[4].cardId);
+        DeckSlate(window, 4).mButton1.buttonClicked();
         Assert.Equal(60, Player.Money);
         Assert.Equal(2, Inv.SearchForNumOfUses("pc_iron_shield"));
         Assert.Equal(0, window.mNPCInventory.SearchForNumOfUses("pc_iron_shield"));
-        Assert.False(DeckSlate(window, 5).mButton1.gameObject.active);
+        Assert.False(DeckSlate(window, 4).mButton1.gameObject.active);
         Assert.Equal("No uses", shield.mButtonText.text);
 
         tabs.mFire.buttonClicked();
@@ -186,14 +187,14 @@ public class InventoryTests : IDisposable
         InventoryPopup popup = Popup<InventoryPopup>();
         PlayerLoop.Run(2);
         popup.deck.cards[0].OnHit(InventoryCard.InventoryPosition.INVENTORY);
-        Assert.Equal(4, Inv.mDecks.FindAll(i => i != null).Count);
+        Assert.Equal(3, Inv.mDecks.FindAll(i => i != null).Count);
         popup.runicTypeButton.onMouseUpDelegate();
         popup.items.Find(c => c.item.cardId == FROST).OnHit(InventoryCard.InventoryPosition.DECK);
 
-        Assert.Equal(FROST, Inv.mDecks[4].cardId);
-        Assert.Equal(5, Inv.mDecks.FindAll(i => i != null).Count);
+        Assert.Equal(FROST, Inv.mDecks[3].cardId);
+        Assert.Equal(4, Inv.mDecks.FindAll(i => i != null).Count);
         Assert.True(Inv.mCurrentItems[PowerCardType.Secret][0].isEquipped);
-        Assert.Equal(5, popup.deck.cards.Count);
+        Assert.Equal(4, popup.deck.cards.Count);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 

@@ -200,7 +200,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    // A player of the avatar: its name, health and rage, and an inventory holding its starting deck, equipped
+    // A player of the avatar: its name, health and rage, and an inventory holding its starting deck, equipped, and its other cards
     public static void CreatePlayer(out PlayerController player, AvatarData avatar)
     {
         player = new PlayerController();
@@ -213,6 +213,8 @@ public class GameManager : MonoBehaviour
             InventoryItems item = player.mInventory.AddingCardImmediate(Manager<PowerCardBase, PowercardManager>.Instance.Get(avatar.Deck[i].Key).Clone(), avatar.Deck[i].Value, false);
             if (i < Inventory.DECK_SIZE) player.mInventory.ChangeCard(i, item);
         }
+        for (int i = 0; i < avatar.Inventory.Count; i++)
+            player.mInventory.AddingCardImmediate(Manager<PowerCardBase, PowercardManager>.Instance.Get(avatar.Inventory[i].Key).Clone(), avatar.Inventory[i].Value, false);
     }
 
     private static string SavePath

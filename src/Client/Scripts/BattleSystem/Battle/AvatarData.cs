@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Xml;
 
 // An opponent as the data describe it: <avatar id name mesh portrait picture health rage
-// pbType pbLevel aiClass aiType aiTrait> with rewards/object[@id], deck/object[@id,@totalUse],
+// pbType pbLevel aiClass aiType aiTrait> with rewards/object[@id], deck/object[@id,@totalUse], inventory/object[@id,@totalUse] (not equipped),
 // ai/config, ai/item (PCOrganizer) and tresholds/treshold (AI priorities by health slice).
 public class AvatarData : IData<Avatar>
 {
@@ -22,6 +22,7 @@ public class AvatarData : IData<Avatar>
 	private AI_Trait mAITrait = AI_Trait.Neutral;
 	private List<string> mRewardsId = new List<string>();
 	private List<KeyValuePair<string, int>> mDeck = new List<KeyValuePair<string, int>>();
+	private List<KeyValuePair<string, int>> mInventory = new List<KeyValuePair<string, int>>();
 	private List<Avatar.TresholdPriority> mTresholdPriority = new List<Avatar.TresholdPriority>();
 	private XmlElement mElement;
 
@@ -47,6 +48,8 @@ public class AvatarData : IData<Avatar>
 			mRewardsId.Add(XMLHelper.QueryAttribute(node, "id"));
 		foreach (XmlElement node in element.SelectNodes("deck/object"))
 			mDeck.Add(new KeyValuePair<string, int>(XMLHelper.QueryAttribute(node, "id"), XMLHelper.QueryIntAttribute(node, "totalUse")));
+		foreach (XmlElement node in element.SelectNodes("inventory/object"))
+			mInventory.Add(new KeyValuePair<string, int>(XMLHelper.QueryAttribute(node, "id"), XMLHelper.QueryIntAttribute(node, "totalUse")));
 		foreach (XmlElement node in element.SelectNodes("tresholds/treshold"))
 			mTresholdPriority.Add(new Avatar.TresholdPriority(node));
 	}
@@ -70,6 +73,7 @@ public class AvatarData : IData<Avatar>
 	public AI_Trait AITrait { get { return mAITrait; } }
 	public List<string> RewardsId { get { return mRewardsId; } }
 	public List<KeyValuePair<string, int>> Deck { get { return mDeck; } }
+	public List<KeyValuePair<string, int>> Inventory { get { return mInventory; } }
 	public List<Avatar.TresholdPriority> TresholdPriority { get { return mTresholdPriority; } }
 	public XmlElement Element { get { return mElement; } }
 }
