@@ -236,6 +236,29 @@ public class ChestTests : IDisposable
         }
     }
 
+    [Fact]
+    public void BerendursConversationInTheBossBattleOfATutorialGameStartsThePowerCardTutorial()
+    {
+        StartBattle(Boss, true, true);
+        Player.Attack(50, "HP", "MELEE", null);
+        PlayerLoop.Run(180);
+        Assert.Equal("be5fe594b82e7c0ce4cfc0edb96ed450", BattleValue.Instance.battleConversation.CurrentConversation.Id);
+        Assert.Equal("Berendur", BattleValue.Instance.battleConversation.npcName.text);
+        Assert.True(LevelManager.Instance.InBerendurException);
+        Press(KeyCode.Return);
+        PlayerLoop.Run(60);
+
+        PowerCardTutorial tutorial = (PowerCardTutorial)BattleValue.Instance.powercardTutorial;
+        Assert.True(LevelManager.Instance.isInTutorial);
+        Assert.Equal(new[] { true, false }, tutorial.list.Select(p => p.gameObject.active));
+        Press(KeyCode.Return);
+        PlayerLoop.Run(60);
+        Assert.Equal(new[] { false, true }, tutorial.list.Select(p => p.gameObject.active));
+        EscapeTutorial(tutorial);
+        Assert.False(LevelManager.Instance.InBerendurException);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
     // Escape on the tutorial's page, then yes in its confirmation: the tutorial ends
     static void EscapeTutorial(Tutorial tutorial)
     {
@@ -307,8 +330,9 @@ public class ChestTests : IDisposable
         }
     }
 
-    // the wolf, who lets the player begin; the peddler's cart, the node of the inventory tutorial
+    // the wolf, who lets the player begin; the boss, in whose battle Berendur speaks; the peddler's cart, the node of the inventory tutorial
     const string Wolf = "47131c2a5a6adb4a23b5cdca9a2678bc";
+    const string Boss = "5ef8aa715af224e212692d90fe30afa7";
     const string Cart = "3d632a7f2ba4123ea6754b58e828a080";
 
     // A battle event as the battle's data holds one, switched on
@@ -361,10 +385,13 @@ public class ChestTests : IDisposable
     // The chest with its question mark, the padlock, the new power card popup, the ok popup
     static void Prefabs()
     {
-        GameObject guardian = PlayerLoop.CreatePrefab("guardian");
-        Clips(guardian, 0.5f, Character.IDLE, Character.FUMBLE, Character.ATTACK01, Character.HIT, Character.ACTIVATE, Character.CAST);
-        guardian.animation.GetClip(Character.ATTACK01).AddEvent(new AnimationEvent { functionName = "ApplyDmg", time = 0.1f });
-        guardian.AddComponent<Character>();
+        foreach (string mesh in new[] { "guardian", "skullgrim" })
+        {
+            GameObject enemy = PlayerLoop.CreatePrefab(mesh);
+            Clips(enemy, 0.5f, Character.IDLE, Character.FUMBLE, Character.ATTACK01, Character.HIT, Character.ACTIVATE, Character.CAST);
+            enemy.animation.GetClip(Character.ATTACK01).AddEvent(new AnimationEvent { functionName = "ApplyDmg", time = 0.1f });
+            enemy.AddComponent<Character>();
+        }
         GameObject chest = PlayerLoop.CreatePrefab("Treasure");
         chest.AddComponent<MeshRenderer>();
         Child<TreasureQuestionMark>(chest, "QuestionMark");
@@ -416,6 +443,7 @@ public class ChestTests : IDisposable
         chest.mText1 = Text(chest.gameObject, "Text1");
         chest.mText2 = Text(chest.gameObject, "Text2");
         bv.chestTutorial = chest;
+        bv.powercardTutorial = Tutorial<PowerCardTutorial>(bv.gameObject, 2);
     }
 
     // A tutorial with its pages, their shared confirmation popup and the input blocker
