@@ -9,7 +9,7 @@ using Xunit;
 
 // J27-J29: the treasure chest in battle, the scripted battle events and battle conversations, the tutorials.
 // The battle starts as in BattleTests (whose prefab and scene builders it calls); the "Battle" scene gets the chest,
-// the conversation window and the tutorials. The map is MapTests'.
+// the conversation window and the tutorials. The map and the trade window are MapTests' and InventoryTests'.
 public class ChestTests : IDisposable
 {
     private readonly string mDisk = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "chest-" + Guid.NewGuid().ToString("N"));
@@ -257,6 +257,35 @@ public class ChestTests : IDisposable
         EscapeTutorial(tutorial);
         Assert.False(LevelManager.Instance.InBerendurException);
         Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void TheFirstTradeWithATraderInATutorialGameStartsTheTradeTutorialWhoseRunicButtonTurnsItsPage()
+    {
+        using (new InventoryTests())
+        {
+            GameManager.Instance.isTutorial = true;
+            TradeTutorial tutorial = Tutorial<TradeTutorial>(new GameObject("Scene"), 2);
+            tutorial.gameObject.tag = "Trade Tutorial";
+            NPC trader = Manager<NPCData, NPCManager>.Instance.Get("npc_trader");
+            TradeInventory window = (TradeInventory)Call(typeof(InventoryTests), "Open", trader);
+            PlayerLoop.Run(60);
+
+            Assert.True(Player.isTutorialTrade);
+            Assert.True(LevelManager.Instance.isInTutorial);
+            Assert.Same(window, tutorial.mTradeWindow);
+            Assert.Equal(new[] { true, false }, tutorial.list.Select(p => p.gameObject.active));
+            B5("Send", window.GetComponentInChildren<TradeWindow>().mRunic, "OnMouseUp");
+            PlayerLoop.Run(60);
+            Assert.Equal(new[] { false, true }, tutorial.list.Select(p => p.gameObject.active));
+            EscapeTutorial(tutorial);
+
+            // the next trade has no tutorial
+            Press(KeyCode.Escape);
+            Call(typeof(InventoryTests), "Open", trader);
+            Assert.False(LevelManager.Instance.isInTutorial);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 
     // Escape on the tutorial's page, then yes in its confirmation: the tutorial ends

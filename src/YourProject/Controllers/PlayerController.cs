@@ -34,6 +34,7 @@ public class PlayerController : Controller
 	[NonSerialized] public Node NewDestination;
 	public bool isTutorialMap;
 	public bool isTutorialInventory;
+	public bool isTutorialTrade;
 	public bool isTutorialIntro;
 	#endregion
 

@@ -125,6 +125,11 @@ public class TradeInventory : IPopUp
 		if(mTraderNPC != null)
 		{
 			ChangeTIState(TIState.TRADEBUY);			
+			if(GameManager.Instance.isTutorial && !LevelManager.Instance.Player.isTutorialTrade)
+			{
+				LevelManager.Instance.Player.isTutorialTrade = true;
+				GameObject.FindGameObjectWithTag("Trade Tutorial").GetComponent<TradeTutorial>().StartTutorial(this);
+			}
 		}
 		else
 		{
