@@ -9,7 +9,7 @@ using Xunit;
 
 // J27-J29: the treasure chest in battle, the scripted battle events and battle conversations, the tutorials.
 // The battle starts as in BattleTests (whose prefab and scene builders it calls); the "Battle" scene gets the chest,
-// the conversation window and the tutorials.
+// the conversation window and the tutorials. The map and the trade window are MapTests' and InventoryTests'.
 public class ChestTests : IDisposable
 {
     private readonly string mDisk = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "chest-" + Guid.NewGuid().ToString("N"));
@@ -203,6 +203,97 @@ public class ChestTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
+    [Fact]
+    public void ThePeddlersCartInATutorialGameStartsTheInventoryTutorialWhileTheStartingBlessingIsNotEquipped()
+    {
+        using (new MapTests())
+        {
+            GameManager.Instance.isTutorial = true;
+            // the intro and the map tutorial seen
+            Player.isTutorialIntro = Player.isTutorialMap = true;
+            Call(typeof(MapTests), "EnterMap");
+            PlayerLoop.CreatePrefab("TextLine").AddComponent<TextMesh>();
+            InventoryTutorial tutorial = Tutorial<InventoryTutorial>(UnityMap.Instance.gameObject, 2);
+            tutorial.gameObject.tag = "Inventory Tutorial";
+            tutorial.inventoryButton = Child<GUIButton>(tutorial.gameObject, "Inventory");
+            Assert.Equal(new[] { "node_hollow", Cart }, Call(typeof(MapTests), "Travel", Cart));
+            PlayerLoop.Run(60);
+
+            Assert.True(Player.isTutorialInventory);
+            Assert.True(LevelManager.Instance.isInTutorial);
+            Assert.IsType<LevelManager_SubState_Idle>(LevelManager.Instance.CurrentSubState);
+            Assert.True(Player.mInventory.mCurrentItems[PowerCardType.Blessing][0].IsNew);
+            Assert.Equal(new[] { true, false }, tutorial.list.Select(p => p.gameObject.active));
+            Press(KeyCode.Return);
+            PlayerLoop.Run(60);
+            Assert.Equal(new[] { false, true }, tutorial.list.Select(p => p.gameObject.active));
+            EscapeTutorial(tutorial);
+            Assert.True(Player.mInventory.mCurrentItems[PowerCardType.Blessing][0].isEquipped);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void BerendursConversationInTheBossBattleOfATutorialGameStartsThePowerCardTutorial()
+    {
+        StartBattle(Boss, true, true);
+        Player.Attack(50, "HP", "MELEE", null);
+        PlayerLoop.Run(180);
+        Assert.Equal("be5fe594b82e7c0ce4cfc0edb96ed450", BattleValue.Instance.battleConversation.CurrentConversation.Id);
+        Assert.Equal("Berendur", BattleValue.Instance.battleConversation.npcName.text);
+        Assert.True(LevelManager.Instance.InBerendurException);
+        Press(KeyCode.Return);
+        PlayerLoop.Run(60);
+
+        PowerCardTutorial tutorial = (PowerCardTutorial)BattleValue.Instance.powercardTutorial;
+        Assert.True(LevelManager.Instance.isInTutorial);
+        Assert.Equal(new[] { true, false }, tutorial.list.Select(p => p.gameObject.active));
+        Press(KeyCode.Return);
+        PlayerLoop.Run(60);
+        Assert.Equal(new[] { false, true }, tutorial.list.Select(p => p.gameObject.active));
+        EscapeTutorial(tutorial);
+        Assert.False(LevelManager.Instance.InBerendurException);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void TheFirstTradeWithATraderInATutorialGameStartsTheTradeTutorialWhoseRunicButtonTurnsItsPage()
+    {
+        using (new InventoryTests())
+        {
+            GameManager.Instance.isTutorial = true;
+            TradeTutorial tutorial = Tutorial<TradeTutorial>(new GameObject("Scene"), 2);
+            tutorial.gameObject.tag = "Trade Tutorial";
+            NPC trader = Manager<NPCData, NPCManager>.Instance.Get("npc_trader");
+            TradeInventory window = (TradeInventory)Call(typeof(InventoryTests), "Open", trader);
+            PlayerLoop.Run(60);
+
+            Assert.True(Player.isTutorialTrade);
+            Assert.True(LevelManager.Instance.isInTutorial);
+            Assert.Same(window, tutorial.mTradeWindow);
+            Assert.Equal(new[] { true, false }, tutorial.list.Select(p => p.gameObject.active));
+            B5("Send", window.GetComponentInChildren<TradeWindow>().mRunic, "OnMouseUp");
+            PlayerLoop.Run(60);
+            Assert.Equal(new[] { false, true }, tutorial.list.Select(p => p.gameObject.active));
+            EscapeTutorial(tutorial);
+
+            // the next trade has no tutorial
+            Press(KeyCode.Escape);
+            Call(typeof(InventoryTests), "Open", trader);
+            Assert.False(LevelManager.Instance.isInTutorial);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+
+    // Escape on the tutorial's page, then yes in its confirmation: the tutorial ends
+    static void EscapeTutorial(Tutorial tutorial)
+    {
+        Press(KeyCode.Escape);
+        ((ConfirmPopUp)tutorial.list[1].confirmationPopup).OnYesClicked();
+        PlayerLoop.Run(120);
+        Assert.False(LevelManager.Instance.isInTutorial);
+    }
+
     // The chest is as its treasure has it; a fumble opens no lock, an attack with a lock's combination opens it, the last one the chest
     static Chest.CHEST_TYPE Open(Chest chest)
     {
@@ -265,8 +356,10 @@ public class ChestTests : IDisposable
         }
     }
 
-    // the wolf, who lets the player begin
+    // the wolf, who lets the player begin; the boss, in whose battle Berendur speaks; the peddler's cart, the node of the inventory tutorial
     const string Wolf = "47131c2a5a6adb4a23b5cdca9a2678bc";
+    const string Boss = "5ef8aa715af224e212692d90fe30afa7";
+    const string Cart = "3d632a7f2ba4123ea6754b58e828a080";
 
     // A battle event as the battle's data holds one, switched on
     internal static void Event(string xml)
@@ -318,10 +411,13 @@ public class ChestTests : IDisposable
     // The chest with its question mark, the padlock, the new power card popup, the ok popup
     static void Prefabs()
     {
-        GameObject guardian = PlayerLoop.CreatePrefab("guardian");
-        Clips(guardian, 0.5f, Character.IDLE, Character.FUMBLE, Character.ATTACK01, Character.HIT, Character.ACTIVATE, Character.CAST);
-        guardian.animation.GetClip(Character.ATTACK01).AddEvent(new AnimationEvent { functionName = "ApplyDmg", time = 0.1f });
-        guardian.AddComponent<Character>();
+        foreach (string mesh in new[] { "guardian", "skullgrim" })
+        {
+            GameObject enemy = PlayerLoop.CreatePrefab(mesh);
+            Clips(enemy, 0.5f, Character.IDLE, Character.FUMBLE, Character.ATTACK01, Character.HIT, Character.ACTIVATE, Character.CAST);
+            enemy.animation.GetClip(Character.ATTACK01).AddEvent(new AnimationEvent { functionName = "ApplyDmg", time = 0.1f });
+            enemy.AddComponent<Character>();
+        }
         GameObject chest = PlayerLoop.CreatePrefab("Treasure");
         chest.AddComponent<MeshRenderer>();
         Child<TreasureQuestionMark>(chest, "QuestionMark");
@@ -373,6 +469,7 @@ public class ChestTests : IDisposable
         chest.mText1 = Text(chest.gameObject, "Text1");
         chest.mText2 = Text(chest.gameObject, "Text2");
         bv.chestTutorial = chest;
+        bv.powercardTutorial = Tutorial<PowerCardTutorial>(bv.gameObject, 2);
     }
 
     // A tutorial with its pages, their shared confirmation popup and the input blocker
@@ -417,7 +514,13 @@ public class ChestTests : IDisposable
 
     static object B5(string name, params object[] args)
     {
-        return typeof(BattleTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+        return Call(typeof(BattleTests), name, args);
+    }
+
+    // A helper of another test class
+    static object Call(Type tests, string name, params object[] args)
+    {
+        return tests.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
     }
 
     static void Clips(GameObject go, float length, params string[] names) { B5("Clips", go, length, names); }
