@@ -19,7 +19,14 @@ public class QuestTests : IDisposable
 
     public void Dispose()
     {
-        // the windows left open close, the conversation ends
+        ToMenu();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+        if (Directory.Exists(mDisk)) Directory.Delete(mDisk, true);
+    }
+
+    // the windows left open close, the conversation ends, back to the menu
+    static void ToMenu()
+    {
         while (LevelManager.Instance.CurrentWindow != null)
         {
             LevelManager.Instance.CurrentWindow.OnClosed(EventArgs.Empty);
@@ -34,8 +41,6 @@ public class QuestTests : IDisposable
             LevelManager.Instance.ChangeState(typeof(LevelManager_State_Menu));
             PlayerLoop.Run(120);
         }
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-        if (Directory.Exists(mDisk)) Directory.Delete(mDisk, true);
     }
 
     [Fact]
@@ -155,6 +160,27 @@ public class QuestTests : IDisposable
         Ok();
         Assert.Equal(QuestStatusType.ARCHIVED, battle.QuestStatus);
         Assert.Empty(Location("npc_duelist").QuestFinish);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    // a quest accepted in one game, its nexus entered in the next (each after a restart): a third game takes it up afresh, marks and all
+    [Fact]
+    public void ANewGameStartsTheQuestsAfreshWhateverTheFormerGamesMet()
+    {
+        Quest travel = Choose("conv_trader", "hello", 1);
+        Ok();
+        ToMenu();
+        Start();
+        NewGame();
+        NexusManager.Instance.GoToScene("nexus_camp", false);
+        PlayerLoop.Run(120);
+        ToMenu();
+        Start();
+        NewGame();
+        Choose("conv_trader", "hello", 1);
+        Ok();
+        Assert.Equal(QuestStatusType.ACTIVATED, travel.QuestStatus);
+        Assert.Contains(travel, NodeManager.Instance.Get("node_camp").QuestObjective);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 

@@ -236,7 +236,7 @@ public class Quest
 	
 	public void ChangeQuestStatus(QuestStatusType newStatus)
 	{
-		if(newStatus != mQuestStatus)
+		if(newStatus != mQuestStatus || newStatus == QuestStatusType.DESACTIVATED)
 		{
 			switch(newStatus)
 			{
