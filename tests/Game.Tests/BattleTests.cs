@@ -253,6 +253,21 @@ public class BattleTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
+    // Poison Sting (the boss's card): its spell is cast, then the burden takes the enemy's health turn after turn
+    [Fact]
+    public void PoisonStingBurdensTheEnemyWhoLosesHealthAtTheNextTurns()
+    {
+        LevelManager_State_Battle battle = StartBattle(Wolf, "pc_poison_sting");
+        Player.Rage = 4;
+        Use("pc_poison_sting");
+        Assert.Equal(0, Player.Rage);
+        int health = Enemy.Health;
+        EndTurn();
+        for (int i = 0; i < 1200 && battle.CurrentTurn == 1; i++) { JoinAI(); PlayerLoop.Frame(); }
+        Assert.True(Enemy.Health < health);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
     // the Strike hits once (the attack clip's event), a battle event on the player's blow fires, the AI plays its turn after
     [Fact]
     public void AStrikeHitsOnceFiresThePlayersDamageEventAndTheAIsTurnFollows()
@@ -545,7 +560,7 @@ public class BattleTests : IDisposable
         PowerCard(slide);
         slide.AddComponent<PowercardAnimation>();
         Clips(slide, 0.5f, "VFX_slidePowercard_0_5sec_bounce_LEFT", "VFX_slidePowercard_0_5sec_bounce_RIGHT");
-        foreach (string spell in new[] { "spellVFX_iron_shield", "spellVFX_heal", "spellVFX_doom_lock", "spellVFX_melee_attack" })
+        foreach (string spell in new[] { "spellVFX_iron_shield", "spellVFX_heal", "spellVFX_doom_lock", "spellVFX_melee_attack", "spellVFX_poison" })
             PlayerLoop.CreatePrefab(spell).AddComponent<SpellVFX>();
         GameObject selector = PlayerLoop.CreatePrefab("UI/Battle/lockPowerCard_BG");
         Clips(selector, 0.5f, "lockpowercardBG_slideIn", "lockpowercardBG_idle", "lockpowercardBG_slideOut");
