@@ -220,9 +220,14 @@ public class InventoryTests : IDisposable
         ally.OnOkClicked();
         PlayerLoop.Run(2);
         Assert.Equal(2, Inv.SearchForNumOfUses(BRINBARROW));
+        Inv.AddingCard(Card("pc_trophy_wolf"), 1);
 
         TradeInventory window = Open(null);
         Assert.True(Slate(window, "ALLCARDS", BRINBARROW).mCardGO.GetComponentInChildren<PowerCardObject>().mNewCard.active);
+        Assert.False(DeckSlate(window, 0).mCardGO.GetComponentInChildren<PowerCardObject>().mNewCard.active);
+        window.InvWinInst().mLoot.buttonClicked();
+        PlayerLoop.Run(2);
+        Assert.False(Slate(window, "TROPHY", "pc_trophy_wolf").mCardGO.GetComponentInChildren<PowerCardObject>().mNewCard.active);
         window.InvWinInst().mAllyGallery.buttonClicked();
         AllyGallery gallery = (AllyGallery)UnityEngine.Object.FindObjectOfType(typeof(AllyGallery));
         List<GameObject> slates = gallery.slideMaster.m_gameObjects["main"];

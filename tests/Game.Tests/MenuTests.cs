@@ -38,9 +38,10 @@ public class MenuTests : IDisposable
         Assert.True(File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "profiles.sav")));
         Assert.Equal("ann 1", profiles.New(" ann "));
         profiles.SetNewName(profiles.Current, "ANN");
-        Assert.Equal(new[] { "ANN", "ann 1" }, profiles.Names);
+        profiles.SetNewName(profiles.Profiles[1], " ANN ");
+        Assert.Equal(new[] { "ANN", "ANN 1" }, profiles.Names);
         profiles.Delete(0);
-        Assert.Equal("ann 1", profiles.Current.Name);
+        Assert.Equal("ANN 1", profiles.Current.Name);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 

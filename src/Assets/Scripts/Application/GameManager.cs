@@ -214,7 +214,9 @@ public class GameManager : MonoBehaviour
             if (i < Inventory.DECK_SIZE) player.mInventory.ChangeCard(i, item);
         }
         for (int i = 0; i < avatar.Inventory.Count; i++)
+        {
             player.mInventory.AddingCardImmediate(Manager<PowerCardBase, PowercardManager>.Instance.Get(avatar.Inventory[i].Key).Clone(), avatar.Inventory[i].Value, false);
+        }
     }
 
     private static string SavePath

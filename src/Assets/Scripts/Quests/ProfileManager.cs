@@ -93,7 +93,7 @@ public class ProfileManager
 				if(prof != p && String.Equals(ProfileName, prof.Name, StringComparison.OrdinalIgnoreCase))
 				{
 					num = num + 1;
-					ProfileName = String.Format("{0} {1}", name, num);
+					ProfileName = String.Format("{0} {1}", name.Trim(), num);
 					hasChanged = true;
 					break;
 				}

@@ -21,6 +21,7 @@ public class PowerCardObject : MonoBehaviour
 	public bool isMouseOver;
 	public bool LockActionButton;
 	public bool isNew;
+	private bool mShowsNew;
 	[NonSerialized] public Controller mCurrentOwner;
 	[NonSerialized] public PowerCardBase mPowerCardBaseRef;
 	[NonSerialized] public PowerCard mPowerCardRef;
@@ -111,12 +112,20 @@ public class PowerCardObject : MonoBehaviour
 	public void GreyOutCard(bool grey)
 	{
 		ChangeBorder(grey ? PowercardBorder.GRAY : DefaultBorder);
+		LateUpdate(); // the deck's cards, disabled, have no LateUpdate: their slate greys them out each time they are shown
 	}
 
 	public void SetAsNewCard(bool isNew)
 	{
-		if (mNewCard != null)
-			mNewCard.SetActiveRecursively(isNew);
+		mShowsNew = isNew;
+		LateUpdate();
+	}
+
+	// The badge shows as SetAsNewCard last said, whatever activated the card since
+	private void LateUpdate()
+	{
+		if (mNewCard != null && mNewCard.active != mShowsNew)
+			mNewCard.SetActiveRecursively(mShowsNew);
 	}
 
 	public void Disable(bool onOff)
