@@ -317,19 +317,30 @@ public class BattleTests : IDisposable
         }
     }
 
-    // the popup of a battle node loads the battle's scene over the map, which is not loaded again under it
+    // the popup of a battle node opens the inventory in front of it, and loads the battle's scene over the map, which is not loaded again under it
     [Fact]
-    public void FightOnTheMapsBattlePopupAFewFramesAfterItOpenedStartsTheBattle()
+    public void TheMapsBattlePopupShowsTheInventoryInFrontAndComesBackWhoseFightStartsTheBattle()
     {
         OnMap();
         NexusTests.NewBattlePopupPrefab();
+        InventoryTests.Prefabs();
         Manager<Quest, QuestManager>.Instance.Get("quest_battle").ActivateQuest();
         Manager<NodeData, NodeManager>.Instance.GetData("node_road").CheckEvents(Event_CheckType.ONNODE);
         PlayerLoop.Run(10);
         Assert.IsType<LevelManager_State_Map>(LevelManager.Instance.CurrentState);
         Assert.NotNull(BattleValue.Instance);
+        NewBattlePopup popup = (NewBattlePopup)LevelManager.Instance.CurrentWindow;
 
-        ((NewBattlePopup)LevelManager.Instance.CurrentWindow).fightButton.buttonClicked();
+        popup.inventoryButton.buttonClicked();
+        PlayerLoop.Run(30);
+        TradeInventory inventory = Assert.IsType<TradeInventory>(LevelManager.Instance.CurrentWindow);
+        Assert.True(inventory.Visible && inventory.gameObject.active && !popup.Visible);
+        inventory.InvWinInst().ExitButtonHandler();
+        PlayerLoop.Run(30);
+        Assert.Same(popup, LevelManager.Instance.CurrentWindow);
+        Assert.True(popup.Visible && popup.gameObject.active);
+        PowerCard(PlayerLoop.CreatePrefab("Powercard")); // the battle's card
+        popup.fightButton.buttonClicked();
         PlayerLoop.Run(300);
         Assert.IsType<LevelManager_State_Battle.LevelManager_State_Battle_State_Play>(Battle.CurrentState);
         Assert.Equal("battle_wolves", Manager<BattleData, BattleManager>.Instance.Current.Id);

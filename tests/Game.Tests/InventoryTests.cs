@@ -309,7 +309,7 @@ public class InventoryTests : IDisposable
 
     // The prefabs as they hold what the code reads: the card, the slates, the inventory and trade windows with their
     // buttons and fade/slide animations (whose last frame sends OnAnimationFinished), and the TradeInventory itself
-    static void Prefabs()
+    internal static void Prefabs()
     {
         GameObject card = PlayerLoop.CreatePrefab("Powercard");
         PowerCardObject pco = card.AddComponent<PowerCardObject>();

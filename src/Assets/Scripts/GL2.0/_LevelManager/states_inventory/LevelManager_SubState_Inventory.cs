@@ -5,7 +5,9 @@ public class LevelManager_SubState_Inventory : IState<LevelManager>
     // message: null, the player's Inventory, a battle id (the inventory before a battle) or the NPC to trade with.
     public void enter(IStateMachine<LevelManager> stateMachine, LevelManager objectInstance, object message)
     {
-        TradeInventory tradeInventory = IPopUp.Create<TradeInventory>();
+        // in front of the window that opened it (the battle popup's Inventory), which waits and comes back when it closes
+        TradeInventory tradeInventory = (Object.Instantiate(Resources.Load("TradeInventory")) as GameObject).GetComponent<TradeInventory>();
+        objectInstance.AddPopUpToFront(tradeInventory);
         // the other popups wait for the inventory (NormalWindowFlags), the inventory itself shows
         tradeInventory.FlagsContainer = PopUpFlagsContainer.OnAllFlags;
         tradeInventory.InitLists();
