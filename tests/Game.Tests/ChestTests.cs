@@ -109,6 +109,35 @@ public class ChestTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
+    // the blow that opens the chest's last lock takes the guardian below half life: the conversation waits for the chest's notices
+    [Fact]
+    public void ABattleConversationWhoseEventFiresOnTheBlowThatOpensTheChestShowsItsTextAfterTheChestsNotices()
+    {
+        LevelManager_State_Battle battle = StartBattle("battle_chest");
+        NextRound(battle);
+        List<CardCombination> locks = new List<CardCombination>(BattleManager.Instance.Current.CurrentChest.Treasure.Locks);
+        for (int i = 0; i < locks.Count; i++)
+        {
+            if (i == locks.Count - 1) Player.mEnemy.Health = 23;
+            Attack(5 - i, Hands[locks[i]]);
+        }
+        PlayerLoop.Run(200);
+        Assert.IsType<NewPowercardPopup>(LevelManager.Instance.CurrentWindow);
+        while (LevelManager.Instance.CurrentWindow is NewPowercardPopup)
+        {
+            ((NewPowercardPopup)LevelManager.Instance.CurrentWindow).OnOkClicked();
+            PlayerLoop.Run(2);
+        }
+        PlayerLoop.Run(120);
+
+        BattleConversation window = BattleValue.Instance.battleConversation;
+        Assert.IsType<LevelManager_SubState_Dialog>(LevelManager.Instance.CurrentSubState);
+        Assert.Equal("conv_battle", window.CurrentConversation.Id);
+        Assert.Equal("The Grey Duelist", window.npcName.text);
+        Assert.True(window.continueButton.gameObject.active);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
     [Fact]
     public void TheDemosLastConversationSkippedInABattleEndsTheDemo()
     {

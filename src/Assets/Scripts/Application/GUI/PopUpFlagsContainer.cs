@@ -1,7 +1,7 @@
 public class PopUpFlagsContainer
 {
     public static readonly PopUpFlagsContainer OnAllFlags = new PopUpFlagsContainer(0, 0);
-    public static readonly PopUpFlagsContainer NormalWindowFlags = new PopUpFlagsContainer(PriorityType.Inventory, PriorityType.Dialog);
+    public static readonly PopUpFlagsContainer NormalWindowFlags = new PopUpFlagsContainer(PriorityType.Inventory, 0);
     public static readonly PopUpFlagsContainer QuestWindowFlags = new PopUpFlagsContainer(0, PriorityType.Dialog);
 
     public PopUpFlagsContainer(PriorityType after, PriorityType showAndHideOther)
