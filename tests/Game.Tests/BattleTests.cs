@@ -294,6 +294,30 @@ public class BattleTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
+    // the Secret of Vigor's passive comes off with the battle's cards: once in the next battle after a save and Continue, not once unequipped
+    [Fact]
+    public void TheSecretsPassiveCountsOnceInEachBattleAfterASaveAndContinueAndNotOnceItIsUnequipped()
+    {
+        StartBattle(Wolf, "node_camp", "node_road");
+        BattleValue.Instance.forfeitButton.MouseUp();
+        PlayerLoop.Run(120);
+        MenuTests.SubQuitPopup().OnSaveClicked();
+        PlayerLoop.Run(240);
+        ((LevelManager_State_Menu)LevelManager.Instance.CurrentState).Continue();
+        PlayerLoop.Run(150);
+        Manager<BattleData, BattleManager>.Instance.GoToScene(Wolf);
+        PlayerLoop.Run(300);
+        Assert.Equal(50 + 10, Player.MaxHealth);
+
+        BattleValue.Instance.forfeitButton.MouseUp();
+        PlayerLoop.Run(120);
+        Player.mInventory.RemoveCardFromDeck(Player.mInventory.mDecks.Find(i => i != null && i.cardId == "pc_secret_vigor"));
+        Manager<BattleData, BattleManager>.Instance.GoToScene(Wolf);
+        PlayerLoop.Run(300);
+        Assert.Equal(50, Player.MaxHealth);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
     // the boss's life penalty (x1.25) is its health for the whole battle; the boss, who begins, waits
     [Fact]
     public void TheBossKeepsTheHealthOfItsLifePenaltyAfterAHit()

@@ -227,7 +227,7 @@ public class MenuTests : IDisposable
     }
 
     // The quit menu's "menu" choice, as QuitPopup.OnMenuClicked opens it, from its prefab
-    static SubQuitPopup SubQuitPopup()
+    internal static SubQuitPopup SubQuitPopup()
     {
         GameObject confirm = PlayerLoop.CreatePrefab("ConfirmationPopup");
         ConfirmPopUp yesNo = confirm.AddComponent<ConfirmPopUp>();

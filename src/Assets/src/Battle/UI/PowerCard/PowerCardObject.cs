@@ -181,6 +181,13 @@ public class PowerCardObject : MonoBehaviour
 		StartCoroutine(DestroyAfter(time + delay));
 	}
 
+	// The card leaves the board (the battle's end, a forfeit): the passives that BattleHalfboard.AddPowerCard applied come off
+	private void OnDestroy()
+	{
+		if (mPowerCardRef != null && mPowerCardRef.SceneReference == this)
+			mPowerCardRef.OnUnequip();
+	}
+
 	private IEnumerator DestroyAfter(float time)
 	{
 		yield return new WaitForSeconds(time);
