@@ -286,6 +286,22 @@ public class ChestTests : IDisposable
     }
 
     [Fact]
+    public void BerendursConversationInTheBossBattleOfAGameThatIsNotATutorialEndsHisExceptionAndTheForfeitShowsAgain()
+    {
+        StartBattle(Boss);
+        Player.Attack(50, "HP", "MELEE", null);
+        PlayerLoop.Run(180);
+        Assert.Equal("Berendur", BattleValue.Instance.battleConversation.npcName.text);
+        Assert.False(BattleValue.Instance.forfeitButton.button.gameObject.active);
+        Press(KeyCode.Return);
+        PlayerLoop.Run(60);
+
+        Assert.False(LevelManager.Instance.InBerendurException);
+        Assert.True(BattleValue.Instance.forfeitButton.button.gameObject.active);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
     public void TheFirstTradeWithATraderInATutorialGameStartsTheTradeTutorialWhoseRunicButtonTurnsItsPage()
     {
         using (new InventoryTests())

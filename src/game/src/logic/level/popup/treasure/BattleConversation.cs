@@ -172,9 +172,11 @@ public class BattleConversation : UnityConversation
 
                 (LevelManager.Instance.CurrentState as LevelManager_State_Battle).HalfBoards[0].OnEndConversation();
                 (LevelManager.Instance.CurrentState as LevelManager_State_Battle).HalfBoards[1].OnEndConversation();
-                // Berendur's conversation leads to the power-card tutorial, which ends his exception
+                // Berendur's conversation leads to the power-card tutorial, which ends his exception; outside a tutorial it ends here
                 if (LevelManager.Instance.InBerendurException && GameManager.Instance.isTutorial)
                     BattleValue.Instance.powercardTutorial.StartTutorial(LevelManager.Instance.CurrentState as LevelManager_State_Battle);
+                else
+                    LevelManager.Instance.InBerendurException = false;
                 break;
             case BattleConversationState.NewDialog:
                 break;
