@@ -294,9 +294,10 @@ public class BattleTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
-    // the Secret of Vigor's passive comes off with the battle's cards: once in the next battle after a save and Continue, not once unequipped
+    // the first battle after a save and Continue runs (its effect icons too); the Secret of Vigor's passive comes off with the battle's cards:
+    // once in that battle, not once the card is unequipped
     [Fact]
-    public void TheSecretsPassiveCountsOnceInEachBattleAfterASaveAndContinueAndNotOnceItIsUnequipped()
+    public void TheFirstBattleAfterAContinueRunsAndTheSecretsPassiveCountsOnceInItAndNotOnceUnequipped()
     {
         StartBattle(Wolf, "node_camp", "node_road");
         BattleValue.Instance.forfeitButton.MouseUp();
@@ -666,6 +667,12 @@ public class BattleTests : IDisposable
         bv.resultScreen.button.AddComponent<UnityButton>();
         bv.resultScreen.rewards = new List<GameObject>();
         bv.forfeitButton = Make<ForfeitButton>(go);
+        // the player's row of effect icons, one slot
+        bv.Player1IconsManager = Child<OverTimeIcons>(go, "Icons");
+        IconObject slot = Child<IconObject>(bv.Player1IconsManager.gameObject, "Slot");
+        slot.IconContent = Child<MeshRenderer>(slot.gameObject, "Content").gameObject;
+        slot.IconArrow = Child<MeshRenderer>(slot.gameObject, "Arrow").gameObject;
+        bv.Player1IconsManager.mSlots = new[] { slot };
         go.active = true;
     }
 

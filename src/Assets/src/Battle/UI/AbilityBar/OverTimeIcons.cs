@@ -12,6 +12,8 @@ public class OverTimeIcons : MonoBehaviour
 		if (battle == null || battle.HalfBoards == null || battle.HalfBoards[mHalfboardId] == null || battle.HalfBoards[mHalfboardId].Owner == null)
 			return;
 		ActionsOvertime actions = battle.HalfBoards[mHalfboardId].Owner.ActionsOvertime;
+		if (actions == null) // a loaded player's, until Controller.StartBattle
+			return;
 		for (int i = 0; i < mSlots.Length; i++)
 		{
 			UpdateIcon icon = (i < actions.Icons.Count) ? actions.Icons[i] : null;
