@@ -109,7 +109,7 @@ public class ChestTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
-    // the blow that opens the chest's last lock takes the guardian below half life: the conversation waits for the chest's notices
+    // the blow that opens the chest's last lock takes the guardian below half life: the conversation runs over the chest's notices, its text there after them
     [Fact]
     public void ABattleConversationWhoseEventFiresOnTheBlowThatOpensTheChestShowsItsTextAfterTheChestsNotices()
     {
