@@ -17,7 +17,8 @@ public class BattleTests : IDisposable
 
     public void Dispose()
     {
-        if (LevelManager.Instance.CurrentState is LevelManager_State_Battle) JoinAI();
+        // the avatar keeps its AI from battle to battle: a test that played its turn by hand gives it back
+        if (LevelManager.Instance.CurrentState is LevelManager_State_Battle) { JoinAI(); if (Enemy is AIController) ((AIController)Enemy).SetManual(false); }
         if (!(LevelManager.Instance.CurrentState is LevelManager_State_Menu))
         {
             LevelManager.Instance.ChangeState(typeof(LevelManager_State_Menu));
@@ -285,11 +286,22 @@ public class BattleTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
-    // the Secret of Vigor of the starting deck
+    // the Secret of Vigor of the starting deck; the battle's exit, once its cards are gone, gives no bonus that outlives it
     [Fact]
-    public void AgainstAnEnemyWithoutDeckTheSecretsPassiveIsOff()
+    public void AgainstAnEnemyWithoutDeckTheSecretsPassiveIsOffAndAfterTheWinNothingOfItIsLeft()
     {
         StartBattle("battle_monster");
+        Assert.Equal(50, Player.MaxHealth);
+        for (int i = 0; i < 1200 && Battle.CurrentTurn == 1; i++) { JoinAI(); PlayerLoop.Frame(); }
+        Enemy.Health = 5;
+        FullHouse();
+        PlayerLoop.Run(300);
+        Assert.IsType<LevelManager_State_Battle.LevelManager_State_Battle_State_Win>(Battle.CurrentState);
+        BattleValue.Instance.resultScreen.OnQuit();
+        PlayerLoop.Run(120);
+        Player.mInventory.RemoveCardFromDeck(Player.mInventory.mDecks.Find(i => i != null && i.cardId == "pc_secret_vigor"));
+        Manager<BattleData, BattleManager>.Instance.GoToScene(Wolf);
+        PlayerLoop.Run(300);
         Assert.Equal(50, Player.MaxHealth);
         Assert.Empty(PlayerLoop.Exceptions);
     }

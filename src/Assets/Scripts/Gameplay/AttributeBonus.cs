@@ -39,7 +39,8 @@ public class AttributeBonus : BaseAction
 
 	public override void ActivateEffects()
 	{
-		if (mActivated)
+		// only while its card is on the board: not from a battle's exit once its cards are gone
+		if (mActivated || Action.Card.SceneReference == null)
 			return;
 		mActivated = true;
 		Owner.mBonus.SetBonus(PlayerBonus.ENUM_TARGET.PLAYER, PlayerBonus.ATTRIBUTE_STRING, mType, mRangeValue.MinValue);
