@@ -299,10 +299,7 @@ public class BattleTests : IDisposable
         Assert.IsType<LevelManager_State_Battle.LevelManager_State_Battle_State_Win>(Battle.CurrentState);
         BattleValue.Instance.resultScreen.OnQuit();
         PlayerLoop.Run(120);
-        Player.mInventory.RemoveCardFromDeck(Player.mInventory.mDecks.Find(i => i != null && i.cardId == "pc_secret_vigor"));
-        Manager<BattleData, BattleManager>.Instance.GoToScene(Wolf);
-        PlayerLoop.Run(300);
-        Assert.Equal(50, Player.MaxHealth);
+        Assert.Equal(50, BattleWithoutTheSecret().MaxHealth);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
@@ -324,10 +321,7 @@ public class BattleTests : IDisposable
 
         BattleValue.Instance.forfeitButton.MouseUp();
         PlayerLoop.Run(120);
-        Player.mInventory.RemoveCardFromDeck(Player.mInventory.mDecks.Find(i => i != null && i.cardId == "pc_secret_vigor"));
-        Manager<BattleData, BattleManager>.Instance.GoToScene(Wolf);
-        PlayerLoop.Run(300);
-        Assert.Equal(50, Player.MaxHealth);
+        Assert.Equal(50, BattleWithoutTheSecret().MaxHealth);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
@@ -519,6 +513,15 @@ public class BattleTests : IDisposable
         Send(card.mButtons[0], "OnMouseUp");
         PlayerLoop.Run(180);
         return card;
+    }
+
+    // Secret of Vigor unequipped on the map, then a battle with the wolf
+    static PlayerController BattleWithoutTheSecret()
+    {
+        Player.mInventory.RemoveCardFromDeck(Player.mInventory.mDecks.Find(i => i != null && i.cardId == "pc_secret_vigor"));
+        Manager<BattleData, BattleManager>.Instance.GoToScene(Wolf);
+        PlayerLoop.Run(300);
+        return Player;
     }
 
     // the AI calculates on a worker thread: it must be done before the board changes
