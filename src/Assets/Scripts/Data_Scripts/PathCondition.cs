@@ -41,8 +41,7 @@ public class PathCondition : LocalCondition<PathEvent>
             case PathConditionType.ALWAYS:
                 return true;
             case PathConditionType.RANDOMLY:
-                System.Random rand = new System.Random();
-                return rand.Next(2) == 1;
+                return UnityEngine.Random.Range(0, 2) == 1;
             case PathConditionType.QUESTISACTIVE:
                 return isQuest(mParams[0], QuestStatusType.ACTIVATED);
             case PathConditionType.QUESTISARCHIVED:

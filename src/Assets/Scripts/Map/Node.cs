@@ -261,7 +261,7 @@ public class Node : IDrawable, IDynamicData
             switch (dir)
             {
               case Direction.Up:
-                if (Mathf.Abs(newOne - UpAngleLimit) < Mathf.Abs(old - Node.UpAngleLimit))
+                if (Mathf.Abs(newOne - 0) < Mathf.Abs(old - 0))
                   mPathsDirection[dir] = node;
                 break;
               case Direction.Down:
@@ -270,17 +270,17 @@ public class Node : IDrawable, IDynamicData
                 break;
               case Direction.Left:
               case Direction.Right:
-                if (Mathf.Abs(newOne - LRAngleLimit) < Mathf.Abs(old - LRAngleLimit))
+                if (Mathf.Abs(newOne - 90) < Mathf.Abs(old - 90))
                   mPathsDirection[dir] = node;
                 break;
               case Direction.Up_Left:
               case Direction.Up_Right:
-                if (Mathf.Abs(newOne - UpLRAngleLimit) < Mathf.Abs(old - UpLRAngleLimit))
+                if (Mathf.Abs(newOne - 45) < Mathf.Abs(old - 45))
                   mPathsDirection[dir] = node;
                 break;
               case Direction.Down_Left:
               case Direction.Down_Right:
-                if (Mathf.Abs(newOne - DownLRAngleLimit) < Mathf.Abs(old - DownLRAngleLimit))
+                if (Mathf.Abs(newOne - 135) < Mathf.Abs(old - 135))
                   mPathsDirection[dir] = node;
                 break;
             }
@@ -595,7 +595,7 @@ public class Node : IDrawable, IDynamicData
                         BattleLog log = null;
                         if (LevelManager.Instance.Player.BattleLogs.mLogs.ContainsKey(qc.Params[0]))
                           log = LevelManager.Instance.Player.BattleLogs.Get(qc.Params[0]);
-                        if (log != null && !log.HasWin)
+                        if (log == null || !log.HasWin)
                           unachieved++;
                         break;
                     }

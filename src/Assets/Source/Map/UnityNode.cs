@@ -569,6 +569,10 @@ public class UnityNode : BaseUnityNode
 		else if (nexus.Data.Location == "Location05")
 		{   
 			Debug.Log ("Skullgrim");
+			if (mParticlePrefab != null)
+			{
+				Destroy(mParticlePrefab);
+			}
 			
 			Texture nodeTexture = Resources.Load("IconNexus03_SkullGrim") as Texture;
 			if (renderer.material.mainTexture != nodeTexture)
@@ -579,6 +583,10 @@ public class UnityNode : BaseUnityNode
 		else
 		{
 			Debug.Log ("_flagMA");
+			if (mParticlePrefab != null)
+			{
+				Destroy(mParticlePrefab);
+			}
 			
 			Texture nodeTexture = Resources.Load("_flagMA") as Texture;
 			if (renderer.material.mainTexture != nodeTexture)

@@ -35,7 +35,7 @@ public class NodeAction : ActionHolder<NodeAction.NodeAction_Type, NodeEvent>
 		if (checkType == Event_CheckType.ONNODE)
 		{
 			Debug.Log("ACTIVIATING NODEACTION + " + Type);
-			Debug.Log("Params = " + mParams[0]);
+			Debug.Log("Params = " + string.Join(", ", mParams.ToArray()));
 		}
 
 		switch (Type)
@@ -69,7 +69,7 @@ public class NodeAction : ActionHolder<NodeAction.NodeAction_Type, NodeEvent>
                 if (checkType == Event_CheckType.ONNODE)
 				{
 					LevelManager.Instance.Player.Counter.AddToCount (this.mOwner.GetId());
-                    StartCutScene("39");
+                    StartCutScene(mParams[0]);
 				}
                 break;
 			

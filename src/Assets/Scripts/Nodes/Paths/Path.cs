@@ -24,6 +24,7 @@ public class Path : IDrawable, ISerializable, IDynamicData
 	{
 		mDataId = info.GetString("id");
 		mData = Manager<PathData, PathManager>.Instance.GetData(mDataId);
+		mNodes = new Node[2];
 	}
 	
 	void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)

@@ -64,7 +64,8 @@ public class PathData : IData<Path>
 		try
 		{
 			mId = XMLHelper.QueryAttribute(element, "id");
-			mId = GetHashCode().ToString();
+			if (mId.Length == 0)
+				mId = GetHashCode().ToString();
 
 			mNodesId[0] = XMLHelper.QueryAttribute(element, "startNode");
 			mNodesId[1] = XMLHelper.QueryAttribute(element, "endNode");

@@ -95,7 +95,10 @@ public class NexusAction : ActionHolder<NexusAction.NexusAction_Type, NexusLocat
         }
         catch (Exception)
         {
-            Debug.LogError(mCondition.GetId());
+            if (mCondition != null)
+            {
+                Debug.LogError(mCondition.GetId());
+            }
             GameManager.Instance.ShowErrorMsg(new ErrorMessage(GetType().ToString(),
                                                                "Error during XML Loading"));
         }
@@ -133,12 +136,18 @@ public class NexusAction : ActionHolder<NexusAction.NexusAction_Type, NexusLocat
 
                 Manager<NexusData, NexusManager>.Instance.Get(Owner.OwnerId).Locations[Owner.Id].BroadcastTalkEvent();
 
-                LevelManager.Instance.Player.Counter.AddToCount(mCondition.GetId());
+                if (mCondition != null)
+                {
+                    LevelManager.Instance.Player.Counter.AddToCount(mCondition.GetId());
+                }
                 // New way of starting a conversation.
                 StartConversation(mParams[0]);
                 break;
             case NexusAction_Type.STARTQUEST:
-                LevelManager.Instance.Player.Counter.AddToCount(mCondition.GetId());
+                if (mCondition != null)
+                {
+                    LevelManager.Instance.Player.Counter.AddToCount(mCondition.GetId());
+                }
                 StartQuest(mParams[0], mOwner.NpcId);
                 break;
             case NexusAction_Type.SETHIDDEN:
@@ -153,7 +162,10 @@ public class NexusAction : ActionHolder<NexusAction.NexusAction_Type, NexusLocat
                 GameManager.Instance.StartCoroutine(DelayConversation());
                 break;
             case NexusAction_Type.ONECONVERSATION:
-                LevelManager.Instance.Player.Counter.AddToCount(mCondition.GetId());
+                if (mCondition != null)
+                {
+                    LevelManager.Instance.Player.Counter.AddToCount(mCondition.GetId());
+                }
                 StartConversation(mParams[0]);
                 break;
 
@@ -241,7 +253,10 @@ public class NexusAction : ActionHolder<NexusAction.NexusAction_Type, NexusLocat
 
     private void BattlePopupClosed(object sender, EventArgs e)
     {
-        LevelManager.Instance.Player.Counter.AddToCount(mCondition.GetId());
+        if (mCondition != null)
+        {
+            LevelManager.Instance.Player.Counter.AddToCount(mCondition.GetId());
+        }
     }
 
     private IEnumerator Trade()

@@ -232,7 +232,7 @@ public class NexusLocation
                         }
                         else
                         {
-                            Thread thread = new Thread(BroadcastTalkEvent); thread.Start(); Thread.Sleep(500);
+                            BroadcastTalkEvent();
                         }
                     }
                 }
@@ -312,8 +312,9 @@ public class NexusLocation
         {
             yield return null;
         }
-        yield return new WaitForSeconds(1.0f);
         mIsBlinking = true;
+        yield return new WaitForSeconds(time);
+        mIsBlinking = false;
     }
 
     #endregion

@@ -63,11 +63,11 @@ namespace AStar {
         }
 
         /// <summary>
-        /// Returns true if the next node is the last one.
+        /// Returns true if the next node is the last one, or there is none.
         /// </summary>
         /// <returns>True if at the end of the list.</returns>
         public bool CheckForEnd() {
-            if (mIndex + 1 == (mNodes.Count - 1)) {
+            if (mIndex + 1 >= (mNodes.Count - 1)) {
                 return true;
             }
             return false;

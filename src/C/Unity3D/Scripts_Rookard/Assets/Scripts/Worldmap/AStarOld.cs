@@ -106,11 +106,11 @@ public class AStarOld
         }
 
         /// <summary>
-        /// Increments the index, returns true when the next node is the last one.
+        /// Increments the index, returns true when the next node is the last one, or there is none.
         /// </summary>
         public bool Next()
         {
-            if (mIndex + 1 == mNodes.Count - 1)
+            if (mIndex + 1 >= mNodes.Count - 1)
             {
                 return true;
             }

@@ -155,7 +155,7 @@ public class UnityMovingIcon : MonoBehaviour
 
     private bool HasNexusClickException(UnityNode value)
     {
-        if (value.Node != null && value.Node.Data.HasNodeType(NodeAction.NodeAction_Type.NEXUS) && !IsMoving && value.Node.Data.Id == LevelManager.Instance.Player.CurrentNode)
+        if (value != null && value.Node != null && value.Node.Data.HasNodeType(NodeAction.NodeAction_Type.NEXUS) && !IsMoving && value.Node.Data.Id == LevelManager.Instance.Player.CurrentNode)
         {
             value.Node.Data.CheckEvents(Event_CheckType.ONNODE);
             return true;
