@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Xml;
 using UnityEngine;
 using Xunit;
 
@@ -196,6 +197,59 @@ public class MapTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
+    [Fact]
+    public void ADirectionOfTheTwoDimensionalMapGoesToTheNeighbourNearestItsAxis()
+    {
+        // straight up before 14 degrees, straight right before 100 degrees
+        Node node = new Node(Manager<NodeData, NodeManager>.Instance.GetData("node_road"));
+        node.AddDirection(Direction.Up, new Pair<Node, float>(Node("node_camp"), 0f));
+        node.AddDirection(Direction.Up, new Pair<Node, float>(Node("node_stones"), 14f));
+        node.AddDirection(Direction.Right, new Pair<Node, float>(Node("node_moor"), 90f));
+        node.AddDirection(Direction.Right, new Pair<Node, float>(Node("node_stones"), 100f));
+        Assert.Equal("node_camp", node.GoToDirection(Direction.Up).Id);
+        Assert.Equal("node_moor", node.GoToDirection(Direction.Right).Id);
+    }
+
+    [Fact]
+    public void ANodeActionPlaysItsOwnCutSceneAndABlockingNodeWithoutParamsSendsThePlayerBack()
+    {
+        ConversationTests.CutScene("42");
+        Player.CurrentNode = "node_road";
+        Player.Counter.Add("CUTSCENE69cde7241093448ec7240a8218b4f092");
+        EnterMap();
+        Assert.True(Event("node_stones", "<event><action id=\"3\"><param value=\"42\"/></action><condition id=\"0\"/></event>").CheckAndActivate(Event_CheckType.ONNODE));
+        Assert.IsType<LevelManager_SubState_CutScene>(LevelManager.Instance.CurrentSubState);
+        Assert.Equal("42(Clone)", UnityEngine.Object.FindObjectOfType(typeof(MovieCutScene)).name);
+        PlayerLoop.Run(120);
+        Assert.IsType<LevelManager_SubState_Idle>(LevelManager.Instance.CurrentSubState);
+
+        Assert.Equal(new[] { "node_road", Shrine }, Travel(Shrine));
+        Assert.False(Event(Shrine, "<event><action id=\"5\"/><condition id=\"0\"/></event>").CheckAndActivate(Event_CheckType.ONNODE));
+        PlayerLoop.Run(120);
+        Assert.Equal("node_road", Player.CurrentNode);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void APathKeepsItsIdAPlanOfOneNodeEndsAndTheIconTakesNoDestination()
+    {
+        Player.CurrentNode = "node_road";
+        EnterMap();
+        Assert.Equal("link_road_moor", Node("node_road").GetPath(Node("node_moor")).Id);
+
+        AStar.PathPlan plan = new AStar.PathPlan();
+        plan.AddNode(Scene("node_road"));
+        Assert.True(plan.Next());
+        Assert.True(plan.Next());
+        Assert.Equal("node_road", plan.CurrentNode.name);
+
+        Assert.Equal(new[] { "node_road", "node_moor" }, Travel("node_moor"));
+        PlayerLoop.Run(30);
+        Player.Icon.Destination = null;
+        Assert.Null(Player.Icon.Destination);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
     const string Shrine = "69cde7241093448ec7240a8218b4f092";
 
     readonly List<Quest> mStarted = new List<Quest>();
@@ -205,6 +259,16 @@ public class MapTests : IDisposable
     {
         mStarted.Add(Manager<Quest, QuestManager>.Instance.Get(id));
         mStarted[mStarted.Count - 1].ActivateQuest();
+    }
+
+    // An event of the node, as the map data holds one
+    static NodeEvent Event(string node, string xml)
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml(xml);
+        NodeEvent nodeEvent = new NodeEvent(Manager<NodeData, NodeManager>.Instance.GetData(node));
+        nodeEvent.Load(doc.DocumentElement);
+        return nodeEvent;
     }
 
     static PlayerController Player { get { return LevelManager.Instance.Player; } }

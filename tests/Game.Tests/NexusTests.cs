@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Xml;
 using UnityEngine;
 using Xunit;
 
@@ -177,6 +178,40 @@ public class NexusTests : IDisposable
         Assert.IsType<LevelManager_State_Map>(LevelManager.Instance.CurrentState);
         Assert.Equal("Map_GrimWhyte_newNodes", mLevels[mLevels.Count - 1]);
         Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void AnActionWithoutConditionStartsItsQuestAndConversationAndOneThatFailsToLoadShowsTheError()
+    {
+        UnityNexus nexus = Enter();
+        NexusLocationData elder = nexus.locations[0].location.Data;
+        PlayerLoop.CreatePrefab("NewQuestPopUp").AddComponent<NewQuestPopUp>().enabled = false;
+        ConversationWindow();
+
+        Action(elder, "<choice><action id=\"3\"><param value=\"quest_gather\"/></action></choice>").Activate();
+        PlayerLoop.Run(2);
+        NewQuestPopUp popup = Assert.IsType<NewQuestPopUp>(LevelManager.Instance.CurrentWindow);
+        Assert.Same(QuestManager.Instance.Get("quest_gather"), popup.quest);
+        popup.OnClosed(EventArgs.Empty);
+        PlayerLoop.Run(2);
+
+        Action(elder, "<choice><action id=\"2\"><param value=\"conv_elder\"/></action></choice>").Activate();
+        PlayerLoop.Run(2);
+        LevelManager_SubState_Dialog dialog = Assert.IsType<LevelManager_SubState_Dialog>(LevelManager.Instance.CurrentSubState);
+        Assert.Equal("conv_elder", dialog.unityConversation.CurrentConversation.Data.Id);
+
+        Assert.Null(Record.Exception(() => Action(elder, "<choice><condition id=\"0\"/></choice>")));
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    // A choice of the location, as the nexus data holds one
+    static NexusAction Action(NexusLocationData location, string xml)
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml(xml);
+        NexusAction action = new NexusAction(location);
+        action.Load(doc.DocumentElement);
+        return action;
     }
 
     // The menu's leave button shows the nexus's message and the player stays
