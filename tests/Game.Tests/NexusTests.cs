@@ -181,7 +181,7 @@ public class NexusTests : IDisposable
     }
 
     [Fact]
-    public void AnActionWithoutConditionStartsItsQuestAndConversationAndOneThatFailsToLoadShowsTheError()
+    public void AnActionWithoutConditionStartsItsQuestAndConversationAndALoadErrorDoesNotEscape()
     {
         UnityNexus nexus = Enter();
         NexusLocationData elder = nexus.locations[0].location.Data;
