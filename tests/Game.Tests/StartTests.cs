@@ -61,10 +61,14 @@ public class StartTests
 
         LevelManager.Instance.GoToLastScene();
         PlayerLoop.Run(120);
+        Assert.Equal(new[] { "Menu" }, loaded);
+        // again: the menu, the only scene left to go back to, is the last scene
+        LevelManager.Instance.GoToLastScene();
+        PlayerLoop.Run(120);
         PlayerLoop.LevelLoading -= loaded.Add;
 
         Assert.IsType<LevelManager_State_Menu>(LevelManager.Instance.CurrentState);
-        Assert.Equal(new[] { "Menu" }, loaded);
+        Assert.Equal(new[] { "Menu", "Menu" }, loaded);
         Assert.True(TransitionManager.Instance.isDone);
         Assert.Empty(PlayerLoop.Exceptions);
     }

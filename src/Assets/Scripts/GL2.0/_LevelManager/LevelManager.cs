@@ -211,7 +211,7 @@ public sealed class LevelManager
     {
         mIsStateChanged = true;
 
-        while (mStatemachine.currentStateIs(mQueueState.Peek()))
+        while (mQueueState.Count > 1 && mStatemachine.currentStateIs(mQueueState.Peek()))
         {
             mQueueState.Pop();
         }
