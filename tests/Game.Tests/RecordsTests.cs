@@ -150,6 +150,15 @@ public class RecordsTests : IDisposable
         Assert.Equal("10", Text(ann.rank));
         Assert.Equal("1", Text(ann.battlesWon));
         Assert.DoesNotContain(rows, r => Text(r.name) == "Nova");
+
+        // another win, and the high scores opened again show it
+        Fight(LevelManager.Instance.Player, BOSS_BATTLE, false);
+        GameManager.Instance.Profiles.Current.mPlayerStats.highScore = 20000;
+        screen.achievementButton.buttonClicked();
+        screen.leaderboardButton.buttonClicked();
+        ann = Live<HighScoreInfo>("UI/Achievement_HighScoreList/Highscore_PlayerInfoGroup").Find(r => Text(r.name) == "Ann");
+        Assert.Equal("2", Text(ann.battlesWon));
+        Assert.Equal("20000", Text(ann.score));
         Assert.Empty(PlayerLoop.Exceptions);
     }
 

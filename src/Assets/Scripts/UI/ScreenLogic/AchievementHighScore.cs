@@ -209,7 +209,7 @@ public class AchievementHighScore: MonoBehaviour
 		if (ach.unlocked)
 		{
 			Debug.Log (ach.icon);
-			Texture icon = Instantiate(Resources.Load (ach.icon)) as Texture;
+			Texture icon = Resources.Load (ach.icon) as Texture;
 			acci.icon.renderer.material.mainTexture  = icon;		
 			
 			foreach (TextMesh unlocked in acci.unlocked.GetComponentsInChildren<TextMesh>())
@@ -292,6 +292,11 @@ public class AchievementHighScore: MonoBehaviour
 
 
 		gameObject.renderer.material.mainTexture = HighScoreTexture;
+
+		foreach (GameObject score in highscores) {
+			GameObject.Destroy (score);		//get rid of old ones always in case the profile or its scores changed in the meantime
+		}
+		highscores.Clear ();
 
 		if (highscores.Count == 0)
 		{
@@ -468,7 +473,7 @@ public class AchievementHighScore: MonoBehaviour
 
 	void OnGUI() 
 	{ 
-		if (Input.GetKeyUp(KeyCode.Escape)) {
+		if (!hidden && Input.GetKeyUp(KeyCode.Escape)) {
 			CloseDelegate();
 		}
 	}
