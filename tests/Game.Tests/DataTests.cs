@@ -53,6 +53,25 @@ public class DataTests
         Assert.Equal(7f, node.Position.y);
     }
 
+    [Fact]
+    public void AFloatAttributeReadsTheSameUnderACommaDecimalLocale()
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml("<action duration='2.5'/>");
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        float duration;
+        try
+        {
+            XMLHelper.QueryAttribute(doc.DocumentElement, "duration", out duration);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Equal(2.5f, duration);
+    }
+
     // the workbook saved as an .xlsx file and read back
     [Fact]
     public void TheExportWritesAQuestsTextsAsRows()

@@ -81,6 +81,10 @@ public static class XMLHelper
 		{
 			ErrorFormat(e, typeof(EnumType), attributeTemp);
 		}
+		catch(System.ArgumentException e)
+		{
+			ErrorFormat(new System.FormatException(e.Message, e), typeof(EnumType), attributeTemp);
+		}
 		return default(EnumType);
 	}
 
@@ -219,7 +223,9 @@ public static class XMLHelper
 			if(element.HasAttribute(attributeName))
 			{
 				attributeTemp = element.GetAttribute(attributeName);
-				value = float.Parse(attributeTemp);
+				value = float.Parse(attributeTemp, 
+	                                System.Globalization.NumberStyles.Float, 
+	                                System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else
 			{
@@ -347,7 +353,8 @@ public static class XMLHelper
 
 	public static string GetEditorEnumElementValue(string element, int actionId, int valueId)
 	{
-		return QueryAttribute(editorDocument.SelectSingleNode(string.Format("/Editor/{0}/enums/enum[@id='{1}']/value[@id='{2}']", element, actionId, valueId)) as System.Xml.XmlElement, "value");
+		System.Xml.XmlElement value = editorDocument.SelectSingleNode(string.Format("/Editor/{0}/enums/enum[@id='{1}']/value[@id='{2}']", element, actionId, valueId)) as System.Xml.XmlElement;
+		return (value != null) ? QueryAttribute(value, "value") : string.Empty;
 	}
 
 	public static System.Xml.XmlElement GetEditorActionElement(string element, int actionId)
