@@ -140,6 +140,63 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
+    public void OnOSXCancellingTheRestartThatAnotherProfilesScreenNeedsKeepsTheFirstProfileAndItsOptions()
+    {
+        ProfileManager profiles = GameManager.Instance.Profiles;
+        profiles.New("Ann");
+        profiles.SetCurrent(profiles.New("Bob"));
+        profiles.Current.Options.isClickAndClick = true;
+        profiles.SetCurrent(0);
+        GameObject mac = PlayerLoop.CreatePrefab("UI/UserFeedback/ScreenResolutionChange_MacOnly");
+        MacRezConfirm rez = mac.AddComponent<MacRezConfirm>();
+        rez.okButton = Child<GUIButton>(mac, "Ok");
+        rez.cancelButton = Child<GUIButton>(mac, "Cancel");
+        rez.text = Child<TextFieldMesh>(mac, "Text");
+        rez.text.prefabText = PlayerLoop.CreatePrefab("TextLine");
+        rez.text.prefabText.AddComponent<TextMesh>();
+        PlayerLoop.Platform = RuntimePlatform.OSXPlayer;
+        try
+        {
+            InterfaceLink link = MenuScene();
+            ProfileWindow window = link.ProfileGUI.GetComponent<ProfileWindow>();
+            link.Profile.buttonClicked();
+            window.profileGroup.OnRadioButtonClicked(window.profileGroup.mGUIRadioButtons[1]);
+            window.okButton.buttonClicked();
+            link.MacRezConfirm.GetComponent<MacRezConfirm>().cancelButton.buttonClicked();
+        }
+        finally
+        {
+            PlayerLoop.Platform = RuntimePlatform.WindowsPlayer;
+        }
+
+        Assert.Equal("Ann", profiles.Current.Name);
+        Assert.False(GameManager.Instance.isClick);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void CancellingTheOptionsTakesBackTheSoundsTriedInThem()
+    {
+        ProfileManager profiles = GameManager.Instance.Profiles;
+        profiles.SetCurrent(profiles.New("Ann"));
+        profiles.Current.Options.isSound = false;
+        GameManager.Instance.SetOptions(profiles.Current.Options);
+        InterfaceLink link = MenuScene();
+        link.OptionsGUI = SettingsWindow().gameObject;
+        link.Option.buttonClicked();
+        PlayerLoop.Run(2);
+        SettingsWindow window = link.OptionsGUI.GetComponent<SettingsWindow>();
+        window.soundGroup.OnRadioButtonClicked(window.soundGroup.mGUIRadioButtons[0]);
+        Assert.False(SoundManager.Instance.CUTSOUNDS);
+        window.cancelButton.buttonClicked();
+
+        Assert.False(GameManager.Instance.isSound);
+        Assert.True(SoundManager.Instance.CUTSOUNDS);
+        Assert.True(link.NewGame.gameObject.active);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
     public void TheDemosEndingConversationShowsItsPromotionWhoseOkEndsTheDemoThatContinueDoesNotTakeUpAgain()
     {
         ToMap(NewGame("Ann"));

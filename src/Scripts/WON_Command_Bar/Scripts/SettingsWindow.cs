@@ -152,13 +152,22 @@ public class SettingsWindow : MonoBehaviour
         {
             SoundManager.Instance.PlayMusic(MusicTrack.MAINMENU, 0.0f);
         }
+        else
+        {
+            SoundManager.Instance.StopCurrentMusic(1.0f);
+        }
         if (GameManager.Instance.isSound == true)
         {
             SoundManager.Instance.CUTSOUNDS = false;
         }      
+        else
+        {
+            SoundManager.Instance.CUTSOUNDS = true;
+        }
         
         this.gameObject.animation.Play("settings_leave");
         InterfaceLink.instance.SetButtonsActive(true);        
+        show = false;
     }
 
     private void ApplyDelegate()
@@ -315,7 +324,7 @@ public class SettingsWindow : MonoBehaviour
 
     void OnGUI()
     {
-        if (Input.GetKeyUp(KeyCode.Escape))
+        if (show && Input.GetKeyUp(KeyCode.Escape))
         {
             CancelDelegate();
         }

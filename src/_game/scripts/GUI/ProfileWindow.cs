@@ -215,6 +215,7 @@ public class ProfileWindow : MonoBehaviour {
 		selIndex = oIndex;
 		selProfileText.text = GameManager.Instance.Profiles.Names[selIndex];
 		GameManager.Instance.Profiles.SetCurrent(selIndex);
+		GameManager.Instance.SetOptions(GameManager.Instance.Profiles.Current.Options);
 		ResetProfiles(false);	
 	}
 	
