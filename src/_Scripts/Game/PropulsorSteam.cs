@@ -75,7 +75,7 @@ public class PropulsorSteam
 		{
 			UnityEngine.Application.Quit();
 		}
-		init = true;
+		init = result >= 0;
 
 		if (init)
 		{
@@ -123,7 +123,10 @@ public class PropulsorSteam
 	public void Destroy()
 	{
 		if (init)
+		{
 			DestroyPropulsor();
+			init = false;
+		}
 	}
 
 	public int GetFileSizeFromCould(string fileName)
