@@ -42,7 +42,7 @@ public class Profile
     {
         if (mSave == null)
         {
-            mSave = new Save(mName, null, mName);
+            mSave = new Save(name, null, mName);
         }
         else
         {
