@@ -140,6 +140,26 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
+    public void EscapeAfterTheProfilesWindowClosedOnAnotherProfileKeepsThatProfile()
+    {
+        ProfileManager profiles = GameManager.Instance.Profiles;
+        profiles.New("Ann");
+        profiles.SetCurrent(profiles.New("Bob"));
+        InterfaceLink link = MenuScene();
+        ProfileWindow window = link.ProfileGUI.GetComponent<ProfileWindow>();
+        link.Profile.buttonClicked();
+        window.profileGroup.OnRadioButtonClicked(window.profileGroup.mGUIRadioButtons[0]);
+        window.okButton.buttonClicked();
+        Input.SetKey(KeyCode.Escape, true);
+        PlayerLoop.Frame();
+        Input.SetKey(KeyCode.Escape, false);
+        PlayerLoop.Run(2);
+
+        Assert.Equal("Ann", profiles.Current.Name);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
     public void OnOSXCancellingTheRestartThatAnotherProfilesScreenNeedsKeepsTheFirstProfileAndItsOptions()
     {
         ProfileManager profiles = GameManager.Instance.Profiles;

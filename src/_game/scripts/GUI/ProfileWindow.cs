@@ -22,6 +22,7 @@ public class ProfileWindow : MonoBehaviour {
 	private int selIndex;			 // Selected profile index
 	bool inited = false;			 // Trigger
 	int oIndex;
+	bool shown;						 // Window open
     
 	void Awake() {
 		// Set delegates
@@ -47,6 +48,7 @@ public class ProfileWindow : MonoBehaviour {
 		this.ResetProfiles(true);
 		this.gameObject.animation["settings_enter"].time = 0;
 		this.gameObject.animation.Play("settings_enter");
+		shown = true;
 	}
 	
 	public void ResetProfiles(bool original) {
@@ -122,6 +124,7 @@ public class ProfileWindow : MonoBehaviour {
 		
 		this.gameObject.animation.Play("settings_leave");
 		InterfaceLink.instance.SetButtonsActive(true);
+		shown = false;
 	}
 	
 	public void OkDelegate() {
@@ -157,6 +160,7 @@ public class ProfileWindow : MonoBehaviour {
 		}
 		this.gameObject.animation.Play("settings_leave");
 		InterfaceLink.instance.SetButtonsActive(true);
+		shown = false;
 		GameManager.Instance.Save(false);
 		InterfaceLink.instance.ProcessContinuePlus();
 	}
@@ -227,7 +231,7 @@ public class ProfileWindow : MonoBehaviour {
 	}
 	
 	void OnGUI() {
-		if (Input.GetKeyUp(KeyCode.Escape) && !InterfaceLink.instance.ConfirmBox.active) {
+		if (shown && Input.GetKeyUp(KeyCode.Escape) && !InterfaceLink.instance.ConfirmBox.active) {
 			CancelDelegate();
 		}
 	}
