@@ -54,6 +54,8 @@ public class StartTests
         LevelManager.Instance.EnterState += (s, e) => events.Add("enter " + e.Info.Name);
         List<string> loaded = new List<string>();
         PlayerLoop.LevelLoading += loaded.Add;
+        // no state gone through yet, as in the first scene
+        typeof(LevelManager).GetField("mQueueState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(LevelManager.Instance, new Stack<Type>());
 
         LevelManager.Instance.ChangeState(typeof(LevelManager_State_Loading));
         Assert.Equal(new[] { "exit LevelManager_State_Menu", "enter LevelManager_State_Loading" }, events);
