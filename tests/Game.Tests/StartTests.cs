@@ -54,6 +54,8 @@ public class StartTests
         LevelManager.Instance.EnterState += (s, e) => events.Add("enter " + e.Info.Name);
         List<string> loaded = new List<string>();
         PlayerLoop.LevelLoading += loaded.Add;
+        // no state gone through yet, as in the first scene
+        typeof(LevelManager).GetField("mQueueState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(LevelManager.Instance, new Stack<Type>());
 
         LevelManager.Instance.ChangeState(typeof(LevelManager_State_Loading));
         Assert.Equal(new[] { "exit LevelManager_State_Menu", "enter LevelManager_State_Loading" }, events);
@@ -61,10 +63,14 @@ public class StartTests
 
         LevelManager.Instance.GoToLastScene();
         PlayerLoop.Run(120);
+        Assert.Equal(new[] { "Menu" }, loaded);
+        // again: the menu, the only scene left to go back to, is the last scene
+        LevelManager.Instance.GoToLastScene();
+        PlayerLoop.Run(120);
         PlayerLoop.LevelLoading -= loaded.Add;
 
         Assert.IsType<LevelManager_State_Menu>(LevelManager.Instance.CurrentState);
-        Assert.Equal(new[] { "Menu" }, loaded);
+        Assert.Equal(new[] { "Menu", "Menu" }, loaded);
         Assert.True(TransitionManager.Instance.isDone);
         Assert.Empty(PlayerLoop.Exceptions);
     }
