@@ -64,7 +64,7 @@ public class TutorialEvent : MonoBehaviour
 		{
 			yield return null;
 			
-			if(!confirmationPopup.gameObject.active && (Input.GetKeyUp(KeyCode.Return) || Input.GetKeyUp(KeyCode.Space) || next))
+			if((confirmationPopup == null || !confirmationPopup.gameObject.active) && (Input.GetKeyUp(KeyCode.Return) || Input.GetKeyUp(KeyCode.Space) || next))
 				break;
 		}
 
@@ -128,7 +128,7 @@ public class TutorialEvent : MonoBehaviour
 		{
 			yield return null;
 			
-			if(!confirmationPopup.gameObject.active && (Input.GetKeyUp(KeyCode.Return) || Input.GetKeyUp(KeyCode.Space) || next))
+			if((confirmationPopup == null || !confirmationPopup.gameObject.active) && (Input.GetKeyUp(KeyCode.Return) || Input.GetKeyUp(KeyCode.Space) || next))
 			{
 				popUp.yesButton.gameObject.SetActiveRecursively(false);
 				break;
@@ -150,7 +150,7 @@ public class TutorialEvent : MonoBehaviour
 	
 	protected void OnCancel()
 	{
-		if(!confirmationPopup.gameObject.active)
+		if(confirmationPopup == null || !confirmationPopup.gameObject.active)
 		{
 			Confirm();
 		}

@@ -31,7 +31,7 @@ public class YesNoPopup : IPopUp
 	
 	public override void PopUpCheckInput()
 	{
-		if( yesButton.gameObject.active )
+		if( yesButton != null && yesButton.gameObject.active )
 		{
 			if( Input.GetKeyUp(KeyCode.Space) || Input.GetKeyUp( KeyCode.Return ) )
 			{
@@ -39,7 +39,7 @@ public class YesNoPopup : IPopUp
 			}
 		}
 
-		if( noButton.gameObject.active )
+		if( noButton != null && noButton.gameObject.active )
 		{
 			if( Input.GetKeyUp(KeyCode.Escape) && !Input.GetMouseButton(0) )
 			{
