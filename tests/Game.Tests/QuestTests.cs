@@ -163,17 +163,23 @@ public class QuestTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
-    // a quest accepted in one game, its nexus entered in the next (each after a restart): a third game takes it up afresh, marks and all
+    // a quest accepted in one game, its nexus entered in the next (each after a restart) before it is taken up there: each later game takes it up afresh, marks and all
     [Fact]
     public void ANewGameStartsTheQuestsAfreshWhateverTheFormerGamesMet()
     {
         Quest travel = Choose("conv_trader", "hello", 1);
+        Ok();
+        Choose("conv_duelist", "hello", 0);
         Ok();
         ToMenu();
         Start();
         NewGame();
         NexusManager.Instance.GoToScene("nexus_camp", false);
         PlayerLoop.Run(120);
+        Choose("conv_trader", "hello", 1);
+        Ok();
+        Assert.Equal(QuestStatusType.ACTIVATED, travel.QuestStatus);
+        Assert.Contains(travel, NodeManager.Instance.Get("node_camp").QuestObjective);
         ToMenu();
         Start();
         NewGame();
@@ -225,7 +231,7 @@ public class QuestTests : IDisposable
             mPlayer.QuestLogs.Add(ids[i], new QuestLog(QuestManager.Instance.Get(ids[i])));
             QuestManager.Instance.Get(ids[i]).QuestStatus = statuses[i];
         }
-        Window<QuestLogPopup>("questTitle=titleText", "questSummary=Scrollview Quest Summary/Items/Quest Summary GO/QuestSummary",
+        QuestLogPopup prefab = Window<QuestLogPopup>("questTitle=titleText", "questSummary=Scrollview Quest Summary/Items/Quest Summary GO/QuestSummary",
             "closeButton=Ok Button", "status=Items/Status_text/STATUS_active_done",
             "statusShadow=Items/Status_text/STATUS_active_done/STATUS_active_done_shadow");
         QuestListPage page = PlayerLoop.CreatePrefab("UI/QuestLog/QuestListPage").AddComponent<QuestListPage>();
@@ -238,6 +244,9 @@ public class QuestTests : IDisposable
             page.mQuestElements.Add(element);
         }
 
+        // the arrow's place in the window's layout
+        prefab.mQuestArrow.transform.localPosition = new Vector3(-120, 150, -2);
+
         // the J key on the map
         QuestLogPopup log = IPopUp.Create<QuestLogPopup>();
         log.SetQuestLog(mPlayer.QuestLogs);
@@ -246,8 +255,10 @@ public class QuestTests : IDisposable
         Assert.Equal(new[] { "001bc108e168df9add154f09dd91fe68", null, null, null }, Quests(log.mSlideMaster.GetCurrentGOList()[1]));
         Assert.Equal(StringTable.Instance.GetString("quest_nexus_name"), log.questTitle.Text);
 
+        Assert.Equal(new Vector3(-120, 150, -2), log.mQuestArrow.transform.localPosition);
         log.nextButton.buttonClicked();
         Assert.Equal(StringTable.Instance.GetString("quest_talk_name"), log.questTitle.Text);
+        Assert.Equal(new Vector3(-120, 70, -2), log.mQuestArrow.transform.localPosition);
         log.NextQuestListPage.buttonClicked();
         Assert.Equal(4, log.mCurrentQuestIndex);
         Assert.Equal(StringTable.Instance.GetString("3297ac2135fffb2006b6c5f423edd51b"), log.status.text);
@@ -257,6 +268,9 @@ public class QuestTests : IDisposable
         log.closeButton.buttonClicked();
         PlayerLoop.Run(2);
         Assert.Null(LevelManager.Instance.CurrentWindow);
+        // a window given no quest log opens on an empty log
+        IPopUp.Create<QuestLogPopup>();
+        PlayerLoop.Run(2);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 

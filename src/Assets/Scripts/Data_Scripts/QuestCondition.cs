@@ -156,8 +156,9 @@ public class QuestCondition : EventCondition<Quest>
                 { mNexusLocation.emHandler -= new NexusLocation.ExternalMsgHandler(ManageEventBroadcast); }
                 break;
             case QuestConditionType.WINBATTLE:
-                LevelManager.Instance.Player.BattleLogs.Get(mParams[0]).OnWin
-                    -= new EventHandler(ManageEventBroadcast);
+                BattleLog mBattleLog = LevelManager.Instance.Player.BattleLogs.Get(mParams[0]);
+                if (mBattleLog != null) //Usefull when the game has no log of this battle
+                { mBattleLog.OnWin -= new EventHandler(ManageEventBroadcast); }
                 break;
         }
     }

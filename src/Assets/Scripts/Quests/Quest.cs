@@ -250,7 +250,10 @@ public class Quest
 					CompleteLock = false;
 					finishEventActivated = false;
 					foreach(QuestCondition qc in mConditionList)
+					{
+						qc.Desactivate();
 						qc.IsDone();
+					}
 					return; //return and no popup
 				case QuestStatusType.ACTIVATED:
 					OnPopup(QuestStatusType.ACTIVATED);

@@ -50,7 +50,7 @@ public class QuestLogPopup : IPopUp
 	public string hexArchivedColor;
 	
 	private Quest selectedQuest;
-	private QuestLogs qlog;
+	private QuestLogs qlog = new QuestLogs();
 	private int mode;
 	private Vector3 mArrowBasePos;
 	public int mCurrentQuestIndex;
@@ -77,6 +77,7 @@ public class QuestLogPopup : IPopUp
 		this.mode = MODE_ACTIVE;
 		this.mCurrentQuestIndex = 0;
 		this.mCurrentQuestPage = 0;
+		this.mArrowBasePos = this.mQuestArrow.transform.localPosition;
 		this.ResetArrowPos();
 		this.ClearQuestText();
 	}
