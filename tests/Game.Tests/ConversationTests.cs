@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -169,6 +171,59 @@ public class ConversationTests : IDisposable
         Assert.IsType<LevelManager_SubState_Idle>(LevelManager.Instance.CurrentSubState);
         Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(MovieCutScene)));
         Assert.True(mPlayer.ConversationLogs.HasDialogs("conv_battle", "d1"));
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    // A white fade given a time other than the clip's: the fade and its wait both last the clip's length times that time
+    [Fact]
+    public void TheWhiteFadeInAndOutWithATimeWaitAsLongAsTheirClipPlays()
+    {
+        GameObject guiCamera = new GameObject("GUI Camera");
+        guiCamera.tag = "GUI Camera";
+        guiCamera.AddComponent<Camera>();
+        MovieCutScene scene = ((GameObject)UnityEngine.Object.Instantiate(CutScene("fade").gameObject)).GetComponent<MovieCutScene>();
+        scene.enabled = false;
+        foreach (string fade in new[] { "FadeIn", "FadeOut" })
+        {
+            IEnumerator routine = (IEnumerator)typeof(CutSceneBase).GetMethod(fade, BindingFlags.NonPublic | BindingFlags.Instance, null,
+                new[] { typeof(Color), typeof(float) }, null).Invoke(scene, new object[] { Color.white, 2f });
+            List<float> ends = new List<float>();
+            float start = Time.time;
+            scene.StartCoroutine(Timed(scene, routine, ends));
+            PlayerLoop.Run(120);
+            Assert.InRange(ends.Single() - start, 0.99f, 1.05f);
+            Assert.False(scene.whiteFade.animation.isPlaying);
+        }
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    static IEnumerator Timed(MonoBehaviour owner, IEnumerator routine, List<float> ends)
+    {
+        yield return owner.StartCoroutine(routine);
+        ends.Add(Time.time);
+    }
+
+    // A battle conversation's fade of an object whose parts have their own materials: each part fades, and keeps its texture and shader
+    [Fact]
+    public void FadingTheRenderersOfAnObjectKeepsEachOnesMaterial()
+    {
+        GameObject statue = new GameObject("Statue");
+        Renderer[] parts = { Child<MeshRenderer>(statue, "Body"), Child<MeshRenderer>(statue, "Cape") };
+        parts[0].sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(1, 1) };
+        parts[1].sharedMaterial = new Material(Shader.Find("Transparent/Cutout/Diffuse")) { mainTexture = new Texture2D(1, 1) };
+        Material[] own = parts.Select(p => p.sharedMaterial).ToArray();
+        Color dark = new Color(0.2f, 0.2f, 0.2f, 1f);
+        Queue<bool> waiting = new Queue<bool>();
+
+        new FadeableRenderers { container = statue, fadeColor = dark, fadeSpeed = 2f }.Activate(waiting);
+        PlayerLoop.Run(60);
+        Assert.Empty(waiting);
+        for (int i = 0; i < parts.Length; i++)
+        {
+            Assert.Same(own[i].shader, parts[i].sharedMaterial.shader);
+            Assert.Same(own[i].mainTexture, parts[i].sharedMaterial.mainTexture);
+            Assert.InRange(parts[i].sharedMaterial.color.r, dark.r, dark.r + 0.05f);
+        }
         Assert.Empty(PlayerLoop.Exceptions);
     }
 

@@ -258,7 +258,7 @@ public abstract partial class CutSceneBase : MonoBehaviour {
 		whiteFade.pixelInset = rect;
 		whiteFade.animation.Play ("GUITextureFadeIn", PlayMode.StopAll);
 		yield return new WaitForSeconds (whiteFade.animation ["GUITextureFadeIn"].length 
-		                               * whiteFade.animation ["GUITextureFadeIn"].speed);
+		                               / whiteFade.animation ["GUITextureFadeIn"].speed);
 
 		whiteFade.enabled = false;
 	}
@@ -339,7 +339,7 @@ public abstract partial class CutSceneBase : MonoBehaviour {
 		whiteFade.pixelInset = rect;
 		whiteFade.animation.Play ("GUITextureFadeOut", PlayMode.StopAll);
 		yield return new WaitForSeconds (whiteFade.animation ["GUITextureFadeOut"].length
-		                                 * whiteFade.animation ["GUITextureFadeOut"].speed);
+		                                 / whiteFade.animation ["GUITextureFadeOut"].speed);
 	}
 
     /// <summary>

@@ -177,24 +177,26 @@ public class BattleConversationActionObject : ScriptableObject {
      OnBeginFade( waitingQueue);
 
      Renderer[] renderers = value.GetComponentsInChildren<Renderer>();
-     Shader prevShader = renderers[0].sharedMaterial.shader;
-     Material material = new Material( Shader.Find( "Transparent/VertexLit_Zwrite"));
+     Shader[] prevShaders = Array.ConvertAll( renderers, r => r.sharedMaterial.shader);
+     Shader shader = Shader.Find( "Transparent/VertexLit_Zwrite");
 
      foreach( Renderer renderer in renderers) {
-       renderer.material = material;
+       renderer.material.shader = shader;
      }
 
      float t = 0.0f;
-     Color color = material.color;
+     Color[] colors = Array.ConvertAll( renderers, r => r.material.color);
 
      while( t <= 1.0f) {
-       material.color = Color.Lerp( color, fadeValue, t);
+       for( int i = 0; i < renderers.Length; i++) {
+         renderers[i].material.color = Color.Lerp( colors[i], fadeValue, t);
+       }
        yield return null;
        t += Time.deltaTime * fadeSpeed;
      }
 
-     foreach( Renderer renderer in renderers) {
-       renderer.material.shader = prevShader;
+     for( int i = 0; i < renderers.Length; i++) {
+       renderers[i].material.shader = prevShaders[i];
      }
 
      OnFinishFade( waitingQueue);
