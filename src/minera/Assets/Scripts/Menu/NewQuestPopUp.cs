@@ -86,7 +86,7 @@ public class NewQuestPopUp : IPopUp
 			}
 			portrait.renderer.material.shader = Shader.Find("Transparent/Vertex Colored");
 			
-			if (quest.ConditionList.Count > 1)
+			if (quest.LootList.Count > 1)
 			{
 				rewardsText.text = StringTable.Instance.GetString("1c22875c87e33d1ec7cee2931254be8e");
 			}
