@@ -115,12 +115,15 @@ public class SlideMaster : MonoBehaviour
 			m_gameObjects = null;
 		}
 		
-		foreach (KeyValuePair<string, GameObject> go in m_sliderLayers)
+		if(m_sliderLayers != null)
 		{
-			Destroy(go.Value);
+			foreach (KeyValuePair<string, GameObject> go in m_sliderLayers)
+			{
+				Destroy(go.Value);
+			}
+			m_sliderLayers.Clear();
+			m_sliderLayers = null;
 		}
-		m_sliderLayers.Clear();
-		m_sliderLayers = null;
 		Destroy(slider);
 	}
 	
@@ -316,6 +319,12 @@ public class SlideMaster : MonoBehaviour
 			
 			Destroy(go, 1);
 			
+			if(goType == m_currentCategory && m_currentIndex > 0 && m_currentIndex >= m_gameObjects[goType].Count)
+			{
+				m_currentIndex-=m_numPerScreen;
+				slider.transform.Translate((m_objectSize.width+m_objectGap)*m_numPerScreen,0,0);
+			}
+			
 			SetupLayers(false);
 		}
 	}
@@ -354,8 +363,9 @@ public class SlideMaster : MonoBehaviour
 				}
 				else if(m_currentIndex >= m_gameObjects[m_currentCategory].Count)
 				{
-					m_currentIndex-=m_numPerScreen;
-					float distance = (m_objectSize.width+m_objectGap)*m_numPerScreen;
+					int pages = (m_currentIndex - m_gameObjects[m_currentCategory].Count)/m_numPerScreen + 1;
+					m_currentIndex-=m_numPerScreen*pages;
+					float distance = (m_objectSize.width+m_objectGap)*m_numPerScreen*pages;
 					slider.transform.Translate(distance,0,0);
 				}
 				SetupLayers(useFade);
@@ -401,8 +411,8 @@ public class SlideMaster : MonoBehaviour
 				{
 					GameObject.DestroyImmediate(go);
 				}
+				goList.Value.Clear();
 			}
-			m_gameObjects.Clear();
 		}	
 	}	
 	/// <summary>
