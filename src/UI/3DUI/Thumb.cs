@@ -91,18 +91,18 @@ public class Thumb : GUIButton
         }
         verticalRange.y = max;
         verticalRange.x = min;
-        float curPos = transform.position.y;
+        float curPos = transform.localPosition.y;
         if (curPos < min)
         {
-            Vector3 v = transform.position;
+            Vector3 v = transform.localPosition;
             v.y = min;
-            transform.position = v;
+            transform.localPosition = v;
         }
         else if (curPos > max)
         {
-            Vector3 v = transform.position;
+            Vector3 v = transform.localPosition;
             v.y = max;
-            transform.position = v;
+            transform.localPosition = v;
         }
     }
 
@@ -116,18 +116,18 @@ public class Thumb : GUIButton
         }
         horizontalRange.y = max;
         horizontalRange.x = min;
-        float curPos = transform.position.x;
+        float curPos = transform.localPosition.x;
         if (curPos < min)
         {
-            Vector3 v = transform.position;
+            Vector3 v = transform.localPosition;
             v.x = min;
-            transform.position = v;
+            transform.localPosition = v;
         }
         else if (curPos > max)
         {
-            Vector3 v = transform.position;
+            Vector3 v = transform.localPosition;
             v.x = max;
-            transform.position = v;
+            transform.localPosition = v;
 
         }
     }
