@@ -89,7 +89,7 @@ public class TextFieldMesh : MonoBehaviour {
 
 		}
 
-		if(!Application.isEditor)
+		if(Application.isPlaying)
 		{
 			if(rigidbody.useGravity)
 				rigidbody.useGravity = false;
@@ -286,7 +286,7 @@ public class TextFieldMesh : MonoBehaviour {
                                     {
                                         textObj = stackWords.Pop();
                                         textObj.transform.position = gameObject.transform.position + textHolderPos;
-                                        textHolderPos.x = label.renderer.bounds.max.x - transform.position.x;
+                                        textHolderPos.x = textObj.renderer.bounds.max.x - transform.position.x;
                                     }
 
                                     break;
@@ -342,7 +342,7 @@ public class TextFieldMesh : MonoBehaviour {
 			{
 				for(int i = 0; i < lines.Count; i++)
 				{
-					bool show = i + maxLines < nbLines;
+					bool show = i < maxLines;
 					for(int j = 0; j < lines[i].Count; j++)
 					{
                         lines[i][j].gameObject.active = show;
@@ -607,6 +607,7 @@ public class TextFieldMesh : MonoBehaviour {
         Array.ForEach(GetComponentsInChildren<TextMesh>(true),
         delegate(TextMesh obj)
         {
+            DestroyImmediate(obj.renderer.sharedMaterial);
             DestroyImmediate(obj.gameObject);
         });
     }
