@@ -23,8 +23,12 @@ public class GUIButton : GUIGraphic
 	public Texture2D hoverAnim;
 	public Texture2D mouseDownAnim;
 
+	// Set when the pointer leaves the button: a press released off it is no click
+	protected bool mPointerLeft;
+
 	protected virtual void OnMouseEnter()
 	{
+		mPointerLeft = false;
 		if (hoverAnim != null)
 			Texture = hoverAnim;
 		if (onMouseEnterDelegate != null)
@@ -40,6 +44,7 @@ public class GUIButton : GUIGraphic
 
 	protected virtual void OnMouseExit()
 	{
+		mPointerLeft = true;
 		if (normalAnim != null)
 			Texture = normalAnim;
 		if (onMouseExitDelegate != null)
@@ -48,6 +53,7 @@ public class GUIButton : GUIGraphic
 
 	protected virtual void OnMouseDown()
 	{
+		mPointerLeft = false;
 		if (mouseDownAnim != null)
 			Texture = mouseDownAnim;
 	}
@@ -60,6 +66,8 @@ public class GUIButton : GUIGraphic
 	{
 		if (normalAnim != null)
 			Texture = normalAnim;
+		if (mPointerLeft)
+			return;
 		if (onMouseUpDelegate != null)
 			onMouseUpDelegate();
 		if (buttonClicked != null)

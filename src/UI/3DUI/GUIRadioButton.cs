@@ -32,6 +32,8 @@ public class GUIRadioButton : GUIButton
 	protected override void OnMouseUp()
 	{
 		base.OnMouseUp();
+		if (mPointerLeft)
+			return;
 		if (mGroup != null)
 			mGroup.OnRadioButtonClicked(this);
 		else
