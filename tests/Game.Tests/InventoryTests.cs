@@ -10,6 +10,7 @@ public class InventoryTests : IDisposable
 {
     const string FROST = "6463d4ac33ddaa1b8e9a17358cc185ad";
     const string BRINBARROW = "8a7e65cee84a744dc7b567bf701b0d0b";
+    const string SLAYER = "a4fd8a8f55825adb03621b3964ff85b3";
 
     // The menu never opens the inventory: the priority that the inventory sub-state sets there is put back after each test
     static readonly FieldInfo sPriority = typeof(LevelManager).GetField("mCurrentPriority", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -195,6 +196,71 @@ public class InventoryTests : IDisposable
         Assert.Equal(4, Inv.mDecks.FindAll(i => i != null).Count);
         Assert.True(Inv.mCurrentItems[PowerCardType.Secret][0].isEquipped);
         Assert.Equal(4, popup.deck.cards.Count);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void TheTraderShowsASlayerCardUnderItsAttacksType()
+    {
+        NPC trader = Manager<NPCData, NPCManager>.Instance.Get("npc_trader");
+        trader.Data.Wares.Add(SLAYER);
+        trader.Data.WaresUses.Add("2");
+        try
+        {
+            TradeInventory window = Open(trader);
+            window.GetComponentInChildren<TradeWindow>().mIron.buttonClicked();
+            Assert.NotNull(Slate(window, "MerchantIRON", SLAYER));
+            Assert.Contains(window.mMerchantSortedInventory["MerchantALLRUNIC"], i => i.cardId == SLAYER);
+            Press(KeyCode.Escape);
+        }
+        finally
+        {
+            trader.Data.Wares.RemoveAt(trader.Data.Wares.Count - 1);
+            trader.Data.WaresUses.RemoveAt(trader.Data.WaresUses.Count - 1);
+        }
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void EquippingADeckCardIntoAnotherSlotMovesIt()
+    {
+        InventoryItems strike = Inv.mDecks[0];
+        Inv.ChangeCard(5, strike);
+        Assert.Null(Inv.mDecks[0]);
+        Assert.Same(strike, Inv.mDecks[5]);
+        Inv.RemoveCardFromDeck(strike);
+        Assert.DoesNotContain(strike, Inv.mDecks);
+    }
+
+    [Fact]
+    public void TheDragAndDropInventoryKeepsOneCardObjectPerCardShownAndDragsThroughTheInterfaceCamera()
+    {
+        Inv.AddingCard(Card(FROST), 2);
+        InventoryPopup popup = Popup<InventoryPopup>();
+        PlayerLoop.Run(2);
+        popup.runicTypeButton.onMouseUpDelegate();
+        popup.blessingTypeButton.onMouseUpDelegate();
+        popup.runicTypeButton.onMouseUpDelegate();
+        InventoryItems strike = popup.deck.cards[0].item;
+        popup.deck.cards[0].OnHit(InventoryCard.InventoryPosition.INVENTORY);
+        PlayerLoop.Run(1);
+        List<InventoryCard> shown = new List<UnityEngine.Object>(UnityEngine.Object.FindObjectsOfTypeAll(typeof(InventoryCard)))
+            .ConvertAll(o => (InventoryCard)o).FindAll(c => c.positionType == InventoryCard.InventoryPosition.INVENTORY);
+        Assert.Equal(popup.items.Count, shown.Count);
+        Assert.Single(shown, c => c.item == strike);
+
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        GameObject gui = new GameObject("GUI Camera") { tag = "GUI Camera" };
+        gui.AddComponent<Camera>().orthographic = true;
+        gui.transform.position = new Vector3(500, 0, -10);
+        DraggedInventoryCard dragged = new GameObject("Dragged").AddComponent<DraggedInventoryCard>();
+        dragged.transform.position = new Vector3(501, 2, 0);
+        Input.SetMousePosition(new Vector3(100, 100, 0));
+        Input.SetMouseButton(0, true);
+        dragged.OnMouseDown();
+        dragged.OnMouseDrag();
+        Input.SetMouseButton(0, false);
+        Assert.True(Vector3.Distance(dragged.transform.position, new Vector3(501, 2, 0)) < 0.001f);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 

@@ -150,6 +150,11 @@ public class Inventory : IComparer<InventoryItems>
             {
                 mDecks[slot].isEquipped = false;
             }
+            int oldSlot = mDecks.IndexOf(item);
+            if (oldSlot >= 0)
+            {
+                mDecks[oldSlot] = null;
+            }
             mDecks[slot] = item;
         }
         item.isEquipped = true;

@@ -60,7 +60,7 @@ public class DeckCardSlate : MonoBehaviour
             if (obj.sharedMaterial.shader.name.Contains("VertexLit"))
             {
                 // Copy assigned material, update shader
-                Material Mat = new Material(obj.material);
+                Material Mat = new Material(obj.sharedMaterial);
                 Mat.shader = vertShader;
                 obj.material = Mat;
                 Mat = null;
@@ -68,7 +68,7 @@ public class DeckCardSlate : MonoBehaviour
             else  if (obj.sharedMaterial.shader.name.Contains("Text"))
             {
                 // Copy assigned material, update shader
-                Material Mat = new Material(obj.material);
+                Material Mat = new Material(obj.sharedMaterial);
                 Mat.shader = textShader;
                 obj.material = Mat;
                 Mat = null;
@@ -125,6 +125,7 @@ public class DeckCardSlate : MonoBehaviour
                         }
                         else // Sinon
                         {
+                            mButton1.gameObject.SetActiveRecursively(true);
                             mButton1.SetButtonClickedDelegate(new GUIButton.SpriteButtonClicked(Nothing));
                             mButtonText.text = StringTable.Instance.GetString("476f54a14eeb3fbebb85e40365f9e068");
                         }

@@ -50,7 +50,8 @@ public class Tooltip : MonoBehaviour
 			mLastMousePosition = GameManager.Instance.MousePosition;
 		
 			mInitialized = false;
-			mRect = new Rect();
+			mRect = new Rect(mLastMousePosition.x+12, mLastMousePosition.y, 0, 0);
+			misShowTime = false;
 			
 			if( instant)
 				mLife = mTimeToWait + 1;
@@ -61,7 +62,8 @@ public class Tooltip : MonoBehaviour
 	
 	public void Remove(string text)
 	{
-		mText = string.Empty;
+		if( string.Compare(mText, text, true) == 0)
+			mText = string.Empty;
 	}
 	
 	public void Remove()

@@ -76,12 +76,12 @@ public abstract class BaseInvTradePopUp : IPopUp {
 		Array.ForEach<Renderer>(card_clone.GetComponentsInChildren<Renderer>(true), obj => {
 				obj.gameObject.layer = LayerMask.NameToLayer("UI");
 				if(obj.sharedMaterial.shader.name.Contains("VertexLit")){
-					Material m = new Material(obj.material);
+					Material m = new Material(obj.sharedMaterial);
 					m.shader = Shader.Find("Transparent/Masked VertexLit_Zwrite");
 					obj.material = m;
 				}
 				else if(obj.sharedMaterial.shader.name.Contains("Text")){
-					Material m = new Material(obj.material);
+					Material m = new Material(obj.sharedMaterial);
 					m.shader = Shader.Find("GUI/Masked Z Text Shader color");
 					obj.material = m;
 				}
@@ -100,6 +100,7 @@ public abstract class BaseInvTradePopUp : IPopUp {
 	}
 
 	private void CreateCards(ItemType type){
+		items.ForEach(card => { if(card.positionType == InventoryCard.InventoryPosition.INVENTORY) Destroy(card.gameObject); });
 		items.Clear();
 		switch(type){
 		case ItemType.Blessing:

@@ -45,7 +45,7 @@ public class DraggedInventoryCard : MonoBehaviour {
 			mCurrentScreenSpace.y = Input.mousePosition.y;
 			mCurrentScreenSpace.x = Input.mousePosition.x;
 			
-			transform.position = Camera.mainCamera.ScreenToWorldPoint(mCurrentScreenSpace) + mOffset;
+			transform.position = renderCamera.ScreenToWorldPoint(mCurrentScreenSpace) + mOffset;
 		}
 	}
 	

@@ -244,6 +244,7 @@ public class InventoryCard : MonoBehaviour {
 		case InventoryPosition.INVENTORY:
 			if(BaseInvTradePopUp.PowercardTypeToItemtype(this.item.card.Type) == parent.selectedType && positionType != InventoryPosition.SELL){
 				this.positionType = pos;
+				parent.items.Add(this); // the rebuild below makes its card again
 			}else{
 				Destroy(this.gameObject);
 			}

@@ -68,9 +68,9 @@ public class TradeInventory : IPopUp
 	#region Monobehaviours
 	protected override void Start()
 	{
-		Init();
-		
 		mInTransit = false;
+		
+		Init();
 	}
 	
 	public void InitLists()
@@ -435,6 +435,14 @@ public class TradeInventory : IPopUp
 			{
 				mMerchantSortedInventory[MERCHANT + item.card.RunicType].Add(item);
 			}
+			else if(item.card.RunicType == "SLAYER")
+			{
+				PowerCard pc = item.card as PowerCard;
+				Attack at = pc.ActiveActions[0].Effects[0] as Attack;
+				
+				if(mMerchantSortedInventory.ContainsKey(MERCHANT + at.Type))
+					mMerchantSortedInventory[MERCHANT + at.Type].Add(item);
+			}
 		}
 		
 		//sort the Attack & Defense types by their money costs and add to the ALL cat
@@ -627,13 +635,13 @@ public class TradeInventory : IPopUp
 
             if (obj.sharedMaterial.shader.name.Contains("VertexLit"))
             {
-                Material tempMat = new Material(obj.material);
+                Material tempMat = new Material(obj.sharedMaterial);
                 tempMat.shader = MaskedTrans;
                 obj.material = tempMat;
             }
             else if (obj.sharedMaterial.shader.name.Contains("Text"))
             {
-                Material tempMat = new Material(obj.material);
+                Material tempMat = new Material(obj.sharedMaterial);
                 tempMat.shader = MaskedZ;
                 obj.material = tempMat;
             }
@@ -1304,6 +1312,7 @@ public class TradeInventory : IPopUp
 			case SliderCategory.DOOM:
 			case SliderCategory.GLORY:
 			case SliderCategory.FATE:
+			case SliderCategory.MELEE:
 			case SliderCategory.ALLRUNIC:
 					return PowerCardType.Runic;
 			default: //invalid
