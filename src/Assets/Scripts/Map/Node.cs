@@ -261,7 +261,7 @@ public class Node : IDrawable, IDynamicData
             switch (dir)
             {
               case Direction.Up:
-                if (Mathf.Abs(newOne - 0) < Mathf.Abs(old - 0))
+                if (Mathf.Abs(newOne) < Mathf.Abs(old))
                   mPathsDirection[dir] = node;
                 break;
               case Direction.Down:
