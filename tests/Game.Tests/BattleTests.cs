@@ -62,6 +62,9 @@ public class BattleTests : IDisposable
 
         EndTurn();
         Assert.Equal(1, battle.CurrentTurn);
+        // a conversation that ends in player two's turn gives that player the end-turn button back
+        foreach (Halfboard board in battle.HalfBoards) board.OnBeginConversation();
+        foreach (Halfboard board in battle.HalfBoards) board.OnEndConversation();
         EndTurn();
         Assert.Equal(0, battle.CurrentTurn);
         Assert.Equal(2, battle.NbRounds);

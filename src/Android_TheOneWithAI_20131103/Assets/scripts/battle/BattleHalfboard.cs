@@ -575,7 +575,7 @@ public class Halfboard
     public void OnEndConversation()
     {
         if (mEndTurnButton != null)
-            mEndTurnButton.gameObject.SetActiveRecursively( (((LevelManager_State_Battle) LevelManager.Instance.CurrentState).CurrentTurn == mId && mId == 0) );
+            mEndTurnButton.gameObject.SetActiveRecursively( (((LevelManager_State_Battle) LevelManager.Instance.CurrentState).CurrentTurn == mId && (LevelManager.Instance.HasVersus || mId == 0)) );
 
         Array.ForEach( mStacks, (CardStack stack) => stack.OnEndConversation() );
 
