@@ -108,6 +108,45 @@ public class BattleTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
+    // phases written "a, d": after the action the player's emptied stack draws a card of the deck
+    [Fact]
+    public void PhasesWrittenWithASpaceAfterEachCommaAreAllPlayed()
+    {
+        StartTests.StartGame();
+        Rules rules = Manager<Rules, RuleManager>.Instance.Get("rules_default");
+        string phases = rules.other_Phase;
+        try
+        {
+            rules.other_Phase = "a, d";
+            StartBattle(Wolf);
+            Set(0, 0, K(3, 0));
+            Set(0, 1, K(3, 1));
+            Click(0, 0);
+            Click(0, 1);
+            Assert.Equal(0, Battle.HalfBoards[0].Stacks[0].Count + Hand(0, 0).Count);
+            EndTurn();
+            Assert.Equal(1, Battle.HalfBoards[0].Stacks[0].Count);
+            Assert.Equal(23, Battle.HalfBoards[0].Deck.CardList.Count);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+        finally { rules.other_Phase = phases; }
+    }
+
+    // T, the developer cheat that sets a test board, does nothing while the cheats are off
+    [Fact]
+    public void WithoutTheDeveloperCheatsTSetsNoTestBoard()
+    {
+        StartBattle(Wolf);
+        Input.SetKey(KeyCode.T, true);
+        PlayerLoop.Frame();
+        Input.SetKey(KeyCode.T, false);
+        PlayerLoop.Run(2);
+
+        Assert.Equal(1, Hand(0, 6).Count);
+        Assert.Equal(1, Hand(1, 2).Count);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
     [Fact]
     public void AMoveAndASteaLSpendActionPointsAndAnImpossibleCombinationOrAnAttackHandAreRefused()
     {

@@ -557,7 +557,7 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 		}
 
         mStateMachine.CheckInput();
-		if (Input.GetKeyDown(KeyCode.T))
+		if (GameManager.Instance.useDEVCheats && Input.GetKeyDown(KeyCode.T))
         {
         	mPlayer.mHalfboard.GetCardStack()[0].GetAttackHand().ReplaceCard(new CardValue(0, 1), 0);
         	mPlayer.mHalfboard.GetCardStack()[0].GetAttackHand().AddCard(new CardValue(0, 3), false);
@@ -831,7 +831,7 @@ public class LevelManager_State_Battle : IState<LevelManager>{
         private void LoadStages()
         {
             mOuter.mGameStages = new List<ENUM_GAMEBOARD_STAGE>();
-            string[] split = mOuter.mBattle.Rules.other_Phase.Split(new string[] { ",", ", "}, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] split = mOuter.mBattle.Rules.other_Phase.Split(new string[] { ", ", ","}, System.StringSplitOptions.RemoveEmptyEntries);
 
             foreach (string s in split)
             {
