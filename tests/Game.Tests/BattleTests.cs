@@ -132,6 +132,31 @@ public class BattleTests : IDisposable
         finally { rules.other_Phase = phases; }
     }
 
+    // a card whose action switches random hands of more than one card, applied while every hand has one card: nothing is switched; then the two hands of more than one card
+    [Fact]
+    public void ARandomSwitchWithNoHandOfMoreThanOneCardSwitchesNothing()
+    {
+        OnMap();
+        System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+        doc.LoadXml("<PowerCard id=\"pc_switch\" Type=\"RUNIC\" Name=\"pc_thunder_distort_name\" Name2=\"\" Description=\"pc_thunder_distort_desc\" sellable=\"true\" usable=\"true\" price=\"60\" worth=\"15\" quest=\"\" RunicType=\"THUNDER\" allyAvatar=\"\" exceptionImage=\"\">"
+            + "<actives><actions name=\"pc_thunder_distort_name\" cooldown=\"3\" costRage=\"0\" costAP=\"1\" costHP=\"0\"><action id=\"9\" duration=\"0\"><param name=\"TYPE\" value=\"Switch\"/></action></actions></actives></PowerCard>");
+        Player.mInventory.ChangeCard(Player.mInventory.mDecks.IndexOf(null), Player.mInventory.AddingCardImmediate(PowerCardBase.Create(doc.DocumentElement).Clone(), 1, false));
+        Manager<BattleData, BattleManager>.Instance.GoToScene(Wolf);
+        PlayerLoop.Run(300);
+
+        // the effect as the caster's blow applies it
+        BaseAction effect = Battle.HalfBoards[0].mPowercards.Find(c => c.mPowerCardBaseRef.Id == "pc_switch").mPowerCardRef.ActiveActions[0].Effects[0];
+        effect.ActivateEffects();
+        Assert.Equal(1, Hand(0, 0).Count);
+        Assert.Equal(1, Hand(1, 0).Count);
+        Set(0, 0, K(3, 0), K(3, 1));
+        Set(1, 0, K(5, 0), K(5, 1), K(5, 2));
+        effect.ActivateEffects();
+        Assert.Equal(3, Hand(0, 0).Count);
+        Assert.Equal(2, Hand(1, 0).Count);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
     // T, the developer cheat that sets a test board, does nothing while the cheats are off
     [Fact]
     public void WithoutTheDeveloperCheatsTSetsNoTestBoard()

@@ -124,7 +124,6 @@ public class PowerCardAction
                 mEffects.Add(BaseAction.LoadEffect(action));
                 mEffects[mEffects.Count - 1].Action = this;
                 mDescription += string.Concat((mDescription != string.Empty) ? "\n" : "", mEffects[mEffects.Count - 1].Description);
-                break;
             }
         }
 	}

@@ -17,6 +17,7 @@ public class Range
         }
         else
         {
+            mMaxValue = mMinValue;
             mIsRandom = false;
         }
     }

@@ -163,9 +163,12 @@ public class PokerblitzAction : BaseAction
             {
                 List<AttackHand> ennemyHands = GetEnnemyHands ();
                 List<AttackHand> playerHands = GetPlayerHands ();
-                AttackHand attackerHand = GetEnnemyHands()[UnityEngine.Random.Range (0, ennemyHands.Count)];
-                AttackHand targetHand = GetPlayerHands()[UnityEngine.Random.Range (0, playerHands.Count)];
-                AttackHand.Swap (attackerHand, targetHand);
+                if (ennemyHands.Count > 0 && playerHands.Count > 0)
+                {
+                    AttackHand attackerHand = ennemyHands[UnityEngine.Random.Range (0, ennemyHands.Count)];
+                    AttackHand targetHand = playerHands[UnityEngine.Random.Range (0, playerHands.Count)];
+                    AttackHand.Swap (attackerHand, targetHand);
+                }
             }
             break;
         }
