@@ -57,6 +57,30 @@ public class ChestTests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
+    // the small chest's card (the strike or the fire bolt), with two of each on the board: its uses go to one of them, and the
+    // big chest's rewards are kept
+    [Fact]
+    public void AChestsCardWithTwoCopiesOnTheBoardAddsItsUsesToOneOfThem()
+    {
+        LevelManager_State_Battle battle = StartBattle("battle_chest", false, false, "pc_fire_bolt", "f5ecc5ef58459b77caa065c15f29d0c6");
+        Battle fight = BattleManager.Instance.Current;
+        fight.DesactivateBattleEvents();
+        List<PowerCardObject> cards = Player.mHalfboard.mPowercards.FindAll(p => p.mPowerCardBaseRef.Id == "pc_fire_bolt" || p.mPowerCardBaseRef.Id == "f5ecc5ef58459b77caa065c15f29d0c6");
+        Assert.Equal(4, cards.Count);
+        int[] uses = cards.Select(p => p.mUsesCount).ToArray();
+
+        NextRound(battle);
+        Open(fight.CurrentChest);
+        fight.OnNewRound();
+        fight.OnNewRound();
+        Open(fight.CurrentChest);
+
+        Assert.Single(cards, p => p.mUsesCount != uses[cards.IndexOf(p)]);
+        Assert.InRange(cards.Sum(p => p.mUsesCount) - uses.Sum(), 1, 2);
+        Assert.Equal(new[] { "pc_iron_shield", null }, fight.GetReward().Select(r => r.Key is HacksilverCard ? null : r.Key.Id));
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
     [Fact]
     public void AChestHidesUnderAPopupAndGoesAwayWhenItsTimerRunsOut()
     {
@@ -428,8 +452,8 @@ public class ChestTests : IDisposable
     static LevelManager_State_Battle Battle { get { return (LevelManager_State_Battle)LevelManager.Instance.CurrentState; } }
     static PlayerController Player { get { return LevelManager.Instance.Player; } }
 
-    // A new game on the map, then the battle (tutorials on: its tutorial); the "Battle" level as in BattleTests, and the scene objects here
-    static LevelManager_State_Battle StartBattle(string id, bool tutorial = false, bool battleTutorialSeen = false)
+    // A new game (its deck with the given power cards) on the map, then the battle (tutorials on: its tutorial); the "Battle" level as in BattleTests, and the scene objects here
+    static LevelManager_State_Battle StartBattle(string id, bool tutorial = false, bool battleTutorialSeen = false, params string[] cards)
     {
         StartTests.StartGame();
         B5("Prefabs");
@@ -442,6 +466,8 @@ public class ChestTests : IDisposable
         GameManager.Instance.UICamera.AddComponent<AchievementPopup>();
         GameManager.Instance.firstLoad = false;
         B5("NewGame");
+        foreach (string card in cards)
+            Player.mInventory.ChangeCard(Player.mInventory.mDecks.IndexOf(null), Player.mInventory.AddingCardImmediate(Manager<PowerCardBase, PowercardManager>.Instance.Get(card).Clone(), 1, false));
         Player.Counter.Add(Manager<MapData, MapManager>.Instance.Current.Id);
         PlayerLoop.Run(150);
         Assert.IsType<LevelManager_State_Map>(LevelManager.Instance.CurrentState);

@@ -176,6 +176,7 @@ public class Chest : MonoBehaviour
                             po.mUsesCount += v.Value - 1;
                             po.AddUse();
                             toRemove.Add(n);
+                            break;
                         }
                     }
                 }
