@@ -170,7 +170,7 @@ public class Card : MonoBehaviour
 				maskLayer |= 1 << (LayerMask.NameToLayer("Ignore Raycast"));
 				
 				RaycastHit hitUp, hitDown;
-				if (Physics.Raycast(mAttackHandRef.Cards[0].transform.position + mTopLeftOffset, mDirection, out hitUp, maskLayer))
+				if (Physics.Raycast(mAttackHandRef.Cards[0].transform.position + mTopLeftOffset, mDirection, out hitUp, float.PositiveInfinity, maskLayer))
 				{
 					if (hitUp.collider != null && hitUp.collider.transform.parent != null)
 					{
@@ -180,7 +180,7 @@ public class Card : MonoBehaviour
 					}
 				}
 				
-				if (Physics.Raycast(mAttackHandRef.Cards[0].transform.position + mTopRightOffset, mDirection, out hitDown, maskLayer))
+				if (Physics.Raycast(mAttackHandRef.Cards[0].transform.position + mTopRightOffset, mDirection, out hitDown, float.PositiveInfinity, maskLayer))
 				{
 					if (hitDown.collider != null && hitDown.collider.transform.parent != null)
 					{
