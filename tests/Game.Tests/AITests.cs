@@ -82,6 +82,33 @@ public class AITests : IDisposable
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
+    // The smart AI's calculation, twice on the duelist's board: the best value is the chosen smart move's (the trips of its pair,
+    // not the straight of single cards), also after a calculation that found a higher smart move (quads); with every attack hand
+    // of its own full, it plays none of the player's cards, whose quads it means to steal
+    [Fact]
+    public void TheSmartAIsBestValueIsItsChosenMovesAndAFullBoardPlaysNoneOfThePlayersCards()
+    {
+        StartBattle(Duel);
+        Assert.True(RunUntil(() => LevelManager.Instance.HasDistributed, 300));
+        JoinAI();
+        Pokerblitz ai = new Pokerblitz(AI_Pokerblitz_type.Smart, 100f, (AIController)Enemy);
+        Set(1, "5C 5D", "5H", "5S", "3D", "4C", "6S", "7D");
+        Set(0, "8C", "9D", "TH", "JS", "QC", "KD", "AH");
+        ai.Calculate(Battle.HalfBoards[1].Stacks, Battle.HalfBoards[0].Stacks);
+        Assert.Equal(CardCombination.FourOfAKind, ai.GetBestCardValue());
+
+        Set(1, "5C 5D", "5H", "2S", "3D", "4C", "6S", "7D");
+        ai.Calculate(Battle.HalfBoards[1].Stacks, Battle.HalfBoards[0].Stacks);
+        Assert.Equal(CardCombination.ThreeOfAKind, ai.GetBestCardValue());
+
+        Set(1, "2C 3C 4C 6C 7C", "2D 3D 4D 6D 7D", "2H 3H 4H 6H 7H", "2S 3S 4S 6S 7S", "8C 9D TH JS QC", "8D 9H TS JC QD", "8H 9S TC JD QH");
+        Set(0, "KC KD KH", "KS", "AC", "9C", "TD", "JH", "QS");
+        Assert.Empty(ai.Calculate(Battle.HalfBoards[1].Stacks, Battle.HalfBoards[0].Stacks));
+        Assert.Equal(CardCombination.FourOfAKind, ai.GetHandToStealValue());
+        Assert.False(ai.IsStealingACard());
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
     // J26: RunAI plays the first move of the best path (the king onto the straight flush, then its attack); none on an empty board
     [Fact]
     public void RunAIPlaysTheFirstMoveOfTheBestPathAndNothingWhenThereIsNone()
@@ -118,6 +145,20 @@ public class AITests : IDisposable
             foreach (string card in hands[i].Split(' '))
                 if (card.Length > 0)
                     Hand(side, i).AddCard(Value(card), false);
+    }
+
+    // The attack hands of a side once dealt, one "KC KD" a stack, over the cards they have (as the developer cheat T sets them)
+    static void Set(int side, params string[] hands)
+    {
+        for (int i = 0; i < hands.Length; i++)
+        {
+            string[] cards = hands[i].Split(' ');
+            for (int j = 0; j < cards.Length; j++)
+            {
+                if (j < Hand(side, i).Count) Hand(side, i).ReplaceCard(Value(cards[j]), j);
+                else Hand(side, i).AddCard(Value(cards[j]), false);
+            }
+        }
     }
 
     // The cards that the next flips of a side's stacks show (the tutorials' hook), so that no dealt card changes the best hand

@@ -58,7 +58,7 @@ internal class Pokerblitz
 
     public CardCombination GetBestCardValue()
     {
-        if (!smartMove)
+        if (!m_SmartMoveAvailable)
             return (CardCombination)m_bestCardsValue;
 
         return (CardCombination)m_SmartBestCardsValue;
@@ -113,6 +113,9 @@ internal class Pokerblitz
         m_cardsToSteal.Clear();
         m_SmartCard2Play.Clear();
         m_SmartMoveAvailable = false;
+        m_SmartBestCardsValue = 0;
+        m_SmartNumCardsToSteal = 0;
+        m_SmartMoveCount = 0;
 
         if (m_aiType != AI_Pokerblitz_type.Easy)
         {
@@ -162,6 +165,8 @@ internal class Pokerblitz
         m_bestCardsValue = 0;
         m_numCardsToSteal = 0;
         m_moveCount = 6;
+        m_isReactiveMove = false;
+        m_cardsToPlay.Clear();
         uint[] cardSums = new uint[yourStack.Length];
 
         List<Card> singleCards = new List<Card>(15);
@@ -278,7 +283,7 @@ internal class Pokerblitz
                 if (indexSuitToEqual != -1)
                     indexSuitToEqual2 = indexSuitToEqual;
 
-                indexSuitToEqual = sameStackList[0].Stack.Index;
+                indexSuitToEqual = stackFHList.IndexOf(sameStackList);
             }
         }
 
