@@ -168,6 +168,7 @@ public class BattleValue : MonoBehaviour {
 		InitText init = InitiativeText.GetComponentInChildren<InitText>();
 		
 		init.mainText.text = text;
+		init.mainText.renderer.material.color = color;
 		init.upperText.text = upperText;
 		
 		iTween.moveTo(InitiativeText, 1.5f, 0f, InitTextMid.Position, iTween.EasingType.easeInOutExpo);

@@ -278,6 +278,7 @@ public class AITests : IDisposable
         bv.InitiativeText = BattleTests.Child<Transform>(go, "Initiative").gameObject;
         InitText init = BattleTests.Child<InitText>(bv.InitiativeText, "Text");
         init.mainText = BattleTests.Child<TextMesh>(init.gameObject, "Main");
+        init.mainText.gameObject.AddComponent<MeshRenderer>();
         init.upperText = BattleTests.Child<TextMesh>(init.gameObject, "Upper");
         bv.ActionTextMesh = BattleTests.Child<TextMesh>(go, "ActionText");
         bv.ActionTextMesh.gameObject.AddComponent<MeshRenderer>();

@@ -736,6 +736,7 @@ public class BattleTests : IDisposable
         bv.PowercardCard = (GameObject)Resources.Load("Powercard");
         bv.audioSourceAll = go.AddComponent<AudioSource>();
         bv.InitiativeText = Make<InitText>(go).gameObject;
+        bv.InitiativeText.GetComponent<InitText>().mainText.gameObject.AddComponent<MeshRenderer>();
         bv.ActionTextMesh = Child<TextMesh>(go, "ActionText");
         bv.ActionTextMesh.gameObject.AddComponent<MeshRenderer>();
         bv.Player1 = Feedback(go, "Player1");

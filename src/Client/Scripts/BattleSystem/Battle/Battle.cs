@@ -227,6 +227,7 @@ public class Battle
 	{
 		mCurrentChest = null;
 		Win = null;
+		mCurrentRound = 0;
 
 		mNextTreasureTimer = mData.FirstTreasure;
 		// a battle is fought again with all its chests

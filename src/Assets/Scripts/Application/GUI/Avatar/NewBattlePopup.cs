@@ -143,7 +143,7 @@ public class NewBattlePopup : IPopUp
         cardContainer.transform.localScale = new Vector3(0.75f, 0.75f, 0.75f);
         cardContainer.transform.rotation = Quaternion.Euler(90, 0, 0);
 
-        for (int i = nbCard; i >= 0; --i)
+        for (int i = nbCard - 1; i >= 0; --i)
         {
             if (animation.IsPlaying("battleTransitionFull_fadeOut_backGround"))
             {

@@ -162,10 +162,10 @@ public class PowerCardObject : MonoBehaviour
 
 	private IEnumerator Ripple()
 	{
-		Vector3 scale = transform.localScale;
-		transform.localScale = scale * 1.05f;
+		// each ripple undoes its own growth, so one over a running one leaves the scale as it was
+		transform.localScale = transform.localScale * 1.05f;
 		yield return new WaitForSeconds(0.1f);
-		transform.localScale = scale;
+		transform.localScale = transform.localScale / 1.05f;
 	}
 	#endregion
 

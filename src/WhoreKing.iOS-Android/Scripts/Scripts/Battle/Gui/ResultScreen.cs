@@ -377,6 +377,7 @@ public class ResultScreen : MonoBehaviour
 		
 		foreach (var card in rewards)
 		{
+			timer = 0;
 			while(timer < cardSpeed )
 			{
 				float ratio = timer / cardSpeed;
