@@ -62,6 +62,9 @@ public class BattleTests : IDisposable
 
         EndTurn();
         Assert.Equal(1, battle.CurrentTurn);
+        // a conversation that ends in player two's turn gives that player the end-turn button back
+        foreach (Halfboard board in battle.HalfBoards) board.OnBeginConversation();
+        foreach (Halfboard board in battle.HalfBoards) board.OnEndConversation();
         EndTurn();
         Assert.Equal(0, battle.CurrentTurn);
         Assert.Equal(2, battle.NbRounds);
@@ -102,6 +105,70 @@ public class BattleTests : IDisposable
         Assert.Equal(3, Player.ActionPoint);
         Assert.Equal(1, Hand(0, 0).Count);
         Assert.Equal(23, battle.HalfBoards[0].Deck.CardList.Count);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    // phases written "a, d": after the action the player's emptied stack draws a card of the deck
+    [Fact]
+    public void PhasesWrittenWithASpaceAfterEachCommaAreAllPlayed()
+    {
+        StartTests.StartGame();
+        Rules rules = Manager<Rules, RuleManager>.Instance.Get("rules_default");
+        string phases = rules.other_Phase;
+        try
+        {
+            rules.other_Phase = "a, d";
+            StartBattle(Wolf);
+            Set(0, 0, K(3, 0));
+            Set(0, 1, K(3, 1));
+            Click(0, 0);
+            Click(0, 1);
+            Assert.Equal(0, Battle.HalfBoards[0].Stacks[0].Count + Hand(0, 0).Count);
+            EndTurn();
+            Assert.Equal(1, Battle.HalfBoards[0].Stacks[0].Count);
+            Assert.Equal(23, Battle.HalfBoards[0].Deck.CardList.Count);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+        finally { rules.other_Phase = phases; }
+    }
+
+    // a card whose action switches random hands of more than one card, applied while every hand has one card: nothing is switched; then the two hands of more than one card
+    [Fact]
+    public void ARandomSwitchWithNoHandOfMoreThanOneCardSwitchesNothing()
+    {
+        OnMap();
+        System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+        doc.LoadXml("<PowerCard id=\"pc_switch\" Type=\"RUNIC\" Name=\"pc_thunder_distort_name\" Name2=\"\" Description=\"pc_thunder_distort_desc\" sellable=\"true\" usable=\"true\" price=\"60\" worth=\"15\" quest=\"\" RunicType=\"THUNDER\" allyAvatar=\"\" exceptionImage=\"\">"
+            + "<actives><actions name=\"pc_thunder_distort_name\" cooldown=\"3\" costRage=\"0\" costAP=\"1\" costHP=\"0\"><action id=\"9\" duration=\"0\"><param name=\"TYPE\" value=\"Switch\"/></action></actions></actives></PowerCard>");
+        Player.mInventory.ChangeCard(Player.mInventory.mDecks.IndexOf(null), Player.mInventory.AddingCardImmediate(PowerCardBase.Create(doc.DocumentElement).Clone(), 1, false));
+        Manager<BattleData, BattleManager>.Instance.GoToScene(Wolf);
+        PlayerLoop.Run(300);
+
+        // the effect as the caster's blow applies it
+        BaseAction effect = Battle.HalfBoards[0].mPowercards.Find(c => c.mPowerCardBaseRef.Id == "pc_switch").mPowerCardRef.ActiveActions[0].Effects[0];
+        effect.ActivateEffects();
+        Assert.Equal(1, Hand(0, 0).Count);
+        Assert.Equal(1, Hand(1, 0).Count);
+        Set(0, 0, K(3, 0), K(3, 1));
+        Set(1, 0, K(5, 0), K(5, 1), K(5, 2));
+        effect.ActivateEffects();
+        Assert.Equal(3, Hand(0, 0).Count);
+        Assert.Equal(2, Hand(1, 0).Count);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    // T, the developer cheat that sets a test board, does nothing while the cheats are off
+    [Fact]
+    public void WithoutTheDeveloperCheatsTSetsNoTestBoard()
+    {
+        StartBattle(Wolf);
+        Input.SetKey(KeyCode.T, true);
+        PlayerLoop.Frame();
+        Input.SetKey(KeyCode.T, false);
+        PlayerLoop.Run(2);
+
+        Assert.Equal(1, Hand(0, 6).Count);
+        Assert.Equal(1, Hand(1, 2).Count);
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
@@ -669,6 +736,7 @@ public class BattleTests : IDisposable
         bv.PowercardCard = (GameObject)Resources.Load("Powercard");
         bv.audioSourceAll = go.AddComponent<AudioSource>();
         bv.InitiativeText = Make<InitText>(go).gameObject;
+        bv.InitiativeText.GetComponent<InitText>().mainText.gameObject.AddComponent<MeshRenderer>();
         bv.ActionTextMesh = Child<TextMesh>(go, "ActionText");
         bv.ActionTextMesh.gameObject.AddComponent<MeshRenderer>();
         bv.Player1 = Feedback(go, "Player1");
