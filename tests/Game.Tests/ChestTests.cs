@@ -466,8 +466,13 @@ public class ChestTests : IDisposable
         GameManager.Instance.UICamera.AddComponent<AchievementPopup>();
         GameManager.Instance.firstLoad = false;
         B5("NewGame");
+        // a copy of each card in a free slot of the deck, as an avatar's deck holds its cards
         foreach (string card in cards)
-            Player.mInventory.ChangeCard(Player.mInventory.mDecks.IndexOf(null), Player.mInventory.AddingCardImmediate(Manager<PowerCardBase, PowercardManager>.Instance.Get(card).Clone(), 1, false));
+        {
+            InventoryItems item = Manager<PowerCardBase, PowercardManager>.Instance.Get(card).Clone();
+            item.mUses = 1;
+            Player.mInventory.mDecks[Player.mInventory.mDecks.IndexOf(null)] = item;
+        }
         Player.Counter.Add(Manager<MapData, MapManager>.Instance.Current.Id);
         PlayerLoop.Run(150);
         Assert.IsType<LevelManager_State_Map>(LevelManager.Instance.CurrentState);
