@@ -440,7 +440,7 @@ public class ChestTests : IDisposable
         battleEvent.Activate();
     }
 
-    static void Press(KeyCode key)
+    internal static void Press(KeyCode key)
     {
         Input.SetKey(key, true);
         PlayerLoop.Frame();

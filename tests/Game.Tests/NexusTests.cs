@@ -372,7 +372,7 @@ public class NexusTests : IDisposable
         return go;
     }
 
-    static T Child<T>(GameObject parent, string name) where T : Component
+    internal static T Child<T>(GameObject parent, string name) where T : Component
     {
         GameObject child = new GameObject(name);
         child.transform.parent = parent.transform;

@@ -22,7 +22,7 @@ public class TutorialTests : IDisposable
         tutorial.StartTutorial();
         PlayerLoop.Run(60);
         Assert.True(tutorial.list[0].gameObject.active);
-        Press(KeyCode.Return);
+        ChestTests.Press(KeyCode.Return);
         PlayerLoop.Run(60);
         Assert.False(tutorial.list[0].gameObject.active);
         Assert.True(tutorial.list[1].gameObject.active);
@@ -37,7 +37,7 @@ public class TutorialTests : IDisposable
         tutorial.StartCoroutine(page.ActivateButNotClose());
         PlayerLoop.Run(60);
         Assert.True(page.popUp.yesButton.gameObject.active);
-        Press(KeyCode.Return);
+        ChestTests.Press(KeyCode.Return);
         Assert.False(page.popUp.yesButton.gameObject.active);
         Assert.Empty(PlayerLoop.Exceptions);
     }
@@ -46,11 +46,11 @@ public class TutorialTests : IDisposable
     public void AConfirmationWithOnlyItsYesButtonTakesReturn()
     {
         ConfirmPopUp confirm = new GameObject("Confirm").AddComponent<ConfirmPopUp>();
-        confirm.yesButton = Child<GUIButton>(confirm.gameObject, "Yes");
+        confirm.yesButton = BattleTests.Child<GUIButton>(confirm.gameObject, "Yes");
         bool yes = false;
         confirm.acceptDelegate = delegate { yes = true; };
         PlayerLoop.Run(2);
-        Press(KeyCode.Return);
+        ChestTests.Press(KeyCode.Return);
         Assert.True(yes);
         Assert.Empty(PlayerLoop.Exceptions);
     }
@@ -61,27 +61,12 @@ public class TutorialTests : IDisposable
         GameObject go = new GameObject("Tutorial");
         for (int i = 0; i < pages; i++)
         {
-            TutorialEvent page = Child<TutorialEvent>(go, "Page" + i);
-            page.popUp = Child<MeshRenderer>(page.gameObject, "PopUp").gameObject.AddComponent<YesNoPopup>();
-            page.popUp.yesButton = Child<GUIButton>(page.popUp.gameObject, "Yes");
+            TutorialEvent page = BattleTests.Child<TutorialEvent>(go, "Page" + i);
+            page.popUp = BattleTests.Child<MeshRenderer>(page.gameObject, "PopUp").gameObject.AddComponent<YesNoPopup>();
+            page.popUp.yesButton = BattleTests.Child<GUIButton>(page.popUp.gameObject, "Yes");
         }
         Tutorial tutorial = go.AddComponent<Tutorial>();
         tutorial.list.ForEach(e => e.gameObject.SetActiveRecursively(false));
         return tutorial;
-    }
-
-    static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        PlayerLoop.Frame();
-        Input.SetKey(key, false);
-        PlayerLoop.Run(2);
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child.GetComponent<T>() ?? child.AddComponent<T>();
     }
 }

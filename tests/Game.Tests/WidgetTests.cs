@@ -62,7 +62,7 @@ public class WidgetTests
     public void AButtonPressReleasedOffTheButtonIsNoClick()
     {
         int clicks = 0;
-        GUIButton button = Child<GUIButton>(new GameObject("Panel"), "Button");
+        GUIButton button = NexusTests.Child<GUIButton>(new GameObject("Panel"), "Button");
         button.buttonClicked = () => clicks++;
         Send(button, "OnMouseEnter");
         Send(button, "OnMouseDown");
@@ -74,7 +74,7 @@ public class WidgetTests
         Send(button, "OnMouseUp");
         Assert.Equal(1, clicks);
 
-        GUIRadioButton tab = Child<GUIRadioButton>(button.gameObject, "Tab");
+        GUIRadioButton tab = NexusTests.Child<GUIRadioButton>(button.gameObject, "Tab");
         Send(tab, "OnMouseDown");
         Send(tab, "OnMouseExit");
         Send(tab, "OnMouseUp");
@@ -92,18 +92,9 @@ public class WidgetTests
 
     static Thumb Thumb(GameObject track, Vector3 local)
     {
-        Thumb thumb = Child<Thumb>(track, "Thumb");
+        Thumb thumb = NexusTests.Child<Thumb>(track, "Thumb");
         thumb.transform.localPosition = local;
         return thumb;
-    }
-
-    // A child with a renderer, as the widgets have
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        child.AddComponent<MeshRenderer>();
-        return child.AddComponent<T>();
     }
 
     static void Send(Component script, string message)
