@@ -123,11 +123,8 @@ public class MenuTests : IDisposable
     public void DeletingAProfileThenCancellingKeepsTheOthersAndBringsTheMenuBack()
     {
         ProfileManager profiles = GameManager.Instance.Profiles;
-        profiles.New("Ann");
-        profiles.SetCurrent(profiles.New("Bob"));
-        InterfaceLink link = MenuScene();
-        ProfileWindow window = link.ProfileGUI.GetComponent<ProfileWindow>();
-        link.Profile.buttonClicked();
+        InterfaceLink link;
+        ProfileWindow window = OpenProfiles(out link);
         Assert.False(link.NewGame.gameObject.active);
         window.deleteButton.buttonClicked();
         link.ConfirmBox.GetComponent<ConfirmationBox>().okButton.buttonClicked();
@@ -143,11 +140,8 @@ public class MenuTests : IDisposable
     public void EscapeAfterTheProfilesWindowClosedOnAnotherProfileKeepsThatProfile()
     {
         ProfileManager profiles = GameManager.Instance.Profiles;
-        profiles.New("Ann");
-        profiles.SetCurrent(profiles.New("Bob"));
-        InterfaceLink link = MenuScene();
-        ProfileWindow window = link.ProfileGUI.GetComponent<ProfileWindow>();
-        link.Profile.buttonClicked();
+        InterfaceLink link;
+        ProfileWindow window = OpenProfiles(out link);
         window.profileGroup.OnRadioButtonClicked(window.profileGroup.mGUIRadioButtons[0]);
         window.okButton.buttonClicked();
         Input.SetKey(KeyCode.Escape, true);
@@ -328,6 +322,17 @@ public class MenuTests : IDisposable
         popup.QuitType = global::SubQuitPopup.QuitGameType.MENU;
         PlayerLoop.Run(2);
         return popup;
+    }
+
+    // Ann and Bob, Bob the current one, and the menu with the profiles window opened by its button
+    static ProfileWindow OpenProfiles(out InterfaceLink link)
+    {
+        ProfileManager profiles = GameManager.Instance.Profiles;
+        profiles.New("Ann");
+        profiles.SetCurrent(profiles.New("Bob"));
+        link = MenuScene();
+        link.Profile.buttonClicked();
+        return link.ProfileGUI.GetComponent<ProfileWindow>();
     }
 
     // The Menu level as its scene holds it (InterfaceLink with its buttons, texts and profile window), with the prefabs that
