@@ -184,7 +184,7 @@ public class ProfileWindow : MonoBehaviour {
 	}
 	
 	public void ConfirmDelete() {
-		// The profile the window opened on (oIndex) moves up past the deleted one; deleted, the next current one takes its place
+		// The profile the window opened on (oIndex) moves up past the deleted one; deleted, the profile that Delete makes current (the one before it) takes its place
 		if (oIndex >= selIndex && oIndex > 0) oIndex--;
 		// Delete profile
 		GameManager.Instance.Profiles.Delete(selIndex);

@@ -10,6 +10,7 @@ public class ZoomController : MonoBehaviour
 	private PowerCardObject mSelected;
 	private Vector3 mLastPosition;
 	private Vector3 mLastScale;
+	private PowerCardObject mUnzoomed;
 
 	public bool isCardSelected(PowerCardObject card)
 	{
@@ -21,7 +22,9 @@ public class ZoomController : MonoBehaviour
 		if (mSelected != null)
 			UnzoomPC(mSelected);
 		mSelected = card;
-		mLastPosition = card.transform.position;
+		// a card zoomed again while still going back keeps the place it was going back to
+		if (card != mUnzoomed || card.GetComponent<iTween>() == null)
+			mLastPosition = card.transform.position;
 		mLastScale = card.transform.localScale;
 		card.transform.localScale = mLastScale * mZoomScale;
 		if (mZoomPosition != null)
@@ -34,6 +37,7 @@ public class ZoomController : MonoBehaviour
 		if (!isCardSelected(card))
 			return;
 		mSelected = null;
+		mUnzoomed = card;
 		card.transform.localScale = mLastScale;
 		iTween.moveTo(card.gameObject, mZoomTime, 0f, mLastPosition, iTween.EasingType.easeOutExpo);
 		card.Zoomed(false);

@@ -660,6 +660,8 @@ public class ResultScreen : MonoBehaviour
 	{
 		if (!displayedScore)
 		{			
+			// SetText already added this battle's score in OnBattleEnd
+			GameManager.Instance.Profiles.Current.mPlayerStats.highScore = prevHS;
 			SetText(stats, nbr);
 			
 			StopCoroutine("PlaceCards");
