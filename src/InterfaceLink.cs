@@ -68,7 +68,7 @@ public class InterfaceLink : MonoBehaviour {
 	void OnLevelWasLoaded(int lvlIdx){
 		Debug.Log("Level Loaded");
 		LevelManager_State_Menu menu = LevelManager.Instance.CurrentState as LevelManager_State_Menu;
-		menu.levelLoaded = true;;
+		menu.levelLoaded = true;
 	}
 
 	// ---------------------------------------------------------------------

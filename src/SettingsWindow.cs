@@ -234,9 +234,9 @@ public class SettingsWindow : MonoBehaviour
     
     IEnumerator ShowSave()
     {  
-        ((GameManager.Instance.UICamera.GetComponent<SavePopup>()) as SavePopup).ShowPopup();
+        GameManager.Instance.UICamera.GetComponent<SavePopup>().ShowPopup();
         yield return new WaitForSeconds(1.5f);
-        ((GameManager.Instance.UICamera.GetComponent<SavePopup>()) as SavePopup).HidePopup();
+        GameManager.Instance.UICamera.GetComponent<SavePopup>().HidePopup();
     }
     public void MacSetRezAndQuit()
     {
@@ -313,8 +313,7 @@ public class SettingsWindow : MonoBehaviour
     /// MISC
     private string GetRezString(int index)
     {
-        string res = "" + Screen.resolutions[index].width + " X " + Screen.resolutions[index].height;
-        return res;
+        return "" + Screen.resolutions[index].width + " X " + Screen.resolutions[index].height;
     }
     
     public void EnterAnimFinished()

@@ -158,7 +158,7 @@ public class SplashScreen : MonoBehaviour
 					if (GameManager.Instance.Profiles.Current.HasSave == true)
 					{
                         Screen.SetResolution(GameManager.Instance.Profiles.Current.Options.rezWidth, GameManager.Instance.Profiles.Current.Options.rezHeight, GameManager.Instance.Profiles.Current.Options.fullscreen);
-						QualitySettings.currentLevel = (QualityLevel)GameManager.Instance.Profiles.Current.Options.quality;
+						QualitySettings.currentLevel = GameManager.Instance.Profiles.Current.Options.quality;
 					}
 				}
 			}

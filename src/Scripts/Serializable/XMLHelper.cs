@@ -103,7 +103,7 @@ public static class XMLHelper
 			{
 				System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
 				doc.XmlResolver = null;
-				doc.Load((System.IO.Stream)stream);
+				doc.Load(stream);
 				editorDocument = doc.FirstChild;
 			}
 			finally

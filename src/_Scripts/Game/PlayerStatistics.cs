@@ -245,8 +245,7 @@ public class PlayerStatistics
 			GameManager.Instance.propulsor.UpdateStats("STAT_CONTINUOUS_BATTLES", consecutiveBattles);
 			GameManager.Instance.propulsor.UpdateStats("STAT_CARD_COMBINATIONS", stats.GetCombinations());
 			GameManager.Instance.propulsor.UpdateStats("STAT_TREASURES", treasures);
-			var tempStats = LevelManager.Instance.Player.mInventory.mCurrentItems[PowerCardType.Ally];
-			GameManager.Instance.propulsor.UpdateStats("STAT_ALLIES", tempStats.Count);
+			GameManager.Instance.propulsor.UpdateStats("STAT_ALLIES", LevelManager.Instance.Player.mInventory.mCurrentItems[PowerCardType.Ally].Count);
 			GameManager.Instance.propulsor.UpdateStats("STAT_TOTAL_BATTLES", LevelManager.Instance.Player.GetBattleTotalStats());
 			int numCards = 0;
 			foreach(PowerCardType type in System.Enum.GetValues(typeof(PowerCardType)))
@@ -265,7 +264,7 @@ public class PlayerStatistics
 
 	public void UpdateAchievementValues()
 	{
-		List<Achievement> ToRemove = new List<Achievement>();;
+		List<Achievement> ToRemove = new List<Achievement>();
 		foreach (Achievement achie in achievements)
 		{
 			Achievement tmp = Manager<Achievement, AchievementManager>.Instance.Get(achie.mId);
