@@ -117,7 +117,7 @@ public class RecordsTests : IDisposable
         PropulsorSteam steam = GameManager.Instance.propulsor;
         byte[] file = System.Text.Encoding.UTF8.GetBytes("profiles of Ann");
         steam.WriteToCloud("records.sav", file, file.Length);
-        Assert.Equal(file.Length, steam.GetFileSizeFromCould("records.sav"));
+        Assert.Equal(file.Length, steam.GetFileSizeFromCloud("records.sav"));
         Assert.Equal(file, steam.ReadFromCloud("records.sav", file.Length));
         Directory.Delete("steam_cloud", true);
         Assert.Empty(PlayerLoop.Exceptions);

@@ -129,7 +129,7 @@ public class PropulsorSteam
 		}
 	}
 
-	public int GetFileSizeFromCould(string fileName)
+	public int GetFileSizeFromCloud(string fileName)
 	{
 		return GetCloudFileSize(fileName);
 	}
