@@ -21,7 +21,7 @@ public class ProfileWindow : MonoBehaviour {
 	
 	private int selIndex;			 // Selected profile index
 	bool inited = false;			 // Trigger
-	int oIndex;
+	int originalIndex;
 	bool shown;						 // Window open
     
 	void Awake() {
@@ -79,7 +79,7 @@ public class ProfileWindow : MonoBehaviour {
 				selIndex = i;
 				selProfileText.text = GameManager.Instance.Profiles.Names[i];
 				if(original) {
-					oIndex = i;
+					originalIndex = i;
 				}
 			}
 			profileGroup.mGUIRadioButtons[i].gameObject.SetActiveRecursively(true);
@@ -112,7 +112,7 @@ public class ProfileWindow : MonoBehaviour {
 	public void CancelDelegate() {
 		// Resets
 		if (GameManager.Instance.Profiles.Profiles.Count != 0) {
-			selIndex = oIndex;
+			selIndex = originalIndex;
 			selProfileText.text = GameManager.Instance.Profiles.Names[selIndex];
 			GameManager.Instance.Profiles.SetCurrent(selIndex);
 
@@ -128,7 +128,7 @@ public class ProfileWindow : MonoBehaviour {
 	}
 	
 	public void OkDelegate() {
-		if (oIndex != selIndex && selIndex != -1)
+		if (originalIndex != selIndex && selIndex != -1)
 		{
 			Debug.Log("Confirm on another profile");
 			bool lastMusic = GameManager.Instance.isMusic;
@@ -184,8 +184,8 @@ public class ProfileWindow : MonoBehaviour {
 	}
 	
 	public void ConfirmDelete() {
-		// The profile the window opened on (oIndex) moves up past the deleted one; deleted, the profile that Delete makes current (the one before it) takes its place
-		if (oIndex >= selIndex && oIndex > 0) oIndex--;
+		// The profile the window opened on (originalIndex) moves up past the deleted one; deleted, the profile that Delete makes current (the one before it) takes its place
+		if (originalIndex >= selIndex && originalIndex > 0) originalIndex--;
 		// Delete profile
 		GameManager.Instance.Profiles.Delete(selIndex);
 		selIndex = 0;
@@ -216,7 +216,7 @@ public class ProfileWindow : MonoBehaviour {
 	}
 	
 	public void MacSetRezCancel() {
-		selIndex = oIndex;
+		selIndex = originalIndex;
 		selProfileText.text = GameManager.Instance.Profiles.Names[selIndex];
 		GameManager.Instance.Profiles.SetCurrent(selIndex);
 		GameManager.Instance.SetOptions(GameManager.Instance.Profiles.Current.Options);
