@@ -267,18 +267,18 @@ public class PlayerStatistics
 		List<Achievement> ToRemove = new List<Achievement>();
 		foreach (Achievement achie in achievements)
 		{
-			Achievement tmp = Manager<Achievement, AchievementManager>.Instance.Get(achie.mId);
-			if (tmp == null)
+			Achievement data = Manager<Achievement, AchievementManager>.Instance.Get(achie.mId);
+			if (data == null)
 				ToRemove.Add(achie);
 			else
 			{
-				if (tmp.value != achie.value)
+				if (data.value != achie.value)
 				{
-					achie.value = tmp.value;
+					achie.value = data.value;
 					if (achie.curValue > int.Parse(achie.value))
 						achie.curValue = int.Parse(achie.value);
 				}
-				achie.icon = tmp.icon;
+				achie.icon = data.icon;
 				if (achie.unlocked && GameManager.Instance.usePropulsorSteam)
 				{
 					GameManager.Instance.propulsor.UnlockAchievement(achie.mId);
@@ -327,9 +327,9 @@ public class PlayerStatistics
 						totAchievements++;
 					break;
 				case AchievementType.Discovery:
-					int tmp = LevelManager.Instance.Player.QuestLogs.GetFoundQuestCount();
-					if (tmp > achie.curValue && !lost)
-						achie.curValue = tmp;
+					int foundQuests = LevelManager.Instance.Player.QuestLogs.GetFoundQuestCount();
+					if (foundQuests > achie.curValue && !lost)
+						achie.curValue = foundQuests;
 					if (achie.UnlockAchievement(false))
 						totAchievements++;
 					break;
@@ -410,9 +410,9 @@ public class PlayerStatistics
 					}
 					break;
 				case AchievementType.Allies:
-					var tmp2 = LevelManager.Instance.Player.mInventory.mCurrentItems[PowerCardType.Ally];
-					if (tmp2.Count > achie.curValue)
-						achie.curValue = tmp2.Count;
+					var allies = LevelManager.Instance.Player.mInventory.mCurrentItems[PowerCardType.Ally];
+					if (allies.Count > achie.curValue)
+						achie.curValue = allies.Count;
 					if (achie.UnlockAchievement(false))
 						totAchievements++;
 					break;

@@ -372,11 +372,11 @@ public class AchievementHighScore: MonoBehaviour
 		HighScoreInfo hsi1 = go1.GetComponent<HighScoreInfo>();
 		HighScoreInfo hsi2 = go2.GetComponent<HighScoreInfo>();
 		
-		int sorted = (int.Parse(hsi1.score.GetComponent<TextMesh>().text).CompareTo(int.Parse(hsi2.score.GetComponent<TextMesh>().text)));
+		int comp = (int.Parse(hsi1.score.GetComponent<TextMesh>().text).CompareTo(int.Parse(hsi2.score.GetComponent<TextMesh>().text)));
 		
-		if (sorted>0)
+		if (comp>0)
 			return -1;
-		else if (sorted<0)
+		else if (comp<0)
 			return 1;
 		else
 			return 0;

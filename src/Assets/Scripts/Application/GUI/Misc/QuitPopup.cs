@@ -24,8 +24,8 @@ public class QuitPopup : IPopUp
     public void OnMenuClicked()
     {
         OnClosed(System.EventArgs.Empty);
-        var cSP = IPopUp.Create<SubQuitPopup>();
-        cSP.QuitType = SubQuitPopup.QuitGameType.MENU;
+        var popup = IPopUp.Create<SubQuitPopup>();
+        popup.QuitType = SubQuitPopup.QuitGameType.MENU;
     }
 	
 	public override void PopUpCheckInput()
@@ -50,7 +50,7 @@ public class QuitPopup : IPopUp
 	public void OnQuitClicked()
     {
         OnClosed( System.EventArgs.Empty);
-        var cSP = IPopUp.Create<SubQuitPopup>();
-        cSP.QuitType = SubQuitPopup.QuitGameType.GAME;
+        var popup = IPopUp.Create<SubQuitPopup>();
+        popup.QuitType = SubQuitPopup.QuitGameType.GAME;
 	}
 }
