@@ -100,7 +100,7 @@ public class Node : IDrawable, IDynamicData
           if (mIsHidden)
             return;
 
-          Color dummyColor = GUI.color; //CACHE THE ORIGINAL 
+          Color originalColor = GUI.color; //CACHE THE ORIGINAL 
 
           if (mInside)
           {
@@ -129,7 +129,7 @@ public class Node : IDrawable, IDynamicData
           if (HasQuestObjective)
           {
             GUI.DrawTexture(mRectangleNode, mTextureNodeQuest); //green question node
-            GUI.color = dummyColor;
+            GUI.color = originalColor;
 
             if (mData.HasNodeType(NodeAction.NodeAction_Type.NEXUS)) //nexus node with a quest objective
               GUI.DrawTexture(mRectangleNexusQuest, mTextureNexusQuest); //render teleport stone
@@ -143,7 +143,7 @@ public class Node : IDrawable, IDynamicData
               GUI.DrawTexture(mRectangleEnemy, mTextureEnemy); //render enemy marker node
             else
               GUI.DrawTexture(mRectangleNode, mTextureNode);
-            GUI.color = dummyColor;
+            GUI.color = originalColor;
 
           }
 
@@ -380,28 +380,28 @@ public class Node : IDrawable, IDynamicData
         /// </summary>
         public void Update(Vector2 offset)
         {
-          bool dummyBool = mInside;
+          bool wasInside = mInside;
 
           mInside = mRectangleNode.Contains(GameManager.Instance.MousePosition + offset);
-          if (dummyBool && !mInside)
+          if (wasInside && !mInside)
           {
             GameManager.Instance.Tooltip.Remove();
           }
-          else if (!dummyBool && mInside)
+          else if (!wasInside && mInside)
           {
-            string whiteSpace;
+            string text;
 
-            if (mData.HasNodeType(NodeAction.NodeAction_Type.GUARDIANMONSTER, out whiteSpace))
+            if (mData.HasNodeType(NodeAction.NodeAction_Type.GUARDIANMONSTER, out text))
             {
-              GameManager.Instance.Tooltip.New(whiteSpace, Color.black, false);
+              GameManager.Instance.Tooltip.New(text, Color.black, false);
             }
-            else if (mData.HasNodeType(NodeAction.NodeAction_Type.STARTBATTLE, out whiteSpace))
+            else if (mData.HasNodeType(NodeAction.NodeAction_Type.STARTBATTLE, out text))
             {
-              GameManager.Instance.Tooltip.New(whiteSpace, Color.black, false);
+              GameManager.Instance.Tooltip.New(text, Color.black, false);
             }
-            else if (mData.HasNodeType(NodeAction.NodeAction_Type.NEXUS, out whiteSpace))//out teleport tag
+            else if (mData.HasNodeType(NodeAction.NodeAction_Type.NEXUS, out text))//out teleport tag
             {
-              GameManager.Instance.Tooltip.New(whiteSpace, Color.black, false);
+              GameManager.Instance.Tooltip.New(text, Color.black, false);
             }
           }
 
