@@ -319,10 +319,9 @@ public class Node : IDrawable, IDynamicData
 
 
           //Compare with the node without path
-          Vector3 currentPos = destinationNode;
           Vector2 up = new Vector2(0.0f, -1.0f);
 
-          angle = Vector3.Angle(currentPos, up);
+          angle = Vector3.Angle(destinationNode, up);
 
           if (angle < UpAngleLimit)
             AddDirection(Direction.Up, new Pair<Node, float>(node, angle));
@@ -490,9 +489,7 @@ public class Node : IDrawable, IDynamicData
         /// <param name="texture"></param>
         public void AddGuardian(string battleId, Texture2D texture)
         {
-          Guardian guardian = new Guardian(battleId, this, texture);
-
-          mGuardian = guardian;
+          mGuardian = new Guardian(battleId, this, texture);
         }
 
         /// <summary>

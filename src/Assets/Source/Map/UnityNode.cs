@@ -230,10 +230,9 @@ public class UnityNode : BaseUnityNode
 			dirVec = path.bezierPath.waypoints [path.bezierPath.waypoints.Length - 2].Position - GetPosition ();
 		}
 		
-		Vector3 endPoint = dirVec;
 		Vector2 upDownVector = new Vector2 (0, 1);
 		
-		angle = Vector3.Angle (endPoint, upDownVector);
+		angle = Vector3.Angle (dirVec, upDownVector);
 		
 		if (angle < UpAngleLimit)
 		{
@@ -305,10 +304,9 @@ public class UnityNode : BaseUnityNode
 				dirVec = nodePath.bezierPath.waypoints [nodePath.bezierPath.waypoints.Length - 2].Position - GetPosition ();
 			}			
 			
-			Vector3 endPoint = dirVec;
 			Vector2 upDownVector = new Vector2 (0, 1);
 			
-			f = Vector3.Angle (endPoint, upDownVector);
+			f = Vector3.Angle (dirVec, upDownVector);
 			
 			if (f < UpAngleLimit)
 			{
@@ -608,8 +606,7 @@ public class UnityNode : BaseUnityNode
 				{
 					hadGuardian = true;
 					GameObject prefab = Instantiate(Resources.Load("VFX_EnemyRespawn")) as GameObject;
-					Vector3 position = base.transform.position;
-					prefab.transform.position = position;
+					prefab.transform.position = base.transform.position;
 				}
 				else
 				{

@@ -207,7 +207,6 @@ public class NodeAction : ActionHolder<NodeAction.NodeAction_Type, NodeEvent>
 
 	public bool isActivated ()
 	{
-		bool actionActive = true;
 		Debug.Log ("Test Type " + Type.ToString ());
 		switch (Type)
 		{
@@ -250,7 +249,7 @@ public class NodeAction : ActionHolder<NodeAction.NodeAction_Type, NodeEvent>
 				return Manager<NodeData, NodeManager>.Instance.Get(mOwner.mOwner.Id).mGuardian != null;
 		
 			case NodeAction_Type.SETHIDDEN:
-            return Manager<NodeData, NodeManager>.Instance.Get(mOwner.mOwner.Id).IsHidden == actionActive;
+            return Manager<NodeData, NodeManager>.Instance.Get(mOwner.mOwner.Id).IsHidden;
 
 		default:
 			return false;

@@ -86,7 +86,7 @@ public class PathData : IData<Path>
 
 				while (increment < 1 + interval)
 				{
-					KPoint = (Vector3)Bezier.QBlerp(Manager<NodeData, NodeManager>.Instance.GetData(mNodesId[0]).Position, mBezierPoint, Manager<NodeData, NodeManager>.Instance.GetData(mNodesId[1]).Position, increment);
+					KPoint = Bezier.QBlerp(Manager<NodeData, NodeManager>.Instance.GetData(mNodesId[0]).Position, mBezierPoint, Manager<NodeData, NodeManager>.Instance.GetData(mNodesId[1]).Position, increment);
 					KPoint.x = Mathf.Round(KPoint.x);
 					KPoint.y = Mathf.Round(KPoint.y);
 
