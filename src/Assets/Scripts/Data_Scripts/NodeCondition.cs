@@ -84,13 +84,13 @@ public class NodeCondition : LocalCondition<NodeEvent>
         {
             if (mOwner.mNodeAction.Type == NodeAction.NodeAction_Type.GUARDIANMONSTER)
             {
-                BattleLog mBattleLog = LevelManager.Instance.Player.BattleLogs.Get(mOwner.mNodeAction.Params[0]);
+                BattleLog battleLog = LevelManager.Instance.Player.BattleLogs.Get(mOwner.mNodeAction.Params[0]);
 
                 // hardcoded, hidden monster should be activate only by a kill guardian monster
-                Node curNodeData = Manager<NodeData, NodeManager>.Instance.Get(mOwner.mOwner.Id);
-                if (curNodeData.Guardian == null)
+                Node curNode = Manager<NodeData, NodeManager>.Instance.Get(mOwner.mOwner.Id);
+                if (curNode.Guardian == null)
                 {
-                    if (mBattleLog == null || (mBattleLog != null && !mBattleLog.HasWin))
+                    if (battleLog == null || (battleLog != null && !battleLog.HasWin))
                     { return true; }
                 }
             }
@@ -105,8 +105,8 @@ public class NodeCondition : LocalCondition<NodeEvent>
                     case NodeConditionType.QUESTISNOTARCHIVED:
                     case NodeConditionType.QUESTISFINISHED:
                     case NodeConditionType.QUESTNOTSTARTED:
-                        BattleLog mBattleLog = LevelManager.Instance.Player.BattleLogs.Get(mOwner.mNodeAction.Params[0]);
-                        if (mBattleLog == null || (mBattleLog != null && !mBattleLog.HasWin))
+                        BattleLog battleLog = LevelManager.Instance.Player.BattleLogs.Get(mOwner.mNodeAction.Params[0]);
+                        if (battleLog == null || (battleLog != null && !battleLog.HasWin))
                         { return true; }
                         return false;
                 }

@@ -304,10 +304,10 @@ public class NodeAction : ActionHolder<NodeAction.NodeAction_Type, NodeEvent>
 		{
 			Type = (NodeAction_Type) XMLHelper.QueryIntAttribute(element, "id");
 
-			XmlNodeList conditions = element.SelectNodes("param");
+			XmlNodeList paramElementList = element.SelectNodes("param");
 			mParams = new List<string>();
-			for (int i = 0; i < conditions.Count; i++)
-				mParams.Add(XMLHelper.QueryAttribute (conditions[i] as XmlElement, "value"));
+			for (int i = 0; i < paramElementList.Count; i++)
+				mParams.Add(XMLHelper.QueryAttribute (paramElementList[i] as XmlElement, "value"));
 
 			if (Type == NodeAction_Type.ONECONVERSATION || Type == NodeAction_Type.ONECONVERSATIONWTQUESTMARK)
 			{

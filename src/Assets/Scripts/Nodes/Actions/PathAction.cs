@@ -27,11 +27,11 @@ public class PathAction : ActionHolder<PathAction.PathAction_Type, PathEvent>
 		{
 			Type = (PathAction_Type) XMLHelper.QueryIntAttribute(element, "id");
 			
-			XmlNodeList conditions = element.SelectNodes("param");
+			XmlNodeList paramElementList = element.SelectNodes("param");
 
 			mParams = new List<string>();
-			for (int i = 0; i < conditions.Count; i++)
-				mParams.Add(XMLHelper.QueryAttribute (conditions[i] as XmlElement, "value"));
+			for (int i = 0; i < paramElementList.Count; i++)
+				mParams.Add(XMLHelper.QueryAttribute (paramElementList[i] as XmlElement, "value"));
 
 		}
 		catch (Exception)

@@ -62,11 +62,11 @@ public class NPCData : IData<NPC>
 			
 			mWares = new List<string>();
 			mWaresUses = new List<string>();
-			XmlNodeList effects = element.SelectNodes("object");
-			for (int i = 0; i < effects.Count; i++)
+			XmlNodeList wareElements = element.SelectNodes("object");
+			for (int i = 0; i < wareElements.Count; i++)
 			{
-				mWares.Add(XMLHelper.QueryAttribute(effects[i] as XmlElement, "id"));
-				mWaresUses.Add((effects[i] as XmlElement).GetAttribute("totalUse"));
+				mWares.Add(XMLHelper.QueryAttribute(wareElements[i] as XmlElement, "id"));
+				mWaresUses.Add((wareElements[i] as XmlElement).GetAttribute("totalUse"));
 				
 				if (mWaresUses[i] == null || mWaresUses[i] == string.Empty)
 				{
