@@ -207,7 +207,6 @@ public class NodeAction : ActionHolder<NodeAction.NodeAction_Type, NodeEvent>
 
 	public bool isActivated ()
 	{
-		bool actionActive = true;
 		Debug.Log ("Test Type " + Type.ToString ());
 		switch (Type)
 		{
@@ -250,7 +249,7 @@ public class NodeAction : ActionHolder<NodeAction.NodeAction_Type, NodeEvent>
 				return Manager<NodeData, NodeManager>.Instance.Get(mOwner.mOwner.Id).mGuardian != null;
 		
 			case NodeAction_Type.SETHIDDEN:
-            return Manager<NodeData, NodeManager>.Instance.Get(mOwner.mOwner.Id).IsHidden == actionActive;
+            return Manager<NodeData, NodeManager>.Instance.Get(mOwner.mOwner.Id).IsHidden;
 
 		default:
 			return false;
@@ -305,10 +304,10 @@ public class NodeAction : ActionHolder<NodeAction.NodeAction_Type, NodeEvent>
 		{
 			Type = (NodeAction_Type) XMLHelper.QueryIntAttribute(element, "id");
 
-			XmlNodeList conditions = element.SelectNodes("param");
+			XmlNodeList paramElementList = element.SelectNodes("param");
 			mParams = new List<string>();
-			for (int i = 0; i < conditions.Count; i++)
-				mParams.Add(XMLHelper.QueryAttribute (conditions[i] as XmlElement, "value"));
+			for (int i = 0; i < paramElementList.Count; i++)
+				mParams.Add(XMLHelper.QueryAttribute (paramElementList[i] as XmlElement, "value"));
 
 			if (Type == NodeAction_Type.ONECONVERSATION || Type == NodeAction_Type.ONECONVERSATIONWTQUESTMARK)
 			{
