@@ -92,7 +92,7 @@ public abstract class Condition<ConditionOwner> : ICondition
         return true;
     }
 
-    public static bool isQuestInLog(string questID)
+    public static bool isQuestNotInLog(string questID)
     {
         string[] SubQuests = questID.Split('|');
 

@@ -57,7 +57,7 @@ public class ConversationRootCondition : LocalCondition<ConversationData> , ICon
                 return isQuest(mParams[0], QuestStatusType.FINISHED);
 
             case ConversationRConditionType.QUESTNOTSTARTED:
-                return isQuestInLog(mParams[0]);
+                return isQuestNotInLog(mParams[0]);
 
             case ConversationRConditionType.QUESTISARCHIVED:
                 return isQuest(mParams[0], QuestStatusType.ARCHIVED);

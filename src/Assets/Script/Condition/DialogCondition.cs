@@ -65,7 +65,7 @@ public class DialogCondition : LocalCondition<ChoiceData>, ICondition
                 return isQuest(mParams[0], QuestStatusType.FINISHED);
 
             case DialogConditionType.QUESTNOTSTARTED:
-                return isQuestInLog(mParams[0]);
+                return isQuestNotInLog(mParams[0]);
 
             case DialogConditionType.QUESTISARCHIVED:
                 return isQuest(mParams[0], QuestStatusType.ARCHIVED);

@@ -72,7 +72,7 @@ public class NexusActionCondition : LocalCondition<NexusAction>, ICondition
                 return isQuest(mParams[0], QuestStatusType.FINISHED);
             //@ADDACTIONWITHQUESTNOTINPLAYERLOG
             case NexusActionConditionType.QUESTNOTSTARTED:
-                return isQuestInLog(mParams[0]);
+                return isQuestNotInLog(mParams[0]);
             //@ADDACTIONWITHCONVERSATIONISARCHIVED
             case NexusActionConditionType.CONVERSATIONISARCHIVED:
                 return isConversation(mParams[0]);

@@ -77,7 +77,7 @@ public class NexusCondition : LocalCondition<NexusLocationData>, ICondition
                 return isQuest(mParams[0], QuestStatusType.FINISHED);
 
             case NexusConditionType.QUESTNOTSTARTED:
-                return isQuestInLog(mParams[0]);
+                return isQuestNotInLog(mParams[0]);
 
             case NexusConditionType.CONVERSATIONISARCHIVED:
                 return isConversation(mParams[0]);

@@ -54,7 +54,7 @@ public class NodeCondition : LocalCondition<NodeEvent>
             case NodeConditionType.QUESTISFINISHED:
                 return isQuest(mParams[0], QuestStatusType.FINISHED);
             case NodeConditionType.QUESTNOTSTARTED:
-                return isQuestInLog(mParams[0]);
+                return isQuestNotInLog(mParams[0]);
             case NodeConditionType.ACTIVATEXTIMES:
                 return isXTimes(int.Parse(mParams[0]), mOwner.GetId());
             case NodeConditionType.CONVERSATIONISARCHIVED:

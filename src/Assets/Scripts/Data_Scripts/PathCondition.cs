@@ -51,7 +51,7 @@ public class PathCondition : LocalCondition<PathEvent>
             case PathConditionType.QUESTISFINISHED:
                 return isQuest(mParams[0], QuestStatusType.FINISHED);
             case PathConditionType.QUESTNOTSTARTED:
-                return isQuestInLog(mParams[0]);
+                return isQuestNotInLog(mParams[0]);
             case PathConditionType.ACTIVATEXTIMES:
                 return isXTimes(int.Parse(mParams[0]), GetId());
             case PathConditionType.CONVERSATIONISARCHIVED:
