@@ -43,9 +43,9 @@ public class QuestCondition : EventCondition<Quest>
         switch (mType)
         {
             case QuestConditionType.GATHERPC:
-                Inventory mInventory = LevelManager.Instance.Player.mInventory;
+                Inventory inventory = LevelManager.Instance.Player.mInventory;
                 int numOfCards = int.Parse(mParams[0]);
-                if (mInventory.GetNumOfPCType(mParams[1]) >= numOfCards)
+                if (inventory.GetNumOfPCType(mParams[1]) >= numOfCards)
                 {
                     mIsComplete = true;
                     return true;
@@ -66,8 +66,8 @@ public class QuestCondition : EventCondition<Quest>
                 }
                 break;
             case QuestConditionType.WINBATTLE:
-                BattleLog mBattleLog = LevelManager.Instance.Player.BattleLogs.Get(mParams[0]);
-                if (mBattleLog != null && mBattleLog.HasWin)
+                BattleLog battleLog = LevelManager.Instance.Player.BattleLogs.Get(mParams[0]);
+                if (battleLog != null && battleLog.HasWin)
                 {
                     mIsComplete = true;
                     return true;
@@ -82,9 +82,9 @@ public class QuestCondition : EventCondition<Quest>
         switch (mType)
         {
             case QuestConditionType.GATHERPC:
-                Inventory mInventory = sender as Inventory;
+                Inventory inventory = sender as Inventory;
                 int numOfCards = int.Parse(mParams[0]);
-                if (mInventory.GetNumOfPCType(mParams[1]) >= numOfCards)
+                if (inventory.GetNumOfPCType(mParams[1]) >= numOfCards)
                 {
                     mIsComplete = true;
                     mOwner.CheckForCompletion();
@@ -95,8 +95,8 @@ public class QuestCondition : EventCondition<Quest>
                 mOwner.CheckForCompletion();
                 break;
             case QuestConditionType.TALKTO:
-                NexusLocation mNexusLocation = sender as NexusLocation;
-                if (mNexusLocation.Data.NpcId == mParams[0])
+                NexusLocation nexusLocation = sender as NexusLocation;
+                if (nexusLocation.Data.NpcId == mParams[0])
                 {
                     mIsComplete = true;
                     mOwner.CheckForCompletion();
@@ -116,17 +116,17 @@ public class QuestCondition : EventCondition<Quest>
         switch (mType)
         {
             case QuestConditionType.GATHERPC:
-                Inventory mInventory = LevelManager.Instance.Player.mInventory;
-                mInventory.emHandler += new Inventory.ExternalMsgHandler(this.ManageEventBroadcast);
+                Inventory inventory = LevelManager.Instance.Player.mInventory;
+                inventory.emHandler += new Inventory.ExternalMsgHandler(this.ManageEventBroadcast);
                 break;
             case QuestConditionType.TRAVELTONEXUS:
                 Manager<NexusData, NexusManager>.Instance.Get(mParams[0]).emHandler += new Nexus.ExternalMsgHandler(ManageEventBroadcast);
                 break;
             case QuestConditionType.TALKTO:
-                NexusLocationData mNexusLocationData = Manager<NexusData, NexusManager>.Instance.GetNexusLocationDataByNPCID(mParams[0]);
-                NexusLocation mNexusLocation = Manager<NexusData, NexusManager>.Instance.Get(mNexusLocationData.OwnerId)
-                                                            .Locations[mNexusLocationData.Id];
-                mNexusLocation.emHandler += new NexusLocation.ExternalMsgHandler(ManageEventBroadcast);
+                NexusLocationData nexusLocationData = Manager<NexusData, NexusManager>.Instance.GetNexusLocationDataByNPCID(mParams[0]);
+                NexusLocation nexusLocation = Manager<NexusData, NexusManager>.Instance.Get(nexusLocationData.OwnerId)
+                                                            .Locations[nexusLocationData.Id];
+                nexusLocation.emHandler += new NexusLocation.ExternalMsgHandler(ManageEventBroadcast);
                 break;
             case QuestConditionType.WINBATTLE:
                 LevelManager.Instance.Player.BattleLogs.Add(mParams[0],
@@ -142,23 +142,23 @@ public class QuestCondition : EventCondition<Quest>
         switch (mType)
         {
             case QuestConditionType.GATHERPC:
-                Inventory mInventory = LevelManager.Instance.Player.mInventory;
-                mInventory.emHandler -= new Inventory.ExternalMsgHandler(this.ManageEventBroadcast);
+                Inventory inventory = LevelManager.Instance.Player.mInventory;
+                inventory.emHandler -= new Inventory.ExternalMsgHandler(this.ManageEventBroadcast);
                 break;
             case QuestConditionType.TRAVELTONEXUS:
                 Manager<NexusData, NexusManager>.Instance.Get(mParams[0]).emHandler -= new Nexus.ExternalMsgHandler(ManageEventBroadcast);
                 break;
             case QuestConditionType.TALKTO:
-                NexusLocationData mNexusLocationData = Manager<NexusData, NexusManager>.Instance.GetNexusLocationDataByNPCID(mParams[0]);
-                NexusLocation mNexusLocation = Manager<NexusData, NexusManager>.Instance.Get(mNexusLocationData.OwnerId)
-                                                            .Locations[mNexusLocationData.Id];
-                if (mNexusLocation != null) //Usefull when the nexus have change its content to another session
-                { mNexusLocation.emHandler -= new NexusLocation.ExternalMsgHandler(ManageEventBroadcast); }
+                NexusLocationData nexusLocationData = Manager<NexusData, NexusManager>.Instance.GetNexusLocationDataByNPCID(mParams[0]);
+                NexusLocation nexusLocation = Manager<NexusData, NexusManager>.Instance.Get(nexusLocationData.OwnerId)
+                                                            .Locations[nexusLocationData.Id];
+                if (nexusLocation != null) //Usefull when the nexus have change its content to another session
+                { nexusLocation.emHandler -= new NexusLocation.ExternalMsgHandler(ManageEventBroadcast); }
                 break;
             case QuestConditionType.WINBATTLE:
-                BattleLog mBattleLog = LevelManager.Instance.Player.BattleLogs.Get(mParams[0]);
-                if (mBattleLog != null) //Usefull when the game has no log of this battle
-                { mBattleLog.OnWin -= new EventHandler(ManageEventBroadcast); }
+                BattleLog battleLog = LevelManager.Instance.Player.BattleLogs.Get(mParams[0]);
+                if (battleLog != null) //Usefull when the game has no log of this battle
+                { battleLog.OnWin -= new EventHandler(ManageEventBroadcast); }
                 break;
         }
     }
@@ -168,9 +168,9 @@ public class QuestCondition : EventCondition<Quest>
         switch (mType)
         {
             case QuestConditionType.GATHERPC:
-                PowerCardBase mPowerCard = Manager<PowerCardBase, PowercardManager>.Instance.Get(Params[1]).Clone();
+                PowerCardBase powerCard = Manager<PowerCardBase, PowercardManager>.Instance.Get(Params[1]).Clone();
                 
-                if (mPowerCard.Type == PowerCardType.Ally)
+                if (powerCard.Type == PowerCardType.Ally)
                 { return string.Format("Recruit {0}", Manager<PowerCardBase, PowercardManager>.Instance.Get(mParams[1]).FullName); }
                 else
                 { return string.Format("Find {0} {1}", mParams[0], Manager<PowerCardBase, PowercardManager>.Instance.Get(mParams[1]).FullName); }
