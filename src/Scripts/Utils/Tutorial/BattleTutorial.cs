@@ -25,10 +25,10 @@ public class BattleTutorial : Tutorial
         yield return null;
     }
 
-    public void SetStartingCards(Halfboard[] mHalfBoards)
+    public void SetStartingCards(Halfboard[] halfBoards)
     {
-        mHalfBoards[0].PreSetPokerblitzCards(PresetDeck(playerCards));
-        mHalfBoards[1].PreSetPokerblitzCards(PresetDeck(enemyCards));
+        halfBoards[0].PreSetPokerblitzCards(PresetDeck(playerCards));
+        halfBoards[1].PreSetPokerblitzCards(PresetDeck(enemyCards));
     }
 
     Deck PresetDeck(CardValue[] cards)

@@ -236,36 +236,36 @@ public class ChestTutorial : Tutorial
         yield return true;
     }
 
-    public void SetStartingCards(Halfboard[] mHalfBoards)
+    public void SetStartingCards(Halfboard[] halfBoards)
     {
-        Deck Tutorial1 = new Deck();
+        Deck deck = new Deck();
 
-        Tutorial1.CardList[0].SetCardValue(12, 1);
-        Tutorial1.CardList[7].SetCardValue(2, 2);
-        Tutorial1.CardList[13].SetCardValue(11, 2);
-        Tutorial1.CardList[18].SetCardValue(2, 0);
-        Tutorial1.CardList[22].SetCardValue(11, 1);
-        Tutorial1.CardList[25].SetCardValue(4, 3);
-        Tutorial1.CardList[27].SetCardValue(5, 0);
+        deck.CardList[0].SetCardValue(12, 1);
+        deck.CardList[7].SetCardValue(2, 2);
+        deck.CardList[13].SetCardValue(11, 2);
+        deck.CardList[18].SetCardValue(2, 0);
+        deck.CardList[22].SetCardValue(11, 1);
+        deck.CardList[25].SetCardValue(4, 3);
+        deck.CardList[27].SetCardValue(5, 0);
 
-        mHalfBoards[0].PreSetPokerblitzCards(Tutorial1);
+        halfBoards[0].PreSetPokerblitzCards(deck);
 
-        Tutorial1 = new Deck();
+        deck = new Deck();
 
-        Tutorial1.CardList[0].SetCardValue(8, 3);
-        Tutorial1.CardList[7].SetCardValue(5, 0);
-        Tutorial1.CardList[13].SetCardValue(12, 3);
-        Tutorial1.CardList[18].SetCardValue(5, 3);
-        Tutorial1.CardList[22].SetCardValue(10, 2);
-        Tutorial1.CardList[25].SetCardValue(9, 3);
-        Tutorial1.CardList[27].SetCardValue(10, 3);
+        deck.CardList[0].SetCardValue(8, 3);
+        deck.CardList[7].SetCardValue(5, 0);
+        deck.CardList[13].SetCardValue(12, 3);
+        deck.CardList[18].SetCardValue(5, 3);
+        deck.CardList[22].SetCardValue(10, 2);
+        deck.CardList[25].SetCardValue(9, 3);
+        deck.CardList[27].SetCardValue(10, 3);
 
-        mHalfBoards[1].PreSetPokerblitzCards(Tutorial1);
+        halfBoards[1].PreSetPokerblitzCards(deck);
     }
 
-    protected void SetText(TextFieldMesh mText, string textId)
+    protected void SetText(TextFieldMesh textField, string textId)
     {
-        mText.gameObject.active = true;
-        mText.Text = StringTable.Instance.GetString(textId);
+        textField.gameObject.active = true;
+        textField.Text = StringTable.Instance.GetString(textId);
     }
 }
