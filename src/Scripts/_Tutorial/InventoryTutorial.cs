@@ -19,14 +19,13 @@ public class InventoryTutorial : Tutorial
        if(i==2)
 	   {
 		LevelManager.Instance.ChangeSubState(typeof(LevelManager_SubState_Inventory));
-		Renderer[] gs = list[i].gameObject.GetComponentsInChildren<Renderer>(true);
-		int targets = gs.Length;
-		for (int j = 0; j<targets; j++) 
+		Renderer[] renderers = list[i].gameObject.GetComponentsInChildren<Renderer>(true);
+		for (int j = 0; j<renderers.Length; j++) 
 		{
-			Renderer ta = gs[j];
-			if (ta.sharedMaterial.shader.name.Contains("Additive"))
+			Renderer childRenderer = renderers[j];
+			if (childRenderer.sharedMaterial.shader.name.Contains("Additive"))
 			{
-				ta.material.renderQueue = 4000;			
+				childRenderer.material.renderQueue = 4000;			
 			}
 		}
       }

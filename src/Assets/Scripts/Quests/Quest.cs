@@ -607,9 +607,9 @@ public class Quest
 	
 	public void GiveLoot()
 	{
-		foreach (Loot tLO in mLootList)
+		foreach (Loot loot in mLootList)
 		{
-			ActionHolder<QuestAction.QuestAction_Type, Quest>.AddPowerCard(tLO.ID, tLO.Uses);
+			ActionHolder<QuestAction.QuestAction_Type, Quest>.AddPowerCard(loot.ID, loot.Uses);
 		}
 	}
 	
