@@ -67,12 +67,12 @@ public class QuestLogPopup : IPopUp
 		this.hexFinishColor = ((int)(finishColor.r * 255f)).ToString("X2") + ((int)(finishColor.g * 255f)).ToString("X2") + ((int)(finishColor.b * 255f)).ToString("X2");
 		this.hexArchivedColor = ((int)(archivedColor.r * 255f)).ToString("X2") + ((int)(archivedColor.g * 255f)).ToString("X2") + ((int)(archivedColor.b * 255f)).ToString("X2");
 		
-		this.SetGameobject(ref this.questSummaryGo, "Quest Summary GO", new string[] { "Scrollview Quest Summary", "Items" });
-		this.SetComponent<TextFieldMesh>(out this.questTitle, "titleText", new string[0]);
-		this.SetComponent<TextFieldMesh>(out this.questSummary, "QuestSummary", new string[] { "Scrollview Quest Summary", "Items", "Quest Summary GO" });
-		this.SetComponent<GUIButton>(out this.closeButton, "Ok Button", new string[0]);
-		this.SetComponent<TextMesh>(out this.status, "STATUS_active_done", new string[] { "Items", "Status_text" });
-		this.SetComponent<TextMesh>(out this.statusShadow, "STATUS_active_done_shadow", new string[] { "Items", "Status_text", "STATUS_active_done" });
+		this.SetGameobject(ref this.questSummaryGo, "Quest Summary GO", "Scrollview Quest Summary", "Items");
+		this.SetComponent(out this.questTitle, "titleText");
+		this.SetComponent(out this.questSummary, "QuestSummary", "Scrollview Quest Summary", "Items", "Quest Summary GO");
+		this.SetComponent(out this.closeButton, "Ok Button");
+		this.SetComponent(out this.status, "STATUS_active_done", "Items", "Status_text");
+		this.SetComponent(out this.statusShadow, "STATUS_active_done_shadow", "Items", "Status_text", "STATUS_active_done");
 		
 		this.mode = MODE_ACTIVE;
 		this.mCurrentQuestIndex = 0;
@@ -364,8 +364,8 @@ public class QuestLogPopup : IPopUp
 	
 	public void SetArrowToIndex(int index, bool setQuest)
 	{
-		int pageIndex = (int)Mathf.Floor((float)(index / 4));
-		int questIndex = (int)Mathf.Floor((float)(index % 4));
+		int pageIndex = (int)Mathf.Floor(index / 4);
+		int questIndex = (int)Mathf.Floor(index % 4);
 		Debug.Log("index " + index);
 		Debug.Log("pageIndex " + pageIndex);
 		Debug.Log("questIndex " + questIndex);
@@ -393,7 +393,7 @@ public class QuestLogPopup : IPopUp
 			int newIndex = this.mCurrentQuestIndex + (down ? 1 : -1);
 			if(newIndex >= 0 && newIndex < this.GetCurrentQuestCount())
 			{
-				int newPage = (int)Mathf.Floor((float)(newIndex / 4));
+				int newPage = (int)Mathf.Floor(newIndex / 4);
 				return newPage == this.mCurrentQuestPage;
 			}
 			return false;
