@@ -177,7 +177,7 @@ public class ChestTutorial : Tutorial
 
                         for (int i = 0; i < 7; ++i)
                         {
-                            if (mOuter.HalfBoards[0].GetCardStack()[i].GetAttackHand().Count == 5)
+                            if (mOuter.HalfBoards[0].GetCardStack()[i].GetAttackHand().Count == AttackHand.MaxCards)
                             {   
                                 SetupSuggestedFlow(new CardValue(2, 0), mOuter.HalfBoards[0].GetCardStack()[i]);
                                 mAttackHandTimer = mOuter.HalfBoards[0].GetCardStack()[i].GetAttackHand();
