@@ -14,19 +14,19 @@ public class QuestListElement : MonoBehaviour
 		mQuestData = quest;
 		mOwner = owner;
 	
-		string temp = StringTable.Instance.GetString(mQuestData.Name);
-		if (temp.Length < 20)
+		string title = StringTable.Instance.GetString(mQuestData.Name);
+		if (title.Length < 20)
 		{
-			mTitle1.text = temp;
+			mTitle1.text = title;
 		}
 		else
 		{
-			string[] tempArr = temp.Split(' ');
+			string[] words = title.Split(' ');
 			int parseLength = 0;
 			int parseLocation = -1;
-			for (int i = 0; i < tempArr.Length; i++) //First Loop determines where the split should be
+			for (int i = 0; i < words.Length; i++) //First Loop determines where the split should be
 			{
-				parseLength += tempArr[i].Length+1;//Add in one for the spaces.
+				parseLength += words[i].Length+1;//Add in one for the spaces.
 				if (parseLength > 20)
 				{
 					parseLocation = i-1;
@@ -38,11 +38,11 @@ public class QuestListElement : MonoBehaviour
 			string part2 = string.Empty;
 			for (int j = 0; j <= parseLocation; j++)
 			{
-				part1+= tempArr[j] + " ";
+				part1+= words[j] + " ";
 			}
-			for (int j = parseLocation+1; j < tempArr.Length; j++)
+			for (int j = parseLocation+1; j < words.Length; j++)
 			{
-				part2+= tempArr[j] + " ";
+				part2+= words[j] + " ";
 			}
 			mTitle1.text = part1;
 			mTitle2.text = part2;
