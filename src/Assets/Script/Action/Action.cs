@@ -116,8 +116,7 @@ public abstract class Action
             {
                 if (HasActionType(type, actions[i], Args))
                 {
-                    ActionType action = actions[i];
-                    id = action.Params[0];
+                    id = actions[i].Params[0];
                     return true;
                 }
             }
