@@ -1,4 +1,4 @@
-// Stand-in for iTween (a Unity tweening plugin, its 1.x API), written for this project: the tweens that the project calls,
+// Stand-in for iTween (a Unity tweening plugin, its 1.x API and the 2.x FadeTo), written for this project: the tweens that the project calls,
 // run over frames by an iTween component on the target (applied at once when time and delay are 0).
 using System;
 using System.Collections.Generic;
@@ -15,6 +15,7 @@ public class iTween : MonoBehaviour
 	Action<float> mApply;
 
 	public static void fadeTo(GameObject target, float? fadeTime, float? delay, float? alpha) { fadeTo(target, fadeTime, delay, alpha, null); }
+	public static void FadeTo(GameObject target, float alpha, float time) { fadeTo(target, time, null, alpha); }
 	public static void fadeTo(GameObject target, float? fadeTime, float? delay, float? alpha, EasingType? transition)
 	{
 		float to = alpha ?? 0f;

@@ -476,7 +476,7 @@ public class SlideMaster : MonoBehaviour
 									}
 								}
 								
-								iTween2.FadeTo(go, 1, 0.5f);
+								iTween.FadeTo(go, 1, 0.5f);
 							}
 						}
 						else
