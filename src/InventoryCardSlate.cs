@@ -249,7 +249,7 @@ public class InventoryCardSlate : MonoBehaviour
         {
             PowerCardObject pwCard = mCardGO.GetComponentInChildren<PowerCardObject>();
 
-            mOwner.AddCard2FirstDeckSlot((InventoryItems)pwCard.mPowerCardBaseRef);
+            mOwner.AddCard2FirstDeckSlot(pwCard.mPowerCardBaseRef);
 
             if (LevelManager.Instance.isInTutorial)
             {

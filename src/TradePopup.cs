@@ -132,7 +132,7 @@ public class TradePopup : BaseInvTradePopUp
         foreach (string str in this.trader.Data.Wares)
         {
             PowerCardBase info = Manager<PowerCardBase, PowercardManager>.Instance.Get(str);
-            this.traderDeck.AddCard(this.NewCard((InventoryItems)info));
+            this.traderDeck.AddCard(this.NewCard(info));
         }
     }
 	
