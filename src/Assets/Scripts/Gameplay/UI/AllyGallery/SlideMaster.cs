@@ -458,16 +458,13 @@ public class SlideMaster : MonoBehaviour
 							
 							if(useFade)
 							{
-								Renderer ren;
 								float fadeAmnt = 0f;
 								Renderer[] rendererPool = go.GetComponentsInChildren<Renderer>(true);
 								foreach (Renderer r in rendererPool)
 								{
-									ren = r;
-										
-									if (ren != null && ren.sharedMaterial != null)
+									if (r != null && r.sharedMaterial != null)
 									{
-										foreach(Material m in ren.materials)
+										foreach(Material m in r.materials)
 										{
 											Color c = m.color;
 											c.a = fadeAmnt;
