@@ -152,7 +152,7 @@ public class InventoryCard : MonoBehaviour {
 			}
 			return false;
 		case InventoryPosition.DECK:
-			if(from == InventoryPosition.INVENTORY && item.card is PowerCard && !item.isEquipped && (parent as InventoryPopup).deck.cards.Count < 8){
+			if(from == InventoryPosition.INVENTORY && item.card is PowerCard && !item.isEquipped && (parent as InventoryPopup).deck.cards.Count < Inventory.DECK_SIZE){
 				return true;
 			}
 			return false;

@@ -699,7 +699,7 @@ public class TradeInventory : IPopUp
 	
 	private void CreateDeckInterface()
 	{
-		for(int i = 0; i < 8; i ++)
+		for(int i = 0; i < Inventory.DECK_SIZE; i ++)
 		{
 			GameObject deckslot = Instantiate(mDeckSlatePrefab) as GameObject;
 			deckslot.transform.parent = mDeckParent.transform;
