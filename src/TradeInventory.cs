@@ -281,39 +281,39 @@ public class TradeInventory : IPopUp
 		// Fill in the first 5 sliders's content: BLESSINGS, SECRETS, ALLIES, QUESTS, TROPHIES
 		foreach (InventoryItems item in mPlayerInventory.mCurrentItems[PowerCardType.Blessing])
 		{
-			mPlayerSortedInventory[mSliderCategory[0]].Add(item);
+			mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.BLESSING]].Add(item);
 			
 			//new blessings goes into new category
 			if(item.IsNew)	
 			{
-				mPlayerSortedInventory[mSliderCategory[18]].Add(item);				
+				mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.ALLCARDS]].Add(item);				
 			}
 		}
 		foreach (InventoryItems item in mPlayerInventory.mCurrentItems[PowerCardType.Secret])
 		{	
 			if(item.IsNew)	
 			{
-				mPlayerSortedInventory[mSliderCategory[18]].Add(item);				
+				mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.ALLCARDS]].Add(item);				
 			}
 			
-			mPlayerSortedInventory[mSliderCategory[1]].Add(item);
+			mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.SECRET]].Add(item);
 		}
 		foreach (InventoryItems item in mPlayerInventory.mCurrentItems[PowerCardType.Ally])
 		{
 			if(item.IsNew)	
 			{
-				mPlayerSortedInventory[mSliderCategory[18]].Add(item);				
+				mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.ALLCARDS]].Add(item);				
 			}
 			
-			mPlayerSortedInventory[mSliderCategory[2]].Add(item);
+			mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.ALLY]].Add(item);
 		}
 		foreach (InventoryItems item in mPlayerInventory.mCurrentItems[PowerCardType.Quest])
 		{
-			mPlayerSortedInventory[mSliderCategory[3]].Add(item);
+			mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.QUEST]].Add(item);
 		}
 		foreach (InventoryItems item in mPlayerInventory.mCurrentItems[PowerCardType.Trophy])
 		{
-			mPlayerSortedInventory[mSliderCategory[4]].Add(item);
+			mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.TROPHY]].Add(item);
 		}
 		
 		//all sort out runic type types
@@ -321,7 +321,7 @@ public class TradeInventory : IPopUp
 		{
 			if(item.IsNew)	
 			{
-				mPlayerSortedInventory[mSliderCategory[18]].Add(item);				
+				mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.ALLCARDS]].Add(item);				
 			}
 			
 			if(mPlayerSortedInventory.ContainsKey(item.card.RunicType))
@@ -339,25 +339,25 @@ public class TradeInventory : IPopUp
 		}
 		
 		//sort the Attack & Defense types by their money costs and add to the ALL cat
-		mPlayerSortedInventory[mSliderCategory[5]].Sort(new Sort_ByCardSellValue());
-		mPlayerSortedInventory[mSliderCategory[0]].Sort(new Sort_ByCardSellValue());
-		mPlayerSortedInventory[mSliderCategory[12]].Sort(new Sort_ByCardSellValue());
-		mPlayerSortedInventory[mSliderCategory[13]].Sort(new Sort_ByCardSellValue());
-		mPlayerSortedInventory[mSliderCategory[15]].Sort(new Sort_ByCardSellValue());
-		mPlayerSortedInventory[mSliderCategory[11]].Sort(new Sort_ByCardSellValue());
-		mPlayerSortedInventory[mSliderCategory[14]].Sort(new Sort_ByCardSellValue());
-		mPlayerSortedInventory[mSliderCategory[9]].Sort(new Sort_ByCardSellValue());
-		mPlayerSortedInventory[mSliderCategory[6]].Sort(new Sort_ByCardSellValue());
-		mPlayerSortedInventory[mSliderCategory[7]].Sort(new Sort_ByCardSellValue());
-		mPlayerSortedInventory[mSliderCategory[10]].Sort(new Sort_ByCardSellValue());
-		mPlayerSortedInventory[mSliderCategory[8]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.FIRE]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.BLESSING]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.DIVINITY]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.DOOM]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.FATE]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.FEAR]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.GLORY]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.ICE]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.IRON]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.NATURE]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.POISON]].Sort(new Sort_ByCardSellValue());
+		mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.THUNDER]].Sort(new Sort_ByCardSellValue());
 		
 		//Add all RUNIC Cards into the ALL_RUNIC category
-		for(int i = 5; i <= 16; i++)
+		for(int i = (int)SliderCategory.FIRE; i <= (int)SliderCategory.MELEE; i++)
 		{
 			foreach(InventoryItems item in mPlayerSortedInventory[mSliderCategory[i]])
 			{
-				mPlayerSortedInventory[mSliderCategory[17]].Add(item);
+				mPlayerSortedInventory[mSliderCategory[(int)SliderCategory.ALLRUNIC]].Add(item);
 			}
 		}
 		
@@ -374,12 +374,12 @@ public class TradeInventory : IPopUp
 		//just simply dump in their inventory onto the respectie league using the enums
 		foreach (InventoryItems item in mNPCInventory.mCurrentItems[PowerCardType.Blessing])
 		{
-			mMerchantSortedInventory[MERCHANT + mSliderCategory[0]].Add(item);
+			mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.BLESSING]].Add(item);
 			
 			//new blessings goes into new category
 			if(item.IsNew)	
 			{
-				mMerchantSortedInventory[MERCHANT + mSliderCategory[18]].Add(item);				
+				mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.ALLCARDS]].Add(item);				
 			}
 		}
 		
@@ -387,47 +387,47 @@ public class TradeInventory : IPopUp
 		{
 			if(item.IsNew)	
 			{
-				mMerchantSortedInventory[MERCHANT + mSliderCategory[18]].Add(item);				
+				mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.ALLCARDS]].Add(item);				
 			}
 			
-			mMerchantSortedInventory[MERCHANT + mSliderCategory[1]].Add(item);
+			mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.SECRET]].Add(item);
 		}
 		
 		foreach (InventoryItems item in mNPCInventory.mCurrentItems[PowerCardType.Ally])
 		{
 			if(item.IsNew)	
 			{
-				mMerchantSortedInventory[MERCHANT + mSliderCategory[18]].Add(item);				
+				mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.ALLCARDS]].Add(item);				
 			}
 			
-			mMerchantSortedInventory[MERCHANT + mSliderCategory[2]].Add(item);
+			mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.ALLY]].Add(item);
 		}
 		
 		foreach (InventoryItems item in mNPCInventory.mCurrentItems[PowerCardType.Quest])
 		{
 			if(item.IsNew)	
 			{
-				mMerchantSortedInventory[MERCHANT + mSliderCategory[18]].Add(item);				
+				mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.ALLCARDS]].Add(item);				
 			}
 			
-			mMerchantSortedInventory[MERCHANT + mSliderCategory[3]].Add(item);
+			mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.QUEST]].Add(item);
 		}
 		
 		foreach (InventoryItems item in mNPCInventory.mCurrentItems[PowerCardType.Trophy])
 		{
 			if(item.IsNew)	
 			{
-				mMerchantSortedInventory[MERCHANT + mSliderCategory[18]].Add(item);				
+				mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.ALLCARDS]].Add(item);				
 			}
 			
-			mMerchantSortedInventory[MERCHANT + mSliderCategory[4]].Add(item);
+			mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.TROPHY]].Add(item);
 		}
 		
 		foreach (InventoryItems item in mNPCInventory.mCurrentItems[PowerCardType.Runic])
 		{
 			if(item.IsNew)	
 			{
-				mMerchantSortedInventory[MERCHANT + mSliderCategory[18]].Add(item);				
+				mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.ALLCARDS]].Add(item);				
 			}
 			
 			//addded for new runic types
@@ -446,25 +446,25 @@ public class TradeInventory : IPopUp
 		}
 		
 		//sort the Attack & Defense types by their money costs and add to the ALL cat
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[5]].Sort(new Sort_ByCardSellValue());
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[0]].Sort(new Sort_ByCardSellValue());
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[12]].Sort(new Sort_ByCardSellValue());
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[13]].Sort(new Sort_ByCardSellValue());
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[15]].Sort(new Sort_ByCardSellValue());
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[11]].Sort(new Sort_ByCardSellValue());
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[14]].Sort(new Sort_ByCardSellValue());
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[9]].Sort(new Sort_ByCardSellValue());
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[6]].Sort(new Sort_ByCardSellValue());
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[7]].Sort(new Sort_ByCardSellValue());
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[10]].Sort(new Sort_ByCardSellValue());
-		mMerchantSortedInventory[MERCHANT + mSliderCategory[8]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.FIRE]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.BLESSING]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.DIVINITY]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.DOOM]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.FATE]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.FEAR]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.GLORY]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.ICE]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.IRON]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.NATURE]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.POISON]].Sort(new Sort_ByCardSellValue());
+		mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.THUNDER]].Sort(new Sort_ByCardSellValue());
 		
 		//Add all RUNIC Cards into the ALL_RUNIC category
-		for(int i = 5; i <= 16; i++)
+		for(int i = (int)SliderCategory.FIRE; i <= (int)SliderCategory.MELEE; i++)
 		{
 			foreach(InventoryItems item in mMerchantSortedInventory[MERCHANT + mSliderCategory[i]])
 			{
-				mMerchantSortedInventory[MERCHANT + mSliderCategory[17]].Add(item);
+				mMerchantSortedInventory[MERCHANT + mSliderCategory[(int)SliderCategory.ALLRUNIC]].Add(item);
 			}
 		}
 	}
