@@ -71,27 +71,27 @@ public class QuadRenderer : MonoBehaviour {
 		Vector3 bottomLeft = Vector3.Min(topleft, bottomRight);
 		Vector3 topLeft = new Vector3(bottomLeft.x,topRight.y,topRight.z);
 		Vector3 bottomRightCorner = new Vector3(topRight.x,bottomLeft.y,bottomLeft.z);
-		Vector3 Y = new Vector3(width2,0,0);
-		Vector3 X = new Vector3(0,width2,0);
+		Vector3 xOffset = new Vector3(width2,0,0);
+		Vector3 yOffset = new Vector3(0,width2,0);
 		
 		lines[0].useWorldSpace= isWorldSpace;		
-		lines[0].SetPosition(0, topLeft - Y);
-		lines[0].SetPosition(1, topRight + Y);
+		lines[0].SetPosition(0, topLeft - xOffset);
+		lines[0].SetPosition(1, topRight + xOffset);
 		lines[0].SetWidth(width,width);
 		
 		lines[1].useWorldSpace= isWorldSpace;		
-		lines[1].SetPosition(0, topRight + X);
-		lines[1].SetPosition(1, bottomRightCorner -X);		
+		lines[1].SetPosition(0, topRight + yOffset);
+		lines[1].SetPosition(1, bottomRightCorner -yOffset);		
 		lines[1].SetWidth(width,width);
 		
 		lines[2].useWorldSpace= isWorldSpace;		
-		lines[2].SetPosition(0, bottomRightCorner + Y);
-		lines[2].SetPosition(1, bottomLeft - Y);
+		lines[2].SetPosition(0, bottomRightCorner + xOffset);
+		lines[2].SetPosition(1, bottomLeft - xOffset);
 		lines[2].SetWidth(width,width);
 		
 		lines[3].useWorldSpace= isWorldSpace;		
-		lines[3].SetPosition(0, bottomLeft - X);
-		lines[3].SetPosition(1, topLeft +X);
+		lines[3].SetPosition(0, bottomLeft - yOffset);
+		lines[3].SetPosition(1, topLeft +yOffset);
 		lines[3].SetWidth(width,width);
 		
 		
