@@ -21,7 +21,7 @@ public class Tooltip : MonoBehaviour
 
 	float mTimeToShow;
 	
-	bool misShowTime;
+	bool mIsShowTime;
 	
 	void Awake()
 	{
@@ -36,7 +36,7 @@ public class Tooltip : MonoBehaviour
 		
 		mTimeToShow = timeShowed;
 		
-		misShowTime = true;
+		mIsShowTime = true;
 	}
 	
 	public void New(string text, Color color, bool instant)
@@ -51,7 +51,7 @@ public class Tooltip : MonoBehaviour
 		
 			mInitialized = false;
 			mRect = new Rect(mLastMousePosition.x+12, mLastMousePosition.y, 0, 0);
-			misShowTime = false;
+			mIsShowTime = false;
 			
 			if( instant)
 				mLife = mTimeToWait + 1;
@@ -86,20 +86,20 @@ public class Tooltip : MonoBehaviour
 				if (mRect.x + mRect.width > Screen.width) mRect.x -= mRect.width +12;
 				if (mRect.y + mRect.height > Screen.height ) mRect.y -= mRect.height;
 				
-				if (!misShowTime)
+				if (!mIsShowTime)
 				{
 					mInitialized = false;
 					mLife = 0;
 				}
 			}
 			
-			if( misShowTime)
+			if( mIsShowTime)
 			{
 				if (mTimeToShow > 0)
 					mTimeToShow -= Time.deltaTime;
 				else
 				{
-					misShowTime = false;
+					mIsShowTime = false;
 					mText = string.Empty;
 				}
 			}
