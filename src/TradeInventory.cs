@@ -613,7 +613,7 @@ public class TradeInventory : IPopUp
 	
 	public GameObject CreateCardSlate(InventoryItems iItem)
 	{
-        GameObject ICS;
+        GameObject slate;
         GameObject pwcGo = Instantiate(mPowercardPrefab) as GameObject;
 
         PowerCardObject pco = pwcGo.GetComponentInChildren<PowerCardObject>();
@@ -651,14 +651,14 @@ public class TradeInventory : IPopUp
         MaskedTrans = null;
         MaskedZ = null;
 		
-		ICS = Instantiate(mSlatePrefab) as GameObject;
+		slate = Instantiate(mSlatePrefab) as GameObject;
 		
-		InventoryCardSlate ics = ICS.GetComponentInChildren<InventoryCardSlate>();
+		InventoryCardSlate ics = slate.GetComponentInChildren<InventoryCardSlate>();
         ics.mOwner = this;
 		ics.AddCard(pwcGo);
         pwcGo = null;
         
-        return ICS;
+        return slate;
 	}
 	
 	public InventoryCardSlate SetInventorySlatePreset(InventoryCardSlate ics)
