@@ -13,7 +13,7 @@ public class InventoryPopup : BaseInvTradePopUp
     public TextMesh hpText;
     public TextMesh rpText;
 
-    private AllyGallery ag;
+    private AllyGallery allyGallery;
 
     #region GUI
     protected override void Start()
@@ -83,7 +83,7 @@ public class InventoryPopup : BaseInvTradePopUp
     public void OnAllyGallerySelected()
     {
         var go = Instantiate(Resources.Load("UI/AllyGallery/AllyGallery")) as GameObject;
-        ag = go.GetComponentInChildren<AllyGallery>();
+        allyGallery = go.GetComponentInChildren<AllyGallery>();
     }
 
 }
