@@ -44,8 +44,6 @@ public class Thumb : GUIButton
     {
         base.OnMouseDrag();
 
-        Vector3 oldTransform = transform.position;
-
         if (beingDragged)
         {
             if (verticalFree)
