@@ -473,7 +473,7 @@ public class TradeInventory : IPopUp
 	{
 		if(player)
 		{
-			int count = GetUnequippedCard(sCat);
+			int count = GetUnequippedCardCount(sCat);
 			
 			//check if there is the same number needed
 			if(mSlideMaster.m_gameObjects[mSliderCategory[(int)sCat]].Count < count)
@@ -1050,7 +1050,7 @@ public class TradeInventory : IPopUp
 		return result;
 	}
 	
-	private int GetUnequippedCard(SliderCategory sCat)
+	private int GetUnequippedCardCount(SliderCategory sCat)
 	{
 		int cCount = 0;
 		
