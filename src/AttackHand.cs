@@ -340,7 +340,7 @@ public class AttackHand
 		if (mButton.dmgText != null)
 			mButton.dmgText.text = GetDamage(mCombination).ToString();
 		if (mButton.text != null)
-			mButton.text.text = CombitanionText.GetText(mCombination);
+			mButton.text.text = CombinationText.GetText(mCombination);
 	}
 
 	public void RemoveButton()

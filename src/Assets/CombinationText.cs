@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class CombitanionText
+public class CombinationText
 {
 	public static string GetText(CardCombination comb)
 	{
