@@ -132,7 +132,7 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 
         InventoryAccepted += OnInventoryAccept;
         InventoryDeclined += OnInventoryDeclined;
-		InitiazePlayers();
+		InitializePlayers();
 
         playerStats = new BattleStatistics(mPlayer, mBattle.Id);
 
@@ -203,7 +203,7 @@ public class LevelManager_State_Battle : IState<LevelManager>{
         mStateMachine.changeState(typeof(LevelManager_State_Battle_State_Win), LoseType.ReturnToNexus);
     }
 
-    public virtual void InitiazePlayers()
+    public virtual void InitializePlayers()
     {
         InitializePlayer();
         InitializeEnemy();
