@@ -408,11 +408,11 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 	    mHalfBoards[0].OnEndGame();
 	    mHalfBoards[1].OnEndGame();
 		
-	    bool toto = false;
-	    while (!toto)
+	    bool cardsRemoved = false;
+	    while (!cardsRemoved)
 	    {
 		    yield return null;
-		    toto = mHalfBoards[0].isPokerblitzDistributed && mHalfBoards[1].isPokerblitzDistributed &&
+		    cardsRemoved = mHalfBoards[0].isPokerblitzDistributed && mHalfBoards[1].isPokerblitzDistributed &&
 		                mHalfBoards[0].isPowerCardDistributed && mHalfBoards[1].isPowerCardDistributed;
 	    }
 
