@@ -33,7 +33,7 @@ public class UserFeedback : MonoBehaviour
 	#endregion
 	#region Public Methods
 	
-	public void Startt()
+	public void StartBattle()
 	{
 	}
 

@@ -784,8 +784,8 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 	        mOuter.mPlayer.mCurrentHealth = (int)((mOuter.mBattle.PlayerLifePenalty > float.Epsilon ? mOuter.mBattle.PlayerLifePenalty : 1) * mOuter.mPlayer.mCurrentHealth);
 	        mOuter.mPlayer.Rage = (int)((mOuter.mBattle.PlayerRagePenalty > float.Epsilon ? mOuter.mBattle.PlayerRagePenalty : 1) * mOuter.mPlayer.Rage);
 
-	        BattleValue.Instance.Player2.Startt();
-	        BattleValue.Instance.Player1.Startt();
+	        BattleValue.Instance.Player2.StartBattle();
+	        BattleValue.Instance.Player1.StartBattle();
 	        yield return null;
         }
 

@@ -54,7 +54,7 @@ public class UpdateRageBar : MonoBehaviour {
         mFirstTextureColor = mFirstTexture.color;
         mSecondTextureColor = mSecondTexture.color;
     }
-    public void Startt()
+    public void StartBattle()
     {
         mLastFrameRage = 0f;
         mCurrentRage = mPlayer.Rage;
