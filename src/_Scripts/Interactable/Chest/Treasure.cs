@@ -7,7 +7,7 @@ public class Treasure
 {
 	#region Fields
 
-	private string nName;
+	private string mName;
 	private string mId;
 	private bool mIsRandom;
 	public bool mCheck4Duplicate;
@@ -43,7 +43,7 @@ public class Treasure
 	{
 		try
 		{
-			XMLHelper.QueryAttribute(element, "Name", out nName);
+			XMLHelper.QueryAttribute(element, "Name", out mName);
 			XMLHelper.QueryAttribute(element, "random", out mIsRandom);
 			XMLHelper.QueryAttribute(element, "duplicate", out mCheck4Duplicate);
 
