@@ -130,18 +130,18 @@ public class Chest : MonoBehaviour
 
     public void OnPokerBlitzAttack(object sender, CardCombinationEventArgs e)
     {
-        TreasureLock denverLock = null;
+        TreasureLock openedLock = null;
         foreach (TreasureLock tl in mLocks)
         {
             if (tl.TryOpen(e.combination))
             {
-                denverLock = tl;
+                openedLock = tl;
                 break;
             }
         }
-        if (denverLock != null)
+        if (openedLock != null)
         {
-            mLocks.Remove(denverLock);
+            mLocks.Remove(openedLock);
         }
         if (mLocks.Count == 0)
         {
