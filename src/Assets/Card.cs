@@ -219,7 +219,7 @@ public class Card : MonoBehaviour
 				if (candidateCard)
 				{
 					mAttackHandRef.OnEndDrag();
-					if (SendMessage(candidateCard.AttackHand.CanReceiveCards(mAttackHandRef)))
+					if (CheckReceiveMessage(candidateCard.AttackHand.CanReceiveCards(mAttackHandRef)))
 					{
 						candidateCard.AttackHand.ReceiveCards(mAttackHandRef);
 					}
@@ -270,7 +270,7 @@ public class Card : MonoBehaviour
 								}
 									
 								// on envoit la main pour reception
-								if (this != Halfboard.SelectedCard && AttackHand != null && AttackHand != Halfboard.SelectedCard.AttackHand && AttackHand != null && SendMessage(AttackHand.CanReceiveCards(Halfboard.SelectedCard.AttackHand)))
+								if (this != Halfboard.SelectedCard && AttackHand != null && AttackHand != Halfboard.SelectedCard.AttackHand && AttackHand != null && CheckReceiveMessage(AttackHand.CanReceiveCards(Halfboard.SelectedCard.AttackHand)))
 								{
 									if (!SoundManager.Instance.CUTSOUNDS)
 										BattleValue.Instance.audioSourceAll.PlayOneShot(BattleValue.Instance.cardReleaseSound);
@@ -310,7 +310,7 @@ public class Card : MonoBehaviour
 	}
     #endregion
 
-	private bool SendMessage(AttackHand.ReceiveCardMessage message)
+	private bool CheckReceiveMessage(AttackHand.ReceiveCardMessage message)
 	{
 		switch (message)
 		{
