@@ -220,7 +220,7 @@ public class BattleConversationActionObject : ScriptableObject {
 
     List< Renderer> renderers = new List<Renderer>();
     foreach( Card card in FindObjectsOfTypeAll( typeof( Card))) {
-      Renderer renderer = ((Card)card).GetComponentInChildren<Renderer>();
+      Renderer renderer = card.GetComponentInChildren<Renderer>();
       if( renderer != null) {
         renderers.Add( renderer);
       }

@@ -475,14 +475,14 @@ public class Halfboard
                         }
                         else
                         {
-                            if ((float)action.Cost.Rage > action.Owner.Rage &&
-                          (float)action.Cost.ActionPoint > action.Owner.ActionPoint)
+                            if (action.Cost.Rage > action.Owner.Rage &&
+                          action.Cost.ActionPoint > action.Owner.ActionPoint)
                             {
                                 GameManager.Instance.Tooltip.New( "Not enough Rage and AP", Color.black, 1f );
                             }
                             else
                             {
-                                if ((float)action.Cost.Rage > action.Owner.Rage)
+                                if (action.Cost.Rage > action.Owner.Rage)
                                     GameManager.Instance.Tooltip.New( "Not enough Rage", Color.black, 1f );
                                 else if (action.Cost.ActionPoint > action.Owner.ActionPoint)
                                     GameManager.Instance.Tooltip.New( "Not enough AP", Color.black, true );

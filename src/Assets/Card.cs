@@ -621,7 +621,7 @@ public class Card : MonoBehaviour
 		tracer.transform.position = from;
 
 		List<Vector3> path = new List<Vector3> {new Vector3(BattleValue.Instance.CenterPokerBoard.transform.position.x, BattleValue.Instance.CenterPokerBoard.transform.position.y, BattleValue.Instance.CenterPokerBoard.transform.position.z + 1), to};
-		iTween.moveToBezier((tracer), 0.5f, 0, path);
+		iTween.moveToBezier(tracer, 0.5f, 0, path);
 	}
 	#endregion
 	

@@ -72,7 +72,7 @@ public class BattleCondition : EventCondition<BattleEvent>, ICondition
                     Controller ctrl = sender as Controller;
                     if (ctrl is PlayerController)
                     {
-                        float rageCheck = (float)float.Parse(mParams[0]);
+                        float rageCheck = float.Parse(mParams[0]);
                         if (ctrl.GetRage() >= rageCheck)
                         {
                             mOwner.mBattleAction.Activate();

@@ -15,7 +15,7 @@ public class ShowPokerHelp : BattleConversationActionObject
 	private IEnumerator ShowPokerHelper(Queue<bool> waitingQueue)
 	{
 		OnBeginFade(waitingQueue);
-		((LevelManager.Instance.CurrentState as LevelManager_State_Battle) as LevelManager_State_Battle).ShowHelper = value;
+		(LevelManager.Instance.CurrentState as LevelManager_State_Battle).ShowHelper = value;
 		
 		if(value)
 		{
