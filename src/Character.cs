@@ -187,7 +187,7 @@ public class Character : MonoBehaviour
 		    animation=AnimationRepo.Instance.GetAnimationID( AnimationTypes.PowerCardAnim, mAttack.Peek().effect.Action.Card.RunicType);
 
     	// If not avalable, take the default one
-    	if(animation == "MissingAsset" || animation=="" )
+    	if(animation == AnimationRepo.MissingAsset || animation=="" )
     		animation = "VFX_powerCard_default_Prefab";
 
 		GameObject precastObj;

@@ -126,7 +126,7 @@ public class Halfboard
     {
         foreach (CardStack stack in mStacks)
         {
-            if (stack.AttackHand != null && stack.AttackHand.Count == 5 && stack.AttackHand.Combination != CardCombination.None)
+            if (stack.AttackHand != null && stack.AttackHand.Count == AttackHand.MaxCards && stack.AttackHand.Combination != CardCombination.None)
                 return true;
         }
         return false;

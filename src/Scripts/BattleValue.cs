@@ -226,7 +226,7 @@ public class BattleValue : MonoBehaviour {
 				       	PokerBlitzCardWidth, PokerBlitzCardHeight);
 			}
 			
-			for(int faceUpIndex = 0; faceUpIndex < 5; faceUpIndex++)
+			for(int faceUpIndex = 0; faceUpIndex < AttackHand.MaxCards; faceUpIndex++)
 			{
 				DrawWireRect(CalculatePokerBlitzCardPositionFaceUp(stack, PokerBlitzNbCardsFaceDown, faceUpIndex, true), PokerBlitzCardWidth, PokerBlitzCardHeight);
 				DrawWireRect(CalculatePokerBlitzCardPositionFaceUp(stack, PokerBlitzNbCardsFaceDown, faceUpIndex, false), PokerBlitzCardWidth, PokerBlitzCardHeight);
