@@ -33,7 +33,7 @@ public class IconObject : MonoBehaviour
     {
         if (IconContent != null)
         {
-            IconContent.transform.localScale = new Vector3(IconObject.DELAYBLINK, IconObject.DELAYBLINK, 1);
+            IconContent.transform.localScale = new Vector3(0.75f, 0.75f, 1);
             Color tColor = IconContent.gameObject.renderer.material.color;
             IconContent.gameObject.renderer.material.color = new Color(tColor.r, tColor.g, tColor.b, 255);
             if (texture != null)
