@@ -181,7 +181,7 @@ public class PowerCardObject : MonoBehaviour
 		StartCoroutine(DestroyAfter(time + delay));
 	}
 
-	// The card leaves the board (the battle's end, a forfeit): the passives that BattleHalfboard.AddPowerCard applied come off
+	// The card leaves the board (the battle's end, a forfeit): the passives that Halfboard.AddPowerCard applied come off
 	private void OnDestroy()
 	{
 		if (mPowerCardRef != null && mPowerCardRef.SceneReference == this)
