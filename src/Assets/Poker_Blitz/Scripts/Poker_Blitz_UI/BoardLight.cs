@@ -16,7 +16,7 @@ public class BoardLight : MonoBehaviour {
         mCurrentLight.spotAngle = this.mNewTurnLight.spotAngle;
         mCurrentLight.color = this.mNewTurnLight.color;
         mCurrentLight.intensity = this.mNewTurnLight.intensity;
-        mCurrentLight.cullingMask = (int)this.mNewTurnMask;
+        mCurrentLight.cullingMask = this.mNewTurnMask;
     }
 
     public void OnEndTurn()
@@ -25,6 +25,6 @@ public class BoardLight : MonoBehaviour {
         mCurrentLight.spotAngle = this.mEndTurnLight.spotAngle;
         mCurrentLight.color = this.mEndTurnLight.color;
         mCurrentLight.intensity = this.mEndTurnLight.intensity;
-        mCurrentLight.cullingMask = (int)this.mEndTurnMask;
+        mCurrentLight.cullingMask = this.mEndTurnMask;
     }
 }
