@@ -16,7 +16,7 @@ public class PowerCardActionButton : MonoBehaviour
     public Color mLockColor;
 		
 		private bool mDisabled;
-		private string mLocked;
+		private string mLockedText;
 
 		private bool hasChanged = false;
 		
@@ -60,7 +60,7 @@ public class PowerCardActionButton : MonoBehaviour
 		{
 			if(mAction != null)
 			{
-				mLocked = string.Format (StringTable.Instance.GetString ("2a85b608ce75368b6e1dca1bf261735e"), mAction.Name);
+				mLockedText = string.Format (StringTable.Instance.GetString ("2a85b608ce75368b6e1dca1bf261735e"), mAction.Name);
 			}
 		}
 
@@ -110,7 +110,7 @@ public class PowerCardActionButton : MonoBehaviour
             {
 				hasChanged = true;
 					locked = true;
-				mParent.mAbilityN.text = mLocked;
+				mParent.mAbilityN.text = mLockedText;
 					mParent.mAbilityN.renderer.material.color = Color.red;
             }
             else if (mAction.IsFull())
