@@ -132,7 +132,7 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 
         InventoryAccepted += OnInventoryAccept;
         InventoryDeclined += OnInventoryDeclined;
-		InitiazePlayers();
+		InitializePlayers();
 
         playerStats = new BattleStatistics(mPlayer, mBattle.Id);
 
@@ -203,7 +203,7 @@ public class LevelManager_State_Battle : IState<LevelManager>{
         mStateMachine.changeState(typeof(LevelManager_State_Battle_State_Win), LoseType.ReturnToNexus);
     }
 
-    public virtual void InitiazePlayers()
+    public virtual void InitializePlayers()
     {
         InitializePlayer();
         InitializeEnemy();
@@ -408,11 +408,11 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 	    mHalfBoards[0].OnEndGame();
 	    mHalfBoards[1].OnEndGame();
 		
-	    bool toto = false;
-	    while (!toto)
+	    bool cardsRemoved = false;
+	    while (!cardsRemoved)
 	    {
 		    yield return null;
-		    toto = mHalfBoards[0].isPokerblitzDistributed && mHalfBoards[1].isPokerblitzDistributed &&
+		    cardsRemoved = mHalfBoards[0].isPokerblitzDistributed && mHalfBoards[1].isPokerblitzDistributed &&
 		                mHalfBoards[0].isPowerCardDistributed && mHalfBoards[1].isPowerCardDistributed;
 	    }
 
@@ -784,8 +784,8 @@ public class LevelManager_State_Battle : IState<LevelManager>{
 	        mOuter.mPlayer.mCurrentHealth = (int)((mOuter.mBattle.PlayerLifePenalty > float.Epsilon ? mOuter.mBattle.PlayerLifePenalty : 1) * mOuter.mPlayer.mCurrentHealth);
 	        mOuter.mPlayer.Rage = (int)((mOuter.mBattle.PlayerRagePenalty > float.Epsilon ? mOuter.mBattle.PlayerRagePenalty : 1) * mOuter.mPlayer.Rage);
 
-	        BattleValue.Instance.Player2.Startt();
-	        BattleValue.Instance.Player1.Startt();
+	        BattleValue.Instance.Player2.StartBattle();
+	        BattleValue.Instance.Player1.StartBattle();
 	        yield return null;
         }
 
