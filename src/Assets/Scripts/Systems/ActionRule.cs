@@ -3,9 +3,9 @@ using System;
 using System.Reflection;
 
 public class ActionRule {
-	private delegate int d1 ();
+	private delegate int CaracGetter ();
 	
-	private delegate bool d2 (int p1, int p2 );
+	private delegate bool ConditionTest (int p1, int p2 );
 		
 	private string mStrId;
 	private string mStrTarget;
@@ -61,11 +61,11 @@ public class ActionRule {
 	private Delegate GetCarac() {
 		switch (mStrCharac) {
 			case "HP":
-			return Delegate.CreateDelegate(typeof(d1), m_target, "GetHealthRatio");
+			return Delegate.CreateDelegate(typeof(CaracGetter), m_target, "GetHealthRatio");
 			case "RP":
-			return Delegate.CreateDelegate(typeof(d1), m_target, "GetRage");
+			return Delegate.CreateDelegate(typeof(CaracGetter), m_target, "GetRage");
 			case "AP":
-			return Delegate.CreateDelegate(typeof(d1), m_target, "GetActionPointRatio");
+			return Delegate.CreateDelegate(typeof(CaracGetter), m_target, "GetActionPointRatio");
 		}
 		return null;
 	}
@@ -74,13 +74,13 @@ public class ActionRule {
 		BindingFlags flags = BindingFlags.Static | BindingFlags.Public;
 		switch (condition) {
 			case "sup":
-				m_condition = Delegate.CreateDelegate(typeof(d2), typeof(ActionRule).GetMethod("GetMax", flags));
+				m_condition = Delegate.CreateDelegate(typeof(ConditionTest), typeof(ActionRule).GetMethod("GetMax", flags));
 				break;
 			case "inf":
-				m_condition = Delegate.CreateDelegate(typeof(d2), typeof(ActionRule).GetMethod("GetMin", flags));
+				m_condition = Delegate.CreateDelegate(typeof(ConditionTest), typeof(ActionRule).GetMethod("GetMin", flags));
 				break;
 			case "eq":
-				m_condition = Delegate.CreateDelegate(typeof(d2), typeof(ActionRule).GetMethod("Equal", flags));
+				m_condition = Delegate.CreateDelegate(typeof(ConditionTest), typeof(ActionRule).GetMethod("Equal", flags));
 				break;
 		}
 	}
