@@ -4,7 +4,7 @@ using System.Xml;
 using System.Collections.Generic;
 
 public class PCOrganizer {
-    private string[] s_actionsLabels;
+    private string[] m_actionsLabels;
     private List<ActionRule> m_actions;
 	
 	private int m_apMultiplier = 0;
@@ -13,7 +13,7 @@ public class PCOrganizer {
 	public PCOrganizer() {
 		m_actions = new List<ActionRule>();
 		
-		s_actionsLabels = Enum.GetNames(typeof(AI_PowerCard_State));
+		m_actionsLabels = Enum.GetNames(typeof(AI_PowerCard_State));
 	}
 	
 	public void LoadActionRules(XmlElement element, string rootName, string itemName) 
@@ -54,9 +54,9 @@ public class PCOrganizer {
 		List<PowerCardAction> actions = new List<PowerCardAction> (AI.GetActions () );
 
 		for (int i  = m_actions.Count - 1; i >= 0 ; --i) {
-			List<PowerCardAction> x = new List<PowerCardAction>(actions);
-			foreach (PowerCardAction one in x) {												// for all of our actions
-				if (s_actionsLabels[one.GetActionType()] == m_actions[i].Id) {					// check if actions match the rule
+			List<PowerCardAction> actionsCopy = new List<PowerCardAction>(actions);
+			foreach (PowerCardAction one in actionsCopy) {												// for all of our actions
+				if (m_actionsLabels[one.GetActionType()] == m_actions[i].Id) {					// check if actions match the rule
 					int modifier = m_actions[i].applyRule(AI);
 					if (modifier == 0) {														// if yes, apply modifier...
 						actions.Remove(one);
