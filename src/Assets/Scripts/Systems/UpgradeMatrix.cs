@@ -81,7 +81,7 @@ public class UpgradeMatrix {
 	{
 		bool foundValuableMove = false;
 		
-		CardCombination basicValue = AttackHand.GetCombination(hand, null, true);
+		CardCombination futureValue = AttackHand.GetCombination(hand, null, true);
 		
 		List<List<Card>> peers = new List<List<Card>>();
 		int peer1 = -1;
@@ -113,16 +113,16 @@ public class UpgradeMatrix {
 
 		if (peer1 != -1)
 		{
-			CardCombination futureValue = AttackHand.GetCombination(peers[peer1], null, true);
+			CardCombination basicValue = AttackHand.GetCombination(peers[peer1], null, true);
 			
 			if (peer2 != -1)
 			{
-				CardCombination futureValue2 = AttackHand.GetCombination(peers[peer2], null, true);
-				foundValuableMove = ProcessData(new[]{futureValue, futureValue2}, basicValue);
+				CardCombination basicValue2 = AttackHand.GetCombination(peers[peer2], null, true);
+				foundValuableMove = ProcessData(new[]{basicValue, basicValue2}, futureValue);
 			}
 			else
 			{
-				foundValuableMove = ProcessData(futureValue, peers[peer1].Count, basicValue);
+				foundValuableMove = ProcessData(basicValue, peers[peer1].Count, futureValue);
 			}
 		}
 
