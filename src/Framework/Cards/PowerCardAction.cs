@@ -227,34 +227,34 @@ public class PowerCardAction
             {
                 if ((ba as Heal).Type == "HP" && (ba as Heal).Duration.Duration <= 0)
                 {
-                    return 0;
+                    return (int)AI_PowerCard_State.Heal;
                 }
-                return 4;
+                return (int)AI_PowerCard_State.Buff;
             }
             else if (ba.GetType() == typeof(Dispel))
             {
-                return 3;
+                return (int)AI_PowerCard_State.Dispel;
             }
             else if (ba.GetType() == typeof(Shield))
             {
-                return 1;
+                return (int)AI_PowerCard_State.Shield;
             }
             else if (ba.GetType() == typeof(ActionBonus) || ba.GetType() == typeof(AttributeBonus) || ba.GetType() == typeof(MultiplierBonus))
             {
-                return 4;
+                return (int)AI_PowerCard_State.Buff;
             }
             else if ((ba.GetType() == typeof(Burden) || (ba.GetType() == typeof(Attack) && ba.Duration.HasCooldown()) || ba.GetType() == typeof(Lock)))
             {
-                return 5;
+                return (int)AI_PowerCard_State.Debuff;
             }
             else if ((ba.GetType() == typeof(Burden) || (ba.GetType() == typeof(Attack) && ba.Duration.HasCooldown()) ))
             {
-                return 6;
+                return (int)AI_PowerCard_State.Counter;
             }
 
             else if (ba.GetType() == typeof(Attack))
             {
-                return 2;
+                return (int)AI_PowerCard_State.Attack;
             }
         }
         return -1;
