@@ -509,12 +509,12 @@ public class AIController : Controller
                     m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_buffPrio] = AI_PowerCard_State.Buff;
                     m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_debuffPrio] = AI_PowerCard_State.Debuff;
 
-                    m_powerCardChance[0] = m_avatar.AiTresholdPriority[i].m_healChance;
-                    m_powerCardChance[3] = m_avatar.AiTresholdPriority[i].m_dispelChance;
-                    m_powerCardChance[2] = m_avatar.AiTresholdPriority[i].m_attChance;
-                    m_powerCardChance[1] = m_avatar.AiTresholdPriority[i].m_shieldChance;
-                    m_powerCardChance[4] = m_avatar.AiTresholdPriority[i].m_buffChance;
-                    m_powerCardChance[5] = m_avatar.AiTresholdPriority[i].m_debuffChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Heal] = m_avatar.AiTresholdPriority[i].m_healChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Dispel] = m_avatar.AiTresholdPriority[i].m_dispelChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Attack] = m_avatar.AiTresholdPriority[i].m_attChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Shield] = m_avatar.AiTresholdPriority[i].m_shieldChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Buff] = m_avatar.AiTresholdPriority[i].m_buffChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Debuff] = m_avatar.AiTresholdPriority[i].m_debuffChance;
                     break;
                 }
             }
