@@ -143,7 +143,7 @@ public class AIController : Controller
                         if (m_avatar.AITrait == AI_Trait.Magical || HasWinRandom())
                         {
                             isConfident = true;
-                            hasPlayPowerCard = DoPowerCardMove((int)m_pokerblitzAI.GetHandToStealValue() >= 64 && m_pokerblitzAI.IsStealingACard());
+                            hasPlayPowerCard = DoPowerCardMove(m_pokerblitzAI.GetHandToStealValue() >= CardCombination.FullHouse && m_pokerblitzAI.IsStealingACard());
                         }
                     }
 
@@ -158,7 +158,7 @@ public class AIController : Controller
                         else
                         {
                             if(m_pokerblitzAI.HasAttackHand(mHalfboard.GetCardStack()) && 
-                                  ((int)m_pokerblitzAI.GetHandToStealValue() < (m_avatar.PBType == AI_Pokerblitz_type.Defence ? 64 : 128) ||  
+                                  (m_pokerblitzAI.GetHandToStealValue() < (m_avatar.PBType == AI_Pokerblitz_type.Defence ? CardCombination.FullHouse : CardCombination.FourOfAKind) ||  
                                    m_pokerblitzAI.isBestAttackHandKillPlayer(mHalfboard.GetCardStack()) ||  
                                    m_pokerblitzAI.GetBestCardValue() == CardCombination.None))
                             {
