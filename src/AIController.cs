@@ -243,9 +243,9 @@ public class AIController : Controller
     }
 	bool DoPowerCardMove(bool isShouldSteal)
 	{
-        bool checkLog = false;
-        List<PowerCardAction> allPower = m_avatar.GetPCOrganizer().OrganizeHand(this, ref checkLog);
-        if (!checkLog && isShouldSteal)
+        bool isNewFirstPriority = false;
+        List<PowerCardAction> allPower = m_avatar.GetPCOrganizer().OrganizeHand(this, ref isNewFirstPriority);
+        if (!isNewFirstPriority && isShouldSteal)
             return false;
 
         List<PowerCardAction> activatedAction = new List<PowerCardAction>();
