@@ -572,9 +572,9 @@ internal class Pokerblitz
             if (!isEvaluateOpponent)
             {
                 int enemyHealth = stack[0].AttackHand.Owner.mEnemy.Health;
-                int healthMinusCardSumDamage = stack[0].AttackHand.GetDamage((CardCombination)cardSum);
+                int cardSumDamage = stack[0].AttackHand.GetDamage((CardCombination)cardSum);
 
-                if (healthMinusCardSumDamage >= enemyHealth &&
+                if (cardSumDamage >= enemyHealth &&
                     m_Owner.GetActionPoint() >= movesList.Count)
                 {
                     isCurrentMoveReactiveMove = true;
