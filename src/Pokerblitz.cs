@@ -1234,7 +1234,7 @@ internal class Pokerblitz
         int bestCloseCards = 0;
         int bestSameCards = 0;
 
-        bool lastMove = false;
+        bool bestDefensiveMove = false;
 
         for (int i = 0; i < cardGroups.Count; i++)
         {
@@ -1327,7 +1327,7 @@ internal class Pokerblitz
                 if (m_aiType == AI_Pokerblitz_type.Defence ||
                 m_aiType == AI_Pokerblitz_type.Smart)
                 {
-                    if (lastMove == isStealingCard)
+                    if (bestDefensiveMove == isStealingCard)
                     {
                         if (bestSingleCards > singleCards)
                             testResult = true;
@@ -1342,7 +1342,7 @@ internal class Pokerblitz
                         bestSuitCards == suitCardColors && bestCloseCards < spreadCards)
                             testResult = true;
                     }
-                    else if (!lastMove)
+                    else if (!bestDefensiveMove)
                     {
                         if (isStealingCard)
                             testResult = true;
@@ -1375,7 +1375,7 @@ internal class Pokerblitz
                     bestCardsGroupId = i;
                     bestDamageDone = totalDamage;
                     bestUpgradeDone = damageUpgrade;
-                    lastMove = isStealingCard;
+                    bestDefensiveMove = isStealingCard;
                     bestSingleCards = singleCards;
                     bestCloseCards = spreadCards;
                     bestSuitCards = suitCardColors;
@@ -1396,7 +1396,7 @@ internal class Pokerblitz
             newMove.singleCards = bestSingleCards;
             newMove.closeCards = bestCloseCards;
             newMove.suitCards = bestSuitCards;
-            newMove.defensiveMove = lastMove;
+            newMove.defensiveMove = bestDefensiveMove;
             newMove.sameCards = bestSameCards;
 
             retval.Add(newMove);
