@@ -1407,9 +1407,7 @@ internal class Pokerblitz
 
     private bool HasWinRandom()
     {
-        bool retval = UnityEngine.Random.Range(0f, 1f) <= (m_winRandom / 100f);
-
-        return retval;
+        return UnityEngine.Random.Range(0f, 1f) <= (m_winRandom / 100f);
     }
 
     private void OutputCardsList(List<Card> cardsList, string title)

@@ -50,14 +50,12 @@ public class Cost
     #region Operators
     public static Cost operator +(Cost v1, Cost v2)
     {
-        Cost result = new Cost(v1.Health + v2.Health, v1.Rage + v2.Rage, v1.ActionPoint + v2.ActionPoint);
-        return result;
+        return new Cost(v1.Health + v2.Health, v1.Rage + v2.Rage, v1.ActionPoint + v2.ActionPoint);
     }
 
     public static Cost operator -(Cost v1, Cost v2)
     {
-        Cost result = new Cost(v1.Health - v2.Health, v1.Rage - v2.Rage, v1.ActionPoint - v2.ActionPoint);
-        return result;
+        return new Cost(v1.Health - v2.Health, v1.Rage - v2.Rage, v1.ActionPoint - v2.ActionPoint);
     }
 
     public static Controller operator -(Controller v1, Cost v2)

@@ -47,8 +47,7 @@ public class MultiplierBonus : BaseAction
 
 	public int CalculateMultiplier (int value)
 	{
-		int multi = (value / mReach) * RangeValue;
-		return multi;
+		return (value / mReach) * RangeValue;
 	}
 
 	public override void OnActivate ()

@@ -28,7 +28,7 @@ public class Shield : BaseAction
     {
 		LoadCooldown (node);
         mRangeValue = GetParam <Range> (node, template, "VALUE");
-        mType = (string)GetParam<string>(node, template, "TYPE");
+        mType = GetParam<string>(node, template, "TYPE");
 		string type;
 		if (mType == "FEAR")
 		{
