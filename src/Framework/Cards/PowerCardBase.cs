@@ -291,23 +291,22 @@ public abstract class PowerCardBase
         string type = XMLHelper.QueryAttribute(element, "Type");
         if (type != null)
         {
-            type = string.IsInterned(type);
-            if ((object)type == (object)"TROPHY")
+            if (type == "TROPHY")
             {
                 card = new TrophyCard();
             }
-            else if ((object)type == (object)"QUEST")
+            else if (type == "QUEST")
             {
                 card = new QuestCard();
             }
-            else if ((object)type == (object)"HACKSILVER")
+            else if (type == "HACKSILVER")
             {
                 card = new HacksilverCard();
             }
-            else if ((object)type == (object)"BLESSING"
-                || (object)type == (object)"SECRET"
-                || (object)type == (object)"ALLY"
-                || (object)type == (object)"RUNIC"
+            else if (type == "BLESSING"
+                || type == "SECRET"
+                || type == "ALLY"
+                || type == "RUNIC"
                 )
             {
                 card = new PowerCard();
