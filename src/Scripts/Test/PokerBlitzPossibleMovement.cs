@@ -18,7 +18,7 @@ public class PokerBlitzPossibleMovement
 
     public List<PokerBlitzPossibleMovement> GetAllPossibleMoove(WorldNode world)
     {
-        List<PokerBlitzPossibleMovement> p = new List<PokerBlitzPossibleMovement>();
+        List<PokerBlitzPossibleMovement> moves = new List<PokerBlitzPossibleMovement>();
         int size = world.mAiMiniHalBoard.GetLength();
         for (int i = 0; i < size; i++)
         {
@@ -26,9 +26,9 @@ public class PokerBlitzPossibleMovement
             {
                 if (world.mAiMiniHalBoard.GetStack(i).GetLength() == 5)
                 {
-                    PokerBlitzPossibleMovement spa = new PokerBlitzPossibleMovement();
-                    spa.mStackTobeAttacked = (sbyte)i;
-                    p.Add(spa);
+                    PokerBlitzPossibleMovement move = new PokerBlitzPossibleMovement();
+                    move.mStackTobeAttacked = (sbyte)i;
+                    moves.Add(move);
                 }
                 else
                 {
@@ -42,11 +42,11 @@ public class PokerBlitzPossibleMovement
                                   world.mAiMiniHalBoard.GetStack(j).GetCards(),
                                   world.mAiMiniHalBoard.GetStack(i).GetCards(), true) != CardCombination.None)
                                 {
-                                    PokerBlitzPossibleMovement s = new PokerBlitzPossibleMovement();
-                                    s.mStackNumberSource = (sbyte)i;
-                                    s.mStackNumberDestination = (sbyte)j;
-                                    s.mCardsToMove = 1;
-                                    p.Add(s);
+                                    PokerBlitzPossibleMovement move = new PokerBlitzPossibleMovement();
+                                    move.mStackNumberSource = (sbyte)i;
+                                    move.mStackNumberDestination = (sbyte)j;
+                                    move.mCardsToMove = 1;
+                                    moves.Add(move);
                                 }
                             }
                         }
@@ -66,17 +66,17 @@ public class PokerBlitzPossibleMovement
                                 world.mAiMiniHalBoard.GetStack(h).GetCards(),
                                 world.mPlayerMiniHalBoard.GetStack(j).GetCards(), true) != CardCombination.None)
                             {
-                                PokerBlitzPossibleMovement t = new PokerBlitzPossibleMovement();
-                                t.mStackNumberSource = (sbyte)i;
-                                t.mStackNumberDestination = (sbyte)h;
-                                t.mCardsToMove = 1;
-                                p.Add(t);
+                                PokerBlitzPossibleMovement move = new PokerBlitzPossibleMovement();
+                                move.mStackNumberSource = (sbyte)i;
+                                move.mStackNumberDestination = (sbyte)h;
+                                move.mCardsToMove = 1;
+                                moves.Add(move);
                             }
                         }
                     }
                 }
             }
         }
-        return p;
+        return moves;
     }
 }
