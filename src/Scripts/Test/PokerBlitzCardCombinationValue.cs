@@ -26,12 +26,12 @@ class PokerBlitzCardCombinationValue
         }
     }
 
-    public static short GetPointPotential(MiniStack node)
+    public static short GetPointPotential(MiniStack stack)
     {
         int potential = -1;
-        if (node.GetCards().Count < 2) return -1;
+        if (stack.GetCards().Count < 2) return -1;
         potentialCards.Clear();
-        potentialCards.AddRange(node.GetCards());
+        potentialCards.AddRange(stack.GetCards());
         potentialCards.Sort(AttackHand.CompareCards);
 
         CardCombination bestCombination = AttackHand.EvaluateCards(potentialCards);
