@@ -98,11 +98,11 @@ class AIParcours
             {
                 for (int i = indN1.Count - 2; i > 0; i--)
                 {
-                    if (indN1[i].m_Value.mmoove.mStackTobeAttacked != (sbyte)-1
-                        && indN2[i].m_Value.mmoove.mStackTobeAttacked == (sbyte)-1)
+                    if (indN1[i].m_Value.mmoove.mStackTobeAttacked != -1
+                        && indN2[i].m_Value.mmoove.mStackTobeAttacked == -1)
                         return 1;
-                    else if (indN1[i].m_Value.mmoove.mStackTobeAttacked == (sbyte)-1
-                        && indN2[i].m_Value.mmoove.mStackTobeAttacked != (sbyte)-1)
+                    else if (indN1[i].m_Value.mmoove.mStackTobeAttacked == -1
+                        && indN2[i].m_Value.mmoove.mStackTobeAttacked != -1)
                         return -1;
 
                 }
