@@ -14,10 +14,10 @@ public class Lock : BaseAction
     #region Constructors
     public Lock () { }
 
-    public Lock (Lock att) : base (att)
+    public Lock (Lock lockAction) : base (lockAction)
     {
-        mTarget = att.mTarget;
-        mType = att.mType;
+        mTarget = lockAction.mTarget;
+        mType = lockAction.mType;
     }
     #endregion
 
