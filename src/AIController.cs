@@ -299,11 +299,11 @@ public class AIController : Controller
 
             if (action.GetActionType() == (int)AI_PowerCard_State.Buff)
             {
-                action.Effects.ForEach(delegate(BaseAction i)
+                action.Effects.ForEach(delegate(BaseAction effect)
                 {
-                    if (i.GetType() == typeof(Dispel))
+                    if (effect.GetType() == typeof(Dispel))
                     {
-                        Dispel dispel = i as Dispel;
+                        Dispel dispel = effect as Dispel;
                         dispel.TargetAction = dispel.ActionsToDispel[0].mAction;
                     }
                 });
