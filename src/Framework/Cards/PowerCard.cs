@@ -77,7 +77,7 @@ public class PowerCard : PowerCardBase
     {
         RunicTypes = new List<string>();
 
-        XmlNodeList types = (XMLHelper.GetEditorElement(@"PowerCards/RunicTypes") as XmlElement).SelectNodes("type");
+        XmlNodeList types = XMLHelper.GetEditorElement(@"PowerCards/RunicTypes").SelectNodes("type");
         for (int i = 0; i < types.Count; ++i)
         {
             RunicTypes.Add(XMLHelper.QueryAttribute(types[i] as XmlElement, "name"));
