@@ -502,12 +502,12 @@ public class AIController : Controller
                 if (myHealthPercentage > lastSlice - m_avatar.AiTresholdPriority[i].m_slice)
                 {
                     TraceAI("Slice #" + i + " chosen!");
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_healPrio] = AI_PowerCard_State.Heal;
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_dispelPrio] = AI_PowerCard_State.Dispel;
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_attPrio] = AI_PowerCard_State.Attack;
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_shieldPrio] = AI_PowerCard_State.Shield;
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_buffPrio] = AI_PowerCard_State.Buff;
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_debuffPrio] = AI_PowerCard_State.Debuff;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_healPrio] = AI_PowerCard_State.Heal;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_dispelPrio] = AI_PowerCard_State.Dispel;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_attPrio] = AI_PowerCard_State.Attack;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_shieldPrio] = AI_PowerCard_State.Shield;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_buffPrio] = AI_PowerCard_State.Buff;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_debuffPrio] = AI_PowerCard_State.Debuff;
 
                     m_powerCardChance[(int)AI_PowerCard_State.Heal] = m_avatar.AiTresholdPriority[i].m_healChance;
                     m_powerCardChance[(int)AI_PowerCard_State.Dispel] = m_avatar.AiTresholdPriority[i].m_dispelChance;
