@@ -143,7 +143,7 @@ public class AIController : Controller
                         if (m_avatar.AITrait == AI_Trait.Magical || HasWinRandom())
                         {
                             isConfident = true;
-                            hasPlayPowerCard = DoPowerCardMove((int)m_pokerblitzAI.GetHandToStealValue() >= 64 && m_pokerblitzAI.IsStealingACard());
+                            hasPlayPowerCard = DoPowerCardMove(m_pokerblitzAI.GetHandToStealValue() >= CardCombination.FullHouse && m_pokerblitzAI.IsStealingACard());
                         }
                     }
 
@@ -158,7 +158,7 @@ public class AIController : Controller
                         else
                         {
                             if(m_pokerblitzAI.HasAttackHand(mHalfboard.GetCardStack()) && 
-                                  ((int)m_pokerblitzAI.GetHandToStealValue() < (m_avatar.PBType == AI_Pokerblitz_type.Defence ? 64 : 128) ||  
+                                  (m_pokerblitzAI.GetHandToStealValue() < (m_avatar.PBType == AI_Pokerblitz_type.Defence ? CardCombination.FullHouse : CardCombination.FourOfAKind) ||  
                                    m_pokerblitzAI.isBestAttackHandKillPlayer(mHalfboard.GetCardStack()) ||  
                                    m_pokerblitzAI.GetBestCardValue() == CardCombination.None))
                             {
@@ -243,9 +243,9 @@ public class AIController : Controller
     }
 	bool DoPowerCardMove(bool isShouldSteal)
 	{
-        bool checkLog = false;
-        List<PowerCardAction> allPower = m_avatar.GetPCOrganizer().OrganizeHand(this, ref checkLog);
-        if (!checkLog && isShouldSteal)
+        bool isNewFirstPriority = false;
+        List<PowerCardAction> allPower = m_avatar.GetPCOrganizer().OrganizeHand(this, ref isNewFirstPriority);
+        if (!isNewFirstPriority && isShouldSteal)
             return false;
 
         List<PowerCardAction> activatedAction = new List<PowerCardAction>();
@@ -299,11 +299,11 @@ public class AIController : Controller
 
             if (action.GetActionType() == (int)AI_PowerCard_State.Buff)
             {
-                action.Effects.ForEach(delegate(BaseAction i)
+                action.Effects.ForEach(delegate(BaseAction effect)
                 {
-                    if (i.GetType() == typeof(Dispel))
+                    if (effect.GetType() == typeof(Dispel))
                     {
-                        Dispel dispel = i as Dispel;
+                        Dispel dispel = effect as Dispel;
                         dispel.TargetAction = dispel.ActionsToDispel[0].mAction;
                     }
                 });
@@ -502,19 +502,19 @@ public class AIController : Controller
                 if (myHealthPercentage > lastSlice - m_avatar.AiTresholdPriority[i].m_slice)
                 {
                     TraceAI("Slice #" + i + " chosen!");
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_healPrio] = AI_PowerCard_State.Heal;
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_dispelPrio] = AI_PowerCard_State.Dispel;
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_attPrio] = AI_PowerCard_State.Attack;
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_shieldPrio] = AI_PowerCard_State.Shield;
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_buffPrio] = AI_PowerCard_State.Buff;
-                    m_powerCardPriority[(int)m_avatar.AiTresholdPriority[i].m_debuffPrio] = AI_PowerCard_State.Debuff;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_healPrio] = AI_PowerCard_State.Heal;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_dispelPrio] = AI_PowerCard_State.Dispel;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_attPrio] = AI_PowerCard_State.Attack;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_shieldPrio] = AI_PowerCard_State.Shield;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_buffPrio] = AI_PowerCard_State.Buff;
+                    m_powerCardPriority[m_avatar.AiTresholdPriority[i].m_debuffPrio] = AI_PowerCard_State.Debuff;
 
-                    m_powerCardChance[0] = m_avatar.AiTresholdPriority[i].m_healChance;
-                    m_powerCardChance[3] = m_avatar.AiTresholdPriority[i].m_dispelChance;
-                    m_powerCardChance[2] = m_avatar.AiTresholdPriority[i].m_attChance;
-                    m_powerCardChance[1] = m_avatar.AiTresholdPriority[i].m_shieldChance;
-                    m_powerCardChance[4] = m_avatar.AiTresholdPriority[i].m_buffChance;
-                    m_powerCardChance[5] = m_avatar.AiTresholdPriority[i].m_debuffChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Heal] = m_avatar.AiTresholdPriority[i].m_healChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Dispel] = m_avatar.AiTresholdPriority[i].m_dispelChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Attack] = m_avatar.AiTresholdPriority[i].m_attChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Shield] = m_avatar.AiTresholdPriority[i].m_shieldChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Buff] = m_avatar.AiTresholdPriority[i].m_buffChance;
+                    m_powerCardChance[(int)AI_PowerCard_State.Debuff] = m_avatar.AiTresholdPriority[i].m_debuffChance;
                     break;
                 }
             }

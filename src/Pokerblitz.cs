@@ -572,9 +572,9 @@ internal class Pokerblitz
             if (!isEvaluateOpponent)
             {
                 int enemyHealth = stack[0].AttackHand.Owner.mEnemy.Health;
-                int healthMinusCardSumDamage = stack[0].AttackHand.GetDamage((CardCombination)cardSum);
+                int cardSumDamage = stack[0].AttackHand.GetDamage((CardCombination)cardSum);
 
-                if (healthMinusCardSumDamage >= enemyHealth &&
+                if (cardSumDamage >= enemyHealth &&
                     m_Owner.GetActionPoint() >= movesList.Count)
                 {
                     isCurrentMoveReactiveMove = true;
@@ -1234,7 +1234,7 @@ internal class Pokerblitz
         int bestCloseCards = 0;
         int bestSameCards = 0;
 
-        bool lastMove = false;
+        bool bestDefensiveMove = false;
 
         for (int i = 0; i < cardGroups.Count; i++)
         {
@@ -1327,7 +1327,7 @@ internal class Pokerblitz
                 if (m_aiType == AI_Pokerblitz_type.Defence ||
                 m_aiType == AI_Pokerblitz_type.Smart)
                 {
-                    if (lastMove == isStealingCard)
+                    if (bestDefensiveMove == isStealingCard)
                     {
                         if (bestSingleCards > singleCards)
                             testResult = true;
@@ -1342,7 +1342,7 @@ internal class Pokerblitz
                         bestSuitCards == suitCardColors && bestCloseCards < spreadCards)
                             testResult = true;
                     }
-                    else if (!lastMove)
+                    else if (!bestDefensiveMove)
                     {
                         if (isStealingCard)
                             testResult = true;
@@ -1375,7 +1375,7 @@ internal class Pokerblitz
                     bestCardsGroupId = i;
                     bestDamageDone = totalDamage;
                     bestUpgradeDone = damageUpgrade;
-                    lastMove = isStealingCard;
+                    bestDefensiveMove = isStealingCard;
                     bestSingleCards = singleCards;
                     bestCloseCards = spreadCards;
                     bestSuitCards = suitCardColors;
@@ -1396,7 +1396,7 @@ internal class Pokerblitz
             newMove.singleCards = bestSingleCards;
             newMove.closeCards = bestCloseCards;
             newMove.suitCards = bestSuitCards;
-            newMove.defensiveMove = lastMove;
+            newMove.defensiveMove = bestDefensiveMove;
             newMove.sameCards = bestSameCards;
 
             retval.Add(newMove);
@@ -1407,9 +1407,7 @@ internal class Pokerblitz
 
     private bool HasWinRandom()
     {
-        bool retval = UnityEngine.Random.Range(0f, 1f) <= (m_winRandom / 100f);
-
-        return retval;
+        return UnityEngine.Random.Range(0f, 1f) <= (m_winRandom / 100f);
     }
 
     private void OutputCardsList(List<Card> cardsList, string title)
